@@ -552,7 +552,7 @@ internal partial class Module1
     // Only a heap block is freed; the inline buffer belongs to the array itself.
     if (data != (void**)((byte*)array + 4))
     {
-      fzm(data);
+      delete(data);
     }
   }
 
@@ -596,7 +596,7 @@ internal partial class Module1
 
   internal static unsafe void DeallocateElements(void** array)
   {
-    fzm(array);
+    delete(array);
   }
 
   /// <summary>
@@ -609,7 +609,7 @@ internal partial class Module1
     if (data != localBuffer)
     {
       CopyElements(localBuffer, data, *(uint*)((byte*)array + 68));
-      fzm(data);
+      delete(data);
       *(void***)array = localBuffer;
       *(uint*)((byte*)array + 72) = 16;
     }
@@ -649,7 +649,7 @@ internal partial class Module1
     {
       byteCount = uint.MaxValue;
     }
-    return (void**)fzq(byteCount);
+    return (void**)@new(byteCount);
   }
 
   #endregion

@@ -197,7 +197,7 @@ internal partial class Module1
 		int buffer = *(int*)a;
 		if (buffer != (int)((byte*)a + 4))
 		{
-			fzm((void*)buffer);
+			delete((void*)buffer);
 		}
 	}
 
@@ -290,7 +290,7 @@ internal partial class Module1
 
 	internal unsafe static void cfw(sbyte* array)
 	{
-		fzm((void*)array);
+		delete((void*)array);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -328,7 +328,7 @@ internal partial class Module1
 		if (buffer != (int)localBuffer)
 		{
 			ceh(localBuffer, (sbyte*)buffer, (uint)*(int*)((byte*)a + 20));
-			fzm((void*)*(int*)a);
+			delete((void*)*(int*)a);
 			*(int*)a = (int)localBuffer;
 			*(int*)((byte*)a + 24) = 16;
 		}
@@ -341,7 +341,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte* cgc(uint elementCount)
 	{
-		return (sbyte*)fzq(elementCount);
+		return (sbyte*)@new(elementCount);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -369,12 +369,12 @@ internal partial class Module1
 
 	internal unsafe static void cgh(int length, byte** a)
 	{
-		*a = (byte*)fzq((uint)length);
+		*a = (byte*)@new((uint)length);
 	}
 
 	internal unsafe static void cgi(int __unnamed000, byte* array)
 	{
-		fzm((void*)array);
+		delete((void*)array);
 	}
 
 	internal unsafe static void cgn(NEd.cv* a)

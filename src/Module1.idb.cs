@@ -230,12 +230,12 @@ internal unsafe partial class Module1
 
     internal static unsafe void cgh(int length, sbyte** buffer)
     {
-        *buffer = (sbyte*)((void*)fzq((uint)length));
+        *buffer = (sbyte*)((void*)@new((uint)length));
     }
 
     internal static unsafe void cgi(int length, sbyte* array)
     {
-        fzm(array);
+        delete(array);
     }
 
     internal static unsafe int cul(byte* bp)

@@ -1,0 +1,7 @@
+using System.Runtime.InteropServices;
+
+namespace NuXFiles
+{
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Int64 { }
+	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct Path { }
+}

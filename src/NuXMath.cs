@@ -1,0 +1,6 @@
+using System.Runtime.InteropServices;
+
+namespace NuXMath
+{
+	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct XorshiftRandom2x32 { }
+}
