@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _RTL_CRITICAL_SECTION { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cDateTime { }
+[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct _RTL_CRITICAL_SECTION { }
+[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct cDateTime { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct cGregorianDate { }
 [StructLayout(LayoutKind.Sequential, Size = 24)] internal struct cGregorianDateTime { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cThreadLocalVariable { }
@@ -13,10 +13,10 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct rcABCThread { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcBinary { }
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcBinaryContainer { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcGlobalEvent { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcGlobalMutex { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcGlobalEvent { }
+[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcGlobalMutex { }
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcOblaVanRegistry { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcRevolverCipher { }
+[StructLayout(LayoutKind.Sequential, Size = 332)] internal struct rcRevolverCipher { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcStdOutTracer { }
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcThreadRunnerThread { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcWinDebuggerTracer { }

@@ -110,7 +110,7 @@ internal unsafe partial class Module1
     internal static std.ci* ddn(std.ci* a, sbyte* _Ptr, uint _Count)
     {
         dea(a, false, 0u);
-        ddz(a, _Ptr, _Count);
+        AssignChars(a, _Ptr, _Count);
         return a;
     }
 
@@ -754,7 +754,7 @@ internal unsafe partial class Module1
 
     internal static NuXThreads.ThreadIdVoid* dqw()
     {
-        return GetCurrentThreadId();
+        return (NuXThreads.ThreadIdVoid*)GetCurrentThreadId();
     }
 
     internal static void drd(NuXThreads.Thread* a)
@@ -1078,7 +1078,7 @@ internal unsafe partial class Module1
             {
                 return true;
             }
-            return !dck(num + 8, *(int*)right + 8);
+            return !dck((NEd.ew*)(num + 8), (NEd.ew*)(*(int*)right + 8));
         }
         if (*(int*)right == 0)
         {
@@ -1130,7 +1130,7 @@ internal unsafe partial class Module1
         int num;
         if ((num = *(int*)a) != *(int*)@string)
         {
-            if (num != 0 && *(int*)@string != 0 && czr(num, @string))
+            if (num != 0 && *(int*)@string != 0 && czr((NEd.rcString*)num, cvi(*(NEd.rcString**)@string)))
             {
                 return false;
             }

@@ -741,7 +741,7 @@ internal partial class Module1
   internal static unsafe cDateTime* DateTime_AddYears(cDateTime* dateTime, cDateTime* result, int yearCount)
   {
     // tm_year is at offset 20 and counts from 1900. _mktime64 moves Feb 29 plus one year to Mar 1.
-    tm* time = dzm(dateTime);
+    tm* time = ToLocalTime((long*)dateTime);
     *(int*)((byte*)time + 20) += yearCount;
     *(long*)result = _mktime64(time);
     return result;
@@ -749,7 +749,7 @@ internal partial class Module1
 
   internal static unsafe cDateTime* DateTime_AddMonths(cDateTime* dateTime, cDateTime* result, int monthCount)
   {
-    tm* time = dzm(dateTime);
+    tm* time = ToLocalTime((long*)dateTime);
     // C# division truncates, so negative counts split evenly. Example: -14 months gives -1 year
     // and -2 months. _mktime64 normalises any month or day that overflows, so Jan 31 plus one
     // month rolls into March.
@@ -762,7 +762,7 @@ internal partial class Module1
 
   internal static unsafe cGregorianDateTime* DateTime_GetGregorianDateTime(cDateTime* dateTime, cGregorianDateTime* result)
   {
-    tm* time = dzm(dateTime);
+    tm* time = ToLocalTime((long*)dateTime);
     // tm holds the year from 1900 and a 0-based month, so 1900 and 1 are added.
     GregorianDateTime_Construct(result, *(int*)((byte*)time + 20) + 1900, *(int*)((byte*)time + 16) + 1, *(int*)((byte*)time + 12), *(int*)((byte*)time + 8), *(int*)((byte*)time + 4), *(int*)time);
     return result;
@@ -770,7 +770,7 @@ internal partial class Module1
 
   internal static unsafe cGregorianDate* DateTime_GetGregorianDate(cDateTime* dateTime, cGregorianDate* result)
   {
-    tm* time = dzm(dateTime);
+    tm* time = ToLocalTime((long*)dateTime);
     *(int*)result = *(int*)((byte*)time + 20) + 1900;
     *(int*)((byte*)result + 4) = *(int*)((byte*)time + 16) + 1;
     *(int*)((byte*)result + 8) = *(int*)((byte*)time + 12);
@@ -779,7 +779,7 @@ internal partial class Module1
 
   internal static unsafe cTimeOfDay* DateTime_GetTimeOfDay(cDateTime* dateTime, cTimeOfDay* result)
   {
-    tm* time = dzm(dateTime);
+    tm* time = ToLocalTime((long*)dateTime);
     *(int*)result = *(int*)((byte*)time + 8);
     *(int*)((byte*)result + 4) = *(int*)((byte*)time + 4);
     *(int*)((byte*)result + 8) = *(int*)time;
@@ -1118,7 +1118,7 @@ internal partial class Module1
   {
     NEd.qo* buffer = (NEd.qo*)((byte*)stream + 16);
     // Never blocks. It returns 0 when empty and at most maxByteCount bytes.
-    uint count = edr(buffer);
+    uint count = FIFOBuffer_GetLength(buffer);
     if (count > maxByteCount)
     {
       count = maxByteCount;
@@ -1134,7 +1134,7 @@ internal partial class Module1
 
   internal static unsafe uint FIFOStream_GetReadableSize(NEd.rcFIFOStream* stream)
   {
-    return edr((NEd.qo*)((byte*)stream + 16));
+    return FIFOBuffer_GetLength((NEd.qo*)((byte*)stream + 16));
   }
 
   internal static unsafe uint FIFOStream_GetWritableSize(NEd.rcFIFOStream* stream)
@@ -1157,7 +1157,7 @@ internal partial class Module1
   internal static unsafe void FIFOStream_WaitForData(NEd.rcFIFOStream* stream)
   {
     NEd.qo* buffer = (NEd.qo*)((byte*)stream + 16);
-    while (edr(buffer) == 0u)
+    while (FIFOBuffer_GetLength(buffer) == 0u)
     {
       DeadLoopYield();
     }

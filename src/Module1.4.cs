@@ -450,7 +450,7 @@ internal partial class Module1
 
     internal static unsafe void* DestroyObjectPointer(Native.ObjectPointer* pointer, uint flags)
     {
-        cgo(pointer);
+        cgo((NEd.cw*)pointer);
         if ((flags & 1u) != 0u)
         {
             delete((void*)pointer);
@@ -560,7 +560,7 @@ internal partial class Module1
 
             do
             {
-                cza(destinationElement, sourceElement);
+                cza((NEd.cw*)destinationElement, (NEd.cw*)sourceElement);
                 sourceElement = (Native.ObjectPointer*)((byte*)sourceElement + 4);
                 destinationElement = (Native.ObjectPointer*)((byte*)destinationElement + 4);
                 remaining = remaining - 1;

@@ -21,24 +21,24 @@ internal unsafe partial class Module1
         // The message word index starts at 5 and steps by 3 modulo 16 (5, 8, 11, 14, 1, ...), so
         // each of the 16 words is used exactly once. Rotations cycle through 4, 11, 16, 23.
         uint
-  wordA = emb((uint)(*(int*)((int)digest)), wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 20)), 4,
+  wordA = Md5StepH((uint)(*(int*)((int)digest)), wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 20)), 4,
   4294588738);
-        wordD = emb(wordD, wordA, wordB, wordC, (uint)(*(int*)(((int)ints) + 32)), 11, 2272392833);
-        wordC = emb(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 44)), 16, 1839030562);
-        wordB = emb(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 56)), 23, 4259657740);
-        wordA = emb(wordA, wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 4)), 4, 2763975236);
-        wordD = emb(wordD, wordA, wordB, wordC, (uint)(*(int*)(((int)ints) + 16)), 11, 1272893353);
-        wordC = emb(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 28)), 16, 4139469664);
-        wordB = emb(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 40)), 23, 3200236656);
-        wordA = emb(wordA, wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 52)), 4, 681279174);
-        wordD = emb(wordD, wordA, wordB, wordC, (uint)(*(int*)((int)ints)), 11, 3936430074);
-        wordC = emb(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 12)), 16, 3572445317);
-        wordB = emb(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 24)), 23, 76029189);
-        wordA = emb(wordA, wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 36)), 4, 3654602809);
-        wordD = emb(wordD, wordA, wordB, wordC, (uint)(*(int*)(((int)ints) + 48)), 11, 3873151461);
-        wordC = emb(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 60)), 16, 530742520);
+        wordD = Md5StepH(wordD, wordA, wordB, wordC, (uint)(*(int*)(((int)ints) + 32)), 11, 2272392833);
+        wordC = Md5StepH(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 44)), 16, 1839030562);
+        wordB = Md5StepH(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 56)), 23, 4259657740);
+        wordA = Md5StepH(wordA, wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 4)), 4, 2763975236);
+        wordD = Md5StepH(wordD, wordA, wordB, wordC, (uint)(*(int*)(((int)ints) + 16)), 11, 1272893353);
+        wordC = Md5StepH(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 28)), 16, 4139469664);
+        wordB = Md5StepH(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 40)), 23, 3200236656);
+        wordA = Md5StepH(wordA, wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 52)), 4, 681279174);
+        wordD = Md5StepH(wordD, wordA, wordB, wordC, (uint)(*(int*)((int)ints)), 11, 3936430074);
+        wordC = Md5StepH(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 12)), 16, 3572445317);
+        wordB = Md5StepH(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 24)), 23, 76029189);
+        wordA = Md5StepH(wordA, wordB, wordC, wordD, (uint)(*(int*)(((int)ints) + 36)), 4, 3654602809);
+        wordD = Md5StepH(wordD, wordA, wordB, wordC, (uint)(*(int*)(((int)ints) + 48)), 11, 3873151461);
+        wordC = Md5StepH(wordC, wordD, wordA, wordB, (uint)(*(int*)(((int)ints) + 60)), 16, 530742520);
         *(int*)result = (int)wordA;
-        *(int*)(((int)result) + 4) = (int)emb(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 8)), 23, 3299628645);
+        *(int*)(((int)result) + 4) = (int)Md5StepH(wordB, wordC, wordD, wordA, (uint)(*(int*)(((int)ints) + 8)), 23, 3299628645);
         *(int*)(((int)result) + 8) = (int)wordC;
         *(int*)(((int)result) + 0xC) = (int)wordD;
         return result;
@@ -108,7 +108,7 @@ internal unsafe partial class Module1
     static Int128* emt(Porcupine.ByteArrayReader* obj,
   Int128* b, int index)
     {
-        ele(b, ((*(int*)((int)obj + 4)) + (16 * index)));
+        Int128FromBytes(b, (byte*)((*(int*)((int)obj + 4)) + (16 * index)));
         return b;
     }
 
@@ -1218,8 +1218,8 @@ internal unsafe partial class Module1
     static void evt(int count, NEd.sl* source,
   int sourceOffset, NEd.sm* destination, int destinationOffset)
     {
-        evt(count,
-  sourceOffset * 4 + *(int*)((int)source + 8), 0, destinationOffset * 4 + *(int*)((int)destination + 8), 0);
+        CopyRefStrings(count,
+  (NEd.refString*)(sourceOffset * 4 + *(int*)((int)source + 8)), 0, (NEd.refString*)(destinationOffset * 4 + *(int*)((int)destination + 8)), 0);
     }
 
     static NEd.so* evu(NEd.so* container,

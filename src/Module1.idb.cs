@@ -764,7 +764,7 @@ internal unsafe partial class Module1
         int own = *(int*)self;
         // Two handles are equal when they hold the same pointer, which includes both null. Exactly
         // one null means not equal. Otherwise czr compares the contents.
-        if (own != other && (own == 0 || other == 0 || !czr(own, @string)))
+        if (own != other && (own == 0 || other == 0 || !czr((rcString*)own, cvi(*(rcString**)@string))))
         {
             result = 0;
         }
@@ -1264,7 +1264,7 @@ internal unsafe partial class Module1
 
     internal static unsafe int dcv(cThreadLocalVariable* self)
     {
-        return TlsGetValue((uint)(*(int*)self));
+        return (int)TlsGetValue((uint)(*(int*)self));
     }
 
     internal static unsafe void ddc(cCriticalSection* self)

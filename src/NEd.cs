@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace NEd
 {
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct CLocaleScope { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cCriticalSection { }
+	[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct cCriticalSection { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cCriticalSectionAccess { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cDirSpec { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct cFileCreationOptions { }
@@ -22,7 +22,7 @@ namespace NEd
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct db { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct dx { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ea { }
-	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ed { }
+	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct ed { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct et { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct eu { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ew { }
@@ -92,12 +92,12 @@ namespace NEd
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcABCMedia { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcABCStream { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcDirSpec { }
-	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcExchangingFile { }
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct rcExchangingFile { }
 	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct rcExchangingFileOutputStream { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcExtFile { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcExtReadOnlyStdFile { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcExtStdFile { }
-	[StructLayout(LayoutKind.Sequential, Size = 20)] internal struct rcFIFOStream { }
+	[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct rcFIFOStream { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcFile { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcFileSpec { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcFileSystemPath { }

@@ -11,7 +11,7 @@ namespace std
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ch { }
 	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct ci { }
 	[StructLayout(LayoutKind.Sequential, Size = 28)] internal struct cs { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct de { }
+	[StructLayout(LayoutKind.Sequential, Size = 60)] internal struct de { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ek { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct em { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct eo { }
@@ -25,15 +25,15 @@ namespace std
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct locale { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct mk { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct mx { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct my { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct na { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct nb { }
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct my { }
+	[StructLayout(LayoutKind.Sequential, Size = 68)] internal struct na { }
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct nb { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct nc { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct nd { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ne { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct random_access_iterator_tag { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rf { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rg { }
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct rg { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rh { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rj { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rk { }
@@ -41,9 +41,9 @@ namespace std
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rv { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sg { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct system_error { }
-	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct uk { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct um { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct un { }
+	[StructLayout(LayoutKind.Sequential, Size = 56)] internal struct uk { }
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct um { }
+	[StructLayout(LayoutKind.Sequential, Size = 56)] internal struct un { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct uo { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct up { }
+	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct up { }
 }
