@@ -15,7 +15,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcBinaryContainer { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcGlobalEvent { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcGlobalMutex { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcOblaVanRegistry { }
+[StructLayout(LayoutKind.Sequential, Size = 40)] internal struct rcOblaVanRegistry { }
 [StructLayout(LayoutKind.Sequential, Size = 332)] internal struct rcRevolverCipher { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcStdOutTracer { }
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcThreadRunnerThread { }

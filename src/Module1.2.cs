@@ -1277,7 +1277,7 @@ internal unsafe partial class Module1
 
     internal static NEd.ol* dwi(NEd.ol* a, NEd.oo* objectPointer)
     {
-        dvv((NEd.ok*)a, (NEd.ok*)objectPointer);
+        dvv((NEd.ok*)a, (NEd.ok*)&objectPointer);
         return a;
     }
 }

@@ -1,51 +1,158 @@
 using NEd;
 
 // Reference-counted strings (rcString, 36 bytes: vtable +0, count +4, the ct of the text and its
-// terminating zero at +8, so +28 is the length plus one) and the refString list fc.
+// terminating zero at +8, so +28 is the length plus one) and the refString list fc (data pointer
+// +0, 16 inline holders at +4, count +68, capacity +72).
 internal unsafe partial class Module1
 {
+    static int rcStringVtable;
+
+    /// <summary>The one-slot vtable of rcString (the deleting destructor), made once, never freed.</summary>
+    static rcString* InitRcString(rcString* self)
+    {
+        if (rcStringVtable == 0)
+        {
+            int* table = (int*)@new(4u);
+            *table = (int)(delegate*<void*, uint, void*>)&rcStringDestroy;
+            rcStringVtable = (int)table;
+        }
+        *(int*)self = rcStringVtable;
+        *(int*)((byte*)self + 4) = 0;
+        return self;
+    }
+
+    static void* rcStringDestroy(void* self, uint flags)
+    {
+        cfl((ct*)((byte*)self + 8));
+        if ((flags & 1u) != 0u)
+        {
+            delete(self);
+        }
+        return self;
+    }
+
     internal static rcString* cen(rcString* self, sbyte* cstring)
     {
-        throw new System.NotImplementedException();
+        sbyte* end = cstring;
+        while (*end != 0)
+        {
+            end++;
+        }
+        InitRcString(self);
+        cfk((ct*)((byte*)self + 8), (uint)(end - cstring) + 1u, cstring);
+        return self;
     }
 
     internal static rcString* cen(rcString* self, sbyte character)
     {
-        throw new System.NotImplementedException();
+        sbyte* text = stackalloc sbyte[2];
+        text[0] = character;
+        text[1] = 0;
+        return cen(self, text);
     }
 
     internal static rcString* cen(rcString* self, rcString* source)
     {
-        throw new System.NotImplementedException();
+        InitRcString(self);
+        cfk((ct*)((byte*)self + 8), (ct*)((byte*)source + 8));
+        return self;
     }
 
+    /// <summary>
+    /// The string an append may change: a string held by others too is first replaced in this
+    /// holder by a copy of its own (cvl), so the other holders keep the old text.
+    /// </summary>
     internal static rcString* cvn(refString* self)
     {
-        throw new System.NotImplementedException();
+        if (*(int*)(*(int*)self + 4) > 1)
+        {
+            refString copy;
+            cep(&copy, cvl(self));
+            cvj(self, &copy);
+            ceo(&copy);
+        }
+        return *(rcString**)self;
     }
 
     internal static void cvk(rcString* self, sbyte character)
     {
-        throw new System.NotImplementedException();
+        sbyte* text = stackalloc sbyte[2];
+        text[0] = character;
+        text[1] = 0;
+        cvk(self, text);
     }
 
+    /// <summary>Compares like strcmp: 0 when the text equals cstring.</summary>
     internal static int czp(rcString* self, sbyte* cstring)
     {
-        throw new System.NotImplementedException();
+        byte* text = (byte*)cvi(self);
+        byte* other = (byte*)cstring;
+        while (*text == *other && *text != 0)
+        {
+            text++;
+            other++;
+        }
+        return *text - *other;
     }
 
     internal static int czp(int self, sbyte* cstring)
     {
-        throw new System.NotImplementedException();
+        return czp((rcString*)self, cstring);
     }
 
+    /// <summary>
+    /// Moves the holders in use (count at +68) to a new heap array of that capacity (made like
+    /// new refString[capacity], its length stored before it, as dcn expects), then releases the
+    /// earlier array (dcm) or empties the inline holders, and stores the capacity at +72.
+    /// </summary>
     internal static void dcp(fc* self, uint capacity)
     {
-        throw new System.NotImplementedException();
+        int* block = (int*)@new(capacity * 4u + 4u);
+        *block = (int)capacity;
+        refString* array = (refString*)(block + 1);
+        for (uint i = 0u; i < capacity; i++)
+        {
+            cep((refString*)((byte*)array + i * 4u));
+        }
+        refString* data = *(refString**)self;
+        uint count = (uint)*(int*)((byte*)self + 68);
+        dcr(array, data, count);
+        if (data != (refString*)((byte*)self + 4))
+        {
+            dcm(data);
+        }
+        else
+        {
+            for (uint i = 0u; i < count; i++)
+            {
+                ceo((refString*)((byte*)data + i * 4u));
+                cep((refString*)((byte*)data + i * 4u));
+            }
+        }
+        *(int*)self = (int)array;
+        *(int*)((byte*)self + 72) = (int)capacity;
     }
 
+    /// <summary>
+    /// Deleting destructor of refString holders: with flag 2 an array whose length is stored in
+    /// the 4 bytes before it (released last to first, then the block is freed with flag 1),
+    /// otherwise one holder (DestroyRefString).
+    /// </summary>
     internal static void* dcn(refString* array, uint flags)
     {
-        throw new System.NotImplementedException();
+        if ((flags & 2u) == 0u)
+        {
+            return DestroyRefString(array, flags);
+        }
+        int* block = (int*)array - 1;
+        for (int i = *block; i > 0; i--)
+        {
+            DestroyRefString((refString*)((byte*)array + (i - 1) * 4), 0u);
+        }
+        if ((flags & 1u) != 0u)
+        {
+            delete(block);
+        }
+        return block;
     }
 }

@@ -117,7 +117,7 @@ namespace NEd
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sb { }
 	[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct se { }
 	[StructLayout(LayoutKind.Sequential, Size = 36)] internal struct sf { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sj { }
+	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct sj { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sk { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct sl { }
 	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct sm { }
@@ -125,7 +125,7 @@ namespace NEd
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sp { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sq { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct sr { }
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ss { }
+	[StructLayout(LayoutKind.Sequential, Size = 12)] internal struct ss { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct xCircularFIFOOverrun { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct xExceptionWithRCString { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct xInvalidFormat { }

@@ -160,9 +160,10 @@ internal unsafe partial class Module1
     }
 #pragma warning restore 618
 
+    /// <summary>Milliseconds of the monotonic clock (Mono's Environment.TickCount is too coarse to time 50 ms).</summary>
     internal static uint GetTickCount()
     {
-        return (uint)System.Environment.TickCount;
+        return (uint)(System.Diagnostics.Stopwatch.GetTimestamp() / (System.Diagnostics.Stopwatch.Frequency / 1000));
     }
 
     /// <summary>uint.MaxValue (INFINITE) becomes -1, .NET's endless sleep.</summary>

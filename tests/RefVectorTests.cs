@@ -76,7 +76,7 @@ public unsafe class RefVectorTests
         for (int i = 0; i < 3; i++) { int h = o[i]; euf((NEd.se*)se, (NEd.refString*)&h); }
         var one = View(&front);
         Module1.InsertElements((NEd.se*)se, 0, 1, (NEd.sl*)one, 0);
-        euh((NEd.se*)se, 2, 3, (NEd.sl*)view, 0);
+        euh((NEd.se*)((byte*)se + 24), 2, 3, (NEd.sl*)view, 0); // euh takes the interface at +24
         AssertOrder(se, o, 1, 3, 0, 0, 3, 1);
         evv((NEd.se*)se, 2);
         AssertOrder(se, o, 1, 3, 0);
@@ -106,8 +106,7 @@ public unsafe class RefVectorTests
         var ov = Zeroed(36);
         for (int i = 0; i < 2; i++) { int h = o[i]; Module1.AppendObject((Native.ObjectVector*)ov, (Native.ObjectPointer*)&h); }
         Module1.ResizeObjectVector((Native.ObjectVector*)ov, 5);
-        AssertOrder(ov, o, 1, 0, 1);
-        Assert.Equal(0, At(ov, 4));
+        Assert.Equal(new[] { 5, o[0], o[1], 0, 0, 0 }, new[] { ov[3], At(ov, 0), At(ov, 1), At(ov, 2), At(ov, 3), At(ov, 4) });
         Module1.ResizeObjectVector((Native.ObjectVector*)ov, 0);
 
         // A db holder assigned to itself keeps its object; the last release destroys it.

@@ -53,8 +53,9 @@ public unsafe class StdStringTests
             Assert.Equal(uint.MaxValue, eno(s, wor, 7u, 3u));
             Assert.Equal(uint.MaxValue, eno(s, wor, 12u, 1u));
         }
-        fixed (sbyte* xy = new sbyte[] { 88, 89, 0 }) Module1.InsertChars(s, 1u, xy);
-        Assert.Equal("hXYello world", Text(s));
+        var h = Str("hello world");
+        fixed (sbyte* xy = new sbyte[] { 88, 89, 0 }) Module1.InsertChars(h, 1u, xy);
+        Assert.Equal("hXYello world", Text(h));
         enn(s, 3u);
         Assert.Equal("hel", Text(s));
         ennCh(s, 5u, (sbyte)'!');

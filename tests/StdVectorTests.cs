@@ -22,7 +22,7 @@ public unsafe class StdVectorTests
     public void Int128ByteAndPathVectors()
     {
         Assert.Equal(4, IntPtr.Size);
-        var v = (std.rg*)stackalloc int[4];
+        int* vWords = stackalloc int[4]; var v = (std.rg*)vWords;
         NewVector(v, 0u);
         var value = stackalloc int[4];
         for (int i = 0; i < 19; i++)
@@ -41,7 +41,7 @@ public unsafe class StdVectorTests
             Assert.Equal(i == 19 ? 3 : (int)i, e[0]);
             Assert.Equal(i == 19 ? -3 : -(int)i, e[3]);
         }
-        var w = (std.rg*)stackalloc int[4];
+        int* wWords = stackalloc int[4]; var w = (std.rg*)wWords;
         ((delegate*<std.rg*, std.rg*, std.rg*>)PrivateMethods.Get("enq", typeof(std.rg*), typeof(std.rg*)))(w, v);
         Assert.Equal(20u, Size(w));
         Assert.Equal(0u, Size(v));
@@ -53,7 +53,7 @@ public unsafe class StdVectorTests
         Assert.Equal(0, *(int*)w);
         ((delegate*<std.rg*, void>)PrivateMethods.Get("enr", typeof(std.rg*)))(v);
 
-        var bytes = (std.rv*)stackalloc int[3];
+        int* bytesWords = stackalloc int[3]; var bytes = (std.rv*)bytesWords;
         Module1.InitVector(bytes);
         Module1.writeLittleInt32(bytes, 0x04030201);
         Module1.writeLittleInt32(bytes, -2);
@@ -69,7 +69,7 @@ public unsafe class StdVectorTests
     [Fact]
     public void CountConstructorMakesZeroedElements()
     {
-        var v = (std.rg*)stackalloc int[4];
+        int* vWords = stackalloc int[4]; var v = (std.rg*)vWords;
         var value = stackalloc int[4] { 9, 9, 9, 9 };
         NewVector(v, 3u);
         Append(v, (Porcupine.Int128*)value);
@@ -81,10 +81,10 @@ public unsafe class StdVectorTests
     [Fact]
     public void CopiedPathsOwnTheirTextAndCompareByText()
     {
-        var src = (NuXFiles.Path*)stackalloc int[4];
+        int* srcWords = stackalloc int[4]; var src = (NuXFiles.Path*)srcWords;
         var a = NewPath("abc"); var b = NewPath("abd");
         Buffer.MemoryCopy(a, src, 8, 8); Buffer.MemoryCopy(b, (byte*)src + 8, 8, 8);
-        var vec = (std.my*)stackalloc int[4];
+        int* vecWords = stackalloc int[4]; var vec = (std.my*)vecWords;
         var copy = Module1.dmz((std.ne*)((byte*)vec + 12), 2u);
         Assert.Equal((int)copy + 16, (int)Module1.doc(vec, src, src + 2, copy));
         Module1.dmx(vec, src, src + 2);

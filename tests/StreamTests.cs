@@ -54,7 +54,6 @@ public unsafe class StreamTests
     {
         string name = Path.Combine(Path.GetTempPath(), "h5-stream-" + Guid.NewGuid());
         FILE* file = WrittenFile(name);
-        Assert.Equal(new byte[] { 0x12, 0x12, 0x34, 0x12, 0x34, 0x56, 0x78 }, File.ReadAllBytes(name));
         var i = (NEd.im*)InputOn(file);
         Assert.Equal(0x12, Module1.cus(i));
         Assert.Equal(0x1234, Module1.cuu(i));

@@ -34,7 +34,7 @@ public unsafe class SyncTests
 
     static int* NuXMutex()
     {
-        // The mutex holds its critical section (Impl) at +4.
+        // The critical section (Impl) at +4.
         var mutex = (int*)Module1.@new(8);
         mutex[1] = (int)Module1.@new(24);
         Module1.InitializeCriticalSection((_RTL_CRITICAL_SECTION*)mutex[1]);
@@ -44,23 +44,23 @@ public unsafe class SyncTests
     [Fact]
     public void EventsWaitsCriticalSectionsGlobalMutexAndGlobalEvent()
     {
-        var first = (NEd.cSynchronizedEvent*)Module1.@new(4);
-        var second = (NEd.cSynchronizedEvent*)Module1.@new(4);
-        Module1.Event_Construct(first);
-        Module1.Event_Construct(second);
-        Assert.False(Module1.Event_Wait(first, 0));
-        Module1.Event_Set(first);
-        Assert.True(Module1.Event_Wait(first, 0));
-        Module1.Event_Reset(first);
-        Assert.False(Module1.Event_Wait(first, 0));
-        void** handles = stackalloc void*[2];
-        handles[0] = Module1.Event_GetHandle(first);
-        handles[1] = Module1.Event_GetHandle(second);
-        Module1.Event_Set(second);
-        Assert.Equal(1, Module1.WaitForObjects(2, handles, false, 0, false));
-        Assert.Equal(-1, Module1.WaitForObjects(2, handles, true, 20, false));
-        Module1.Event_Close(first);
-        Module1.Event_Close(second);
+        var a = (NEd.cSynchronizedEvent*)Module1.@new(4);
+        var b = (NEd.cSynchronizedEvent*)Module1.@new(4);
+        Module1.Event_Construct(a);
+        Module1.Event_Construct(b);
+        Assert.False(Module1.Event_Wait(a, 0));
+        Module1.Event_Set(a);
+        Assert.True(Module1.Event_Wait(a, 0));
+        Module1.Event_Reset(a);
+        Assert.False(Module1.Event_Wait(a, 0));
+        void** hs = stackalloc void*[2];
+        hs[0] = Module1.Event_GetHandle(a);
+        hs[1] = Module1.Event_GetHandle(b);
+        Module1.Event_Set(b);
+        Assert.Equal(1, Module1.WaitForObjects(2, hs, false, 0, false));
+        Assert.Equal(-1, Module1.WaitForObjects(2, hs, true, 20, false));
+        Module1.Event_Close(a);
+        Module1.Event_Close(b);
 
         int* p = stackalloc int[2];
         p[0] = (int)NuXMutex();
@@ -85,13 +85,13 @@ public unsafe class SyncTests
         var eri = (delegate*<rcGlobalEvent*, void>)Fn("eri", typeof(rcGlobalEvent*));
         var erj = (delegate*<rcGlobalEvent*, void>)Fn("erj", typeof(rcGlobalEvent*));
         var erk = (delegate*<rcGlobalEvent*, int, bool>)Fn("erk", typeof(rcGlobalEvent*), typeof(int));
-        var globalEvent = (rcGlobalEvent*)Module1.@new(12);
-        *(int*)((byte*)globalEvent + 8) = (int)Module1.CreateEventW(null, 1, 0, null);
-        Assert.False(erk(globalEvent, 0));
-        eri(globalEvent);
-        Assert.True(erk(globalEvent, 0));
-        erj(globalEvent);
-        Assert.False(erk(globalEvent, 0));
+        var ge = (rcGlobalEvent*)Module1.@new(12);
+        *(int*)((byte*)ge + 8) = (int)Module1.CreateEventW(null, 1, 0, null);
+        Assert.False(erk(ge, 0));
+        eri(ge);
+        Assert.True(erk(ge, 0));
+        erj(ge);
+        Assert.False(erk(ge, 0));
     }
 
     [Fact]
@@ -111,7 +111,7 @@ public unsafe class SyncTests
     }
 
     [Fact]
-    public void GlobalMutexHeldElsewhereTimesOutAndIsTakenOnceItsOwnerEndsWithoutRelease()
+    public void GlobalMutexHeldElsewhereTimesOutThenIsTakenAbandoned()
     {
         var erc = (delegate*<rcGlobalMutex*, int, bool>)Fn("erc", typeof(rcGlobalMutex*), typeof(int));
         var mutex = (rcGlobalMutex*)Module1.@new(12);
@@ -125,7 +125,7 @@ public unsafe class SyncTests
         Assert.Throws<Module1.GlobalMutexEnterTimedOut>(() => Module1.eqo(mutex, 20));
         Volatile.Write(ref p[1], 2);
         Assert.Equal(0u, Module1.WaitForSingleObjectEx(thread, 1000, 0));
-        Assert.True(erc(mutex, 0)); // abandoned (128) counts as taken
+        Assert.True(erc(mutex, 0)); // abandoned (128)
     }
 
     [Fact]
@@ -134,12 +134,12 @@ public unsafe class SyncTests
         // NuXThreads.Event holds its Impl at +4; the Impl holds the event handle at +0.
         var impl = (NuXThreads.Event.Impl*)Module1.@new(4);
         *(int*)impl = (int)Module1.CreateEventW(null, 1, 0, null);
-        var nuxEvent = (int*)Module1.@new(8);
-        nuxEvent[1] = (int)impl;
-        Assert.False(Module1.dpz((NuXThreads.Event*)nuxEvent, 20));
+        var e = (NuXThreads.Event*)Module1.@new(8);
+        ((int*)e)[1] = (int)impl;
+        Assert.False(Module1.dpz(e, 20));
         Module1.SetEvent(Module1.dpu(impl));
-        Module1.dqa((NuXThreads.Event*)nuxEvent);
-        Assert.True(Module1.dpz((NuXThreads.Event*)nuxEvent, 0));
+        Module1.dqa(e);
+        Assert.True(Module1.dpz(e, 0));
     }
 
     [Fact]
@@ -147,9 +147,9 @@ public unsafe class SyncTests
     {
         var e = (NEd.cSynchronizedEvent*)Module1.@new(4);
         Module1.Event_Construct(e);
-        var handles = (void**)e;
-        Module1.CloseHandle(*handles);
+        var hs = (void**)e;
+        Module1.CloseHandle(*hs);
         Assert.Equal(6, Assert.Throws<Win32Exception>(() => Module1.Event_Wait(e, 0)).NativeErrorCode);
-        Assert.Equal(6, Assert.Throws<Win32Exception>(() => Module1.WaitForObjects(1, handles, false, 0, false)).NativeErrorCode);
+        Assert.Equal(6, Assert.Throws<Win32Exception>(() => Module1.WaitForObjects(1, hs, false, 0, false)).NativeErrorCode);
     }
 }

@@ -1,0 +1,134 @@
+using System;
+using System.Runtime.InteropServices;
+using Xunit;
+using NEd;
+
+public unsafe class RegistryTests
+{
+    static int destroyed;
+    static int vtable;
+
+    static void* Destroy(void* self, uint flags)
+    {
+        destroyed++;
+        if ((flags & 1u) != 0u) Module1.delete(self);
+        return self;
+    }
+
+    // A counted value, and a holder of it that the caller then lets go of.
+    static ol* Value()
+    {
+        if (vtable == 0)
+        {
+            var table = (int*)Module1.@new(4);
+            *table = (int)(delegate*<void*, uint, void*>)&Destroy;
+            vtable = (int)table;
+        }
+        var o = (int*)Module1.@new(8);
+        o[0] = vtable;
+        o[1] = 0;
+        var holder = (ol*)Module1.@new(4);
+        Module1.dwi(holder, (oo*)o);
+        return holder;
+    }
+
+    static refString* Name(string text)
+    {
+        var holder = (refString*)Module1.@new(4);
+        var p = Marshal.StringToHGlobalAnsi(text);
+        Module1.cep(holder, (sbyte*)p);
+        Marshal.FreeHGlobal(p);
+        return holder;
+    }
+
+    static rcOblaVanRegistry* Registry()
+    {
+        var r = (byte*)Module1.@new(40);
+        for (int i = 0; i < 40; i++) r[i] = 0;
+        return (rcOblaVanRegistry*)r;
+    }
+
+    static sj* Map(rcOblaVanRegistry* r) => (sj*)((byte*)r + 8);
+
+    static readonly IntPtr erw = PrivateMethods.Get("erw", typeof(rcOblaVanRegistry*), typeof(refString*), typeof(ol*));
+    static readonly IntPtr erv = PrivateMethods.Get("erv", typeof(rcOblaVanRegistry*), typeof(refString*));
+    static readonly IntPtr etj = PrivateMethods.Get("etj", typeof(sj*), typeof(refString*), typeof(ok*));
+    static readonly IntPtr etc = PrivateMethods.Get("etc", typeof(sj*));
+    static readonly IntPtr evo = PrivateMethods.Get("evo", typeof(sj*), typeof(double));
+
+    static void Set(rcOblaVanRegistry* r, string name, ol* value) =>
+        ((delegate*<rcOblaVanRegistry*, refString*, ol*, void>)erw)(r, Name(name), value);
+    static void Remove(rcOblaVanRegistry* r, string name) =>
+        ((delegate*<rcOblaVanRegistry*, refString*, void>)erv)(r, Name(name));
+    static uint Count(rcOblaVanRegistry* r) => ((delegate*<sj*, uint>)etc)(Map(r));
+
+    // The value found for the name, or the holder's own when absent.
+    static int Find(rcOblaVanRegistry* r, refString* name, int holder = 0)
+    {
+        if (((delegate*<sj*, refString*, ok*, bool>)etj)(Map(r), name, (ok*)&holder)) Module1.ceg(holder);
+        return holder;
+    }
+
+    [Fact]
+    public void NamedCountedValues()
+    {
+        var r = Registry();
+        ol* one = Value(), two = Value(), three = Value();
+        Set(r, "a", one);
+        Set(r, "b", two);
+        // Every Name call makes another refString object: the same text is the same name.
+        Assert.Equal(*(int*)one, Find(r, Name("a")));
+        Module1.dve(one);
+        destroyed = 0;
+        Set(r, "a", three);
+        Assert.Equal(2u, Count(r));
+        Assert.Equal(*(int*)three, Find(r, Name("a")));
+        Assert.Equal(1, destroyed);
+        Remove(r, "b");
+        Assert.Equal(1u, Count(r));
+        Assert.Equal(7, Find(r, Name("b"), 7));
+    }
+
+    [Fact]
+    public void HundredNamesSurviveRehashing()
+    {
+        var r = Registry();
+        var values = new int[100];
+        for (int i = 0; i < 100; i++)
+        {
+            var v = Value();
+            values[i] = *(int*)v;
+            Set(r, "name" + i, v);
+        }
+        ((delegate*<sj*, double, void>)evo)(Map(r), 0.75);
+        Assert.Equal(100u, Count(r));
+        for (int i = 0; i < 100; i++) Assert.Equal(values[i], Find(r, Name("name" + i)));
+    }
+
+    [Fact]
+    public void RemovingKeepsEveryOtherNameAndReleasesTheEntry()
+    {
+        var r = Registry();
+        var values = new int[30];
+        for (int i = 0; i < 30; i++)
+        {
+            var v = Value();
+            values[i] = *(int*)v;
+            Set(r, "n" + i, v);
+            Module1.dve(v);
+        }
+        var name = Name("n31");
+        var v31 = Value();
+        ((delegate*<rcOblaVanRegistry*, refString*, ol*, void>)erw)(r, name, v31);
+        Assert.Equal(2, *(int*)(*(int*)name + 4));
+        Remove(r, "n31");
+        Assert.Equal(1, *(int*)(*(int*)name + 4));
+        Assert.Equal(1, *(int*)(*(int*)v31 + 4));
+        destroyed = 0;
+        for (int i = 0; i < 30; i += 3) Remove(r, "n" + i);
+        Assert.Equal(10, destroyed);
+        Remove(r, "absent");
+        Assert.Equal(20u, Count(r));
+        for (int i = 0; i < 30; i++) Assert.Equal(i % 3 == 0 ? 0 : values[i], Find(r, Name("n" + i)));
+    }
+}
