@@ -93,7 +93,7 @@ namespace NEd
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcABCStream { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcDirSpec { }
 	[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct rcExchangingFile { }
-	[StructLayout(LayoutKind.Sequential, Size = 32)] internal struct rcExchangingFileOutputStream { }
+	[StructLayout(LayoutKind.Sequential, Size = 40)] internal struct rcExchangingFileOutputStream { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcExtFile { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcExtReadOnlyStdFile { }
 	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcExtStdFile { }

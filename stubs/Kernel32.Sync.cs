@@ -89,7 +89,7 @@ internal unsafe partial class Module1
             kernel32LastError = 87; // ERROR_INVALID_PARAMETER
             return uint.MaxValue;
         }
-        int start = System.Environment.TickCount;
+        uint start = GetTickCount();
         lock (kernel32Handles)
         {
             object[] targets = new object[count];
@@ -133,7 +133,7 @@ internal unsafe partial class Module1
                 {
                     return (uint)result;
                 }
-                long left = milliseconds == uint.MaxValue ? 10 : milliseconds - (long)(System.Environment.TickCount - start);
+                long left = milliseconds == uint.MaxValue ? 10 : milliseconds - (long)(GetTickCount() - start);
                 if (left <= 0)
                 {
                     return 258; // WAIT_TIMEOUT

@@ -95,7 +95,7 @@ public unsafe class StreamTests
         var view = Zeroed(12);
         view[1] = 10;
         view[2] = (int)Module1.@new(10);
-        // 5 bytes are left: 1 in the buffer, 4 in the file.
+        // 5 bytes are left: 2 in the buffer, 3 in the file.
         Assert.Equal(5, Module1.cni((NEd.jc*)(*holder + 8), 10, (NEd.ie*)view, 0));
         Assert.Equal(0x78, ((byte*)view[2])[4]);
         Assert.Throws<EndOfStreamException>(() => Module1.cus(i));
