@@ -4,34 +4,20 @@ using Xunit;
 
 public unsafe class FoundationTests
 {
-    static int destroyed;
-
-    static void* DeletingDestructor(void* self, uint flags)
-    {
-        destroyed++;
-        if ((flags & 1u) != 0u) Module1.delete(self);
-        return self;
-    }
-
     [Fact]
     public void CountedObjectIsDestroyedThroughItsVtableAtTheLastRelease()
     {
-        var vtable = (int*)Module1.@new(4);
-        *vtable = (int)(delegate*<void*, uint, void*>)&DeletingDestructor;
-        var obj = (int*)Module1.@new(8);
-        obj[0] = (int)vtable;
-        obj[1] = 0;
+        var obj = TestObjects.Counted(0);
         Module1.fzo(obj + 1);
         Module1.fzo(obj + 1);
-        destroyed = 0;
+        TestObjects.Destroyed = 0;
         Module1.ceg((NEd.rc*)obj);
-        Assert.Equal(0, destroyed);
+        Assert.Equal(0, TestObjects.Destroyed);
         Assert.Equal(1, obj[1]);
         Module1.ceg((int)obj);
-        Assert.Equal(1, destroyed);
+        Assert.Equal(1, TestObjects.Destroyed);
         Module1.ceg(0);
-        Assert.Equal(1, destroyed);
-        Module1.delete(vtable);
+        Assert.Equal(1, TestObjects.Destroyed);
     }
 
     [Fact]

@@ -5,14 +5,7 @@ using NEd;
 
 public unsafe class RcStringTests
 {
-    static refString* Make(string text)
-    {
-        var holder = (refString*)Module1.@new(4);
-        var p = Marshal.StringToHGlobalAnsi(text);
-        Module1.cep(holder, (sbyte*)p);
-        Marshal.FreeHGlobal(p);
-        return holder;
-    }
+    static refString* Make(string text) => TestObjects.RefString(text);
 
     static rcString* S(refString* h) => *(rcString**)h;
     static string Text(refString* h) => Marshal.PtrToStringAnsi((IntPtr)Module1.cvi(S(h)));

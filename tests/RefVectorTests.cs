@@ -2,23 +2,12 @@ using Xunit;
 
 public unsafe class RefVectorTests
 {
-    static int destroyed;
-
-    static void* Destroy(void* self, uint flags)
-    {
-        destroyed++;
-        if ((flags & 1u) != 0u) Module1.delete(self);
-        return self;
-    }
-
-    // Counted objects (vtable, count 1 held by the test, a word whose address is the tracer interface).
+    // Counted objects (count 1 held by the test, a word whose address is the tracer interface).
     static int[] Objects(int n)
     {
-        var vtable = (int*)Module1.@new(4);
-        *vtable = (int)(delegate*<void*, uint, void*>)&Destroy;
         var o = new int[n];
-        for (int i = 0; i < n; i++) { var p = (int*)Module1.@new(12); p[0] = (int)vtable; p[1] = 1; o[i] = (int)p; }
-        destroyed = 0;
+        for (int i = 0; i < n; i++) o[i] = (int)TestObjects.Counted(1);
+        TestObjects.Destroyed = 0;
         return o;
     }
 
@@ -83,7 +72,7 @@ public unsafe class RefVectorTests
         Assert.Equal(2, Count(o[0]));
         evv((NEd.se*)se, 0);
         foreach (var x in o) Assert.Equal(1, Count(x));
-        Assert.Equal(0, destroyed);
+        Assert.Equal(0, TestObjects.Destroyed);
     }
 
     [Fact]
@@ -115,7 +104,7 @@ public unsafe class RefVectorTests
         Assert.Equal(1, Count(o[2]));
         foreach (var x in o) Assert.Equal(1, Count(x));
         Module1.Release((NEd.db*)&db);
-        Assert.Equal(1, destroyed);
+        Assert.Equal(1, TestObjects.Destroyed);
 
         // sf bytes: growing moves the bytes into a larger block.
         var sf = Zeroed(36);

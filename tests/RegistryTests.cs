@@ -5,41 +5,16 @@ using NEd;
 
 public unsafe class RegistryTests
 {
-    static int destroyed;
-    static int vtable;
-
-    static void* Destroy(void* self, uint flags)
-    {
-        destroyed++;
-        if ((flags & 1u) != 0u) Module1.delete(self);
-        return self;
-    }
-
     // A counted value, and a holder of it that the caller then lets go of.
     static ol* Value()
     {
-        if (vtable == 0)
-        {
-            var table = (int*)Module1.@new(4);
-            *table = (int)(delegate*<void*, uint, void*>)&Destroy;
-            vtable = (int)table;
-        }
-        var o = (int*)Module1.@new(8);
-        o[0] = vtable;
-        o[1] = 0;
+        var o = TestObjects.Counted(0);
         var holder = (ol*)Module1.@new(4);
         Module1.dwi(holder, (oo*)o);
         return holder;
     }
 
-    static refString* Name(string text)
-    {
-        var holder = (refString*)Module1.@new(4);
-        var p = Marshal.StringToHGlobalAnsi(text);
-        Module1.cep(holder, (sbyte*)p);
-        Marshal.FreeHGlobal(p);
-        return holder;
-    }
+    static refString* Name(string text) => TestObjects.RefString(text);
 
     static rcOblaVanRegistry* Registry()
     {
@@ -79,11 +54,11 @@ public unsafe class RegistryTests
         // Every Name call makes another refString object: the same text is the same name.
         Assert.Equal(*(int*)one, Find(r, Name("a")));
         Module1.dve(one);
-        destroyed = 0;
+        TestObjects.Destroyed = 0;
         Set(r, "a", three);
         Assert.Equal(2u, Count(r));
         Assert.Equal(*(int*)three, Find(r, Name("a")));
-        Assert.Equal(1, destroyed);
+        Assert.Equal(1, TestObjects.Destroyed);
         Remove(r, "b");
         Assert.Equal(1u, Count(r));
         Assert.Equal(7, Find(r, Name("b"), 7));
@@ -124,9 +99,9 @@ public unsafe class RegistryTests
         Remove(r, "n31");
         Assert.Equal(1, *(int*)(*(int*)name + 4));
         Assert.Equal(1, *(int*)(*(int*)v31 + 4));
-        destroyed = 0;
+        TestObjects.Destroyed = 0;
         for (int i = 0; i < 30; i += 3) Remove(r, "n" + i);
-        Assert.Equal(10, destroyed);
+        Assert.Equal(10, TestObjects.Destroyed);
         Remove(r, "absent");
         Assert.Equal(20u, Count(r));
         for (int i = 0; i < 30; i++) Assert.Equal(i % 3 == 0 ? 0 : values[i], Find(r, Name("n" + i)));
