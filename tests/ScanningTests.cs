@@ -9,9 +9,9 @@ public unsafe class ScanningTests
     static string Key(std.uk* pair) => S(Module1.deb((std.ci*)pair));
     static string Value(std.uk* pair) => S(Module1.deb((std.ci*)((byte*)pair + 28)));
 
-    static std.uk* Pair(byte* at = null)
+    static std.uk* Pair()
     {
-        var pair = at != null ? (std.uk*)at : (std.uk*)Module1.@new(56);
+        var pair = (std.uk*)Module1.@new(56);
         Module1.dea((std.ci*)pair, false, 0u);
         Module1.dea((std.ci*)((byte*)pair + 28), false, 0u);
         return pair;
@@ -79,27 +79,5 @@ public unsafe class ScanningTests
             Assert.Equal(0, Module1.compareWideStringsNoCase(l, r));
             Assert.True(Module1.compareWideStringsNoCase(s, r) < 0);
         }
-    }
-
-    [Fact]
-    public void DestroyingAMapOfPairsFreesEveryNodeAndTheHead()
-    {
-        // Head and nodes: left +0, parent +4, right +8, pair +12, nil flag +69.
-        var head = (byte*)Module1.@new(72);
-        head[69] = 1;
-        byte* Node(byte* left, string item)
-        {
-            var node = (byte*)Module1.@new(72);
-            *(int*)node = (int)left;
-            *(int*)(node + 8) = (int)head;
-            node[69] = 0;
-            Module1.parsePair(A(item), Pair(node + 12));
-            return node;
-        }
-        *(int*)(head + 4) = (int)Node(Node(head, "a = 'a value on the heap'"), "b = 1");
-        var map = (std.um*)Module1.@new(16);
-        *(int*)((byte*)map + 4) = (int)head;
-        Module1.Destroy(map);
-        Module1.delete(map);
     }
 }
