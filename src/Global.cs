@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct iTracer { }
 [StructLayout(LayoutKind.Sequential, Size = 76)] internal struct pg { }
 [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct rcABCThread { }
-[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct rcBinary { }
+[StructLayout(LayoutKind.Sequential, Size = 16)] internal struct rcBinary { }
 [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct rcBinaryContainer { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcGlobalEvent { }
 [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct rcGlobalMutex { }

@@ -2,5 +2,5 @@ using System.Runtime.InteropServices;
 
 namespace NuXMath
 {
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct XorshiftRandom2x32 { }
+	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct XorshiftRandom2x32 { }
 }

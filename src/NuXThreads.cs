@@ -7,7 +7,7 @@ namespace NuXThreads
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct Impl { }
 	}
-	[StructLayout(LayoutKind.Sequential, Size = 4)] internal struct Exception { }
+	[StructLayout(LayoutKind.Sequential, Size = 40)] internal struct Exception { }
 	[StructLayout(LayoutKind.Sequential, Size = 8)] internal struct Mutex
 	{
 		[StructLayout(LayoutKind.Sequential, Size = 24)] internal struct Impl { }

@@ -123,7 +123,10 @@ internal unsafe partial class Module1
         {
             return 0;
         }
-        target.thread.Priority = (ThreadPriority)(System.Math.Max(-2, System.Math.Min(2, priority)) + 2);
+        if (target.thread.IsAlive) // Mono aborts the process for an ended thread; Windows does no harm.
+        {
+            target.thread.Priority = (ThreadPriority)(System.Math.Max(-2, System.Math.Min(2, priority)) + 2);
+        }
         return 1;
     }
 
@@ -138,7 +141,7 @@ internal unsafe partial class Module1
         }
         if (target.suspendCount == 0)
         {
-            target.thread.Suspend();
+            kernel32OnRunningThread(target.thread, t => t.Suspend());
         }
         return (uint)target.suspendCount++;
     }
@@ -154,11 +157,26 @@ internal unsafe partial class Module1
         int previous = target.suspendCount;
         if (previous > 0 && --target.suspendCount == 0)
         {
-            target.thread.Resume();
+            kernel32OnRunningThread(target.thread, t => t.Resume());
         }
         return (uint)previous;
     }
 #pragma warning restore 618
+
+    /// <summary>An ended thread only keeps its count, as on Windows; it may also end meanwhile.</summary>
+    static void kernel32OnRunningThread(Thread thread, System.Action<Thread> action)
+    {
+        try
+        {
+            if (thread.IsAlive)
+            {
+                action(thread);
+            }
+        }
+        catch (ThreadStateException)
+        {
+        }
+    }
 
     /// <summary>Milliseconds of the monotonic clock (Mono's Environment.TickCount is too coarse to time 50 ms).</summary>
     internal static uint GetTickCount()

@@ -85,6 +85,20 @@ public unsafe class ThreadTests
     }
 
     [Fact]
+    public void PriorityAndSuspensionOfAnEndedThreadReturnNormally()
+    {
+        var flag = (int*)Module1.@new(4);
+        *flag = 1;
+        var thread = StartThread(&WaitForFlag, flag);
+        Assert.True(Module1.Thread_Join(thread, 1000));
+        Module1.Thread_SetPriorityHighest(thread);
+        Module1.Thread_SetPriorityLowest(thread);
+        Module1.Thread_Suspend(thread);
+        Module1.Thread_Resume(thread);
+        Assert.False(Module1.Thread_IsRunning(thread));
+    }
+
+    [Fact]
     public void ThreadJoinOnAClosedHandleRaisesThroughChu()
     {
         var flag = (int*)Module1.@new(4);

@@ -94,6 +94,14 @@ public unsafe class TimeTests
     }
 
     [Fact]
+    public void DaylightFollowsTheZonesCurrentRules()
+    {
+        // Asia/Kolkata had summer time only in the 1940s; Europe/Berlin has it every year.
+        InZone("Asia/Kolkata", () => Assert.Equal(330, Module1.GetTimeZoneOffsetMinutes()));
+        InZone("Europe/Berlin", () => Assert.Equal(1, *Module1.__daylight()));
+    }
+
+    [Fact]
     public void LocalDateAndTimeOfDayFollowTheZone()
     {
         InZone("IST-5:30", () =>
