@@ -123,10 +123,8 @@ internal unsafe partial class Module1
         {
             return 0;
         }
-        if (target.thread.IsAlive) // Mono aborts the process for an ended thread; Windows does no harm.
-        {
-            target.thread.Priority = (ThreadPriority)(System.Math.Max(-2, System.Math.Min(2, priority)) + 2);
-        }
+        // Mono aborts the process for an ended thread's priority; Windows does no harm.
+        kernel32OnRunningThread(target.thread, t => t.Priority = (ThreadPriority)(System.Math.Max(-2, System.Math.Min(2, priority)) + 2));
         return 1;
     }
 
