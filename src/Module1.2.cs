@@ -888,8 +888,8 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Copies at most 260 characters and always terminates. A trailing backslash is added only when
-    /// the length is under 260 and the path does not already end with one. Example: "C:\dir"
-    /// becomes "C:\dir\".
+    /// the path is not empty, the length is under 260 and the path does not already end with one.
+    /// Example: "C:\dir" becomes "C:\dir\"; "" stays "".
     /// </summary>
     internal static NEd.cDirSpec* dsr(NEd.cDirSpec* a, sbyte* dirPath)
     {
@@ -905,7 +905,7 @@ internal unsafe partial class Module1
             while (*(sbyte*)ptr != 0);
         }
         int num = (int)((nint)ptr - (nint)a);
-        if (num < 260 && *(sbyte*)((nint)a + num - 1) != 92)
+        if (num != 0 && num < 260 && *(sbyte*)((nint)a + num - 1) != 92)
         {
             *(sbyte*)((nint)a + num) = 92;
             *(sbyte*)((nint)a + num + 1) = 0;

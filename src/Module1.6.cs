@@ -570,8 +570,8 @@ internal unsafe partial class Module1
                     break;
                 case (sbyte)'\\':
                     // A backslash skips one character, or a CR LF pair, so an escaped quote never
-                    // closes the string.
-                    p += (p[1] == '\r' && p[2] == '\n') ? 3 : 2;
+                    // closes the string; one just before the terminating zero skips nothing more.
+                    p += (p[1] == '\r' && p[2] == '\n') ? 3 : p[1] != 0 ? 2 : 1;
                     break;
                 default:
                     ++p;

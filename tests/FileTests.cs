@@ -80,6 +80,11 @@ public unsafe class FileTests
         Assert.Equal("C:\\dir\\", Text(spec));
         Module1.dsr((NEd.cDirSpec*)spec, Ansi("C:\\dir\\"));
         Assert.Equal("C:\\dir\\", Text(spec));
+        // An empty path stays empty, whatever byte lies before it.
+        var empty = stackalloc sbyte[262];
+        empty[0] = (sbyte)'x';
+        Module1.dsr((NEd.cDirSpec*)(empty + 1), Ansi(""));
+        Assert.Equal("", Text(empty + 1));
 
         var f = (NEd.cFileSpec*)spec;
         Module1.dss(f, Ansi("C:\\x\\y.dat"));

@@ -25,6 +25,9 @@ public unsafe class ScanningTests
         Assert.Equal("\n  y", S(Module1.eatWhiteAndCComments(text, true)));
         Assert.Equal(" rest", S(Module1.eatCString(A("'a\"b' rest"))));
         Assert.Equal(" c", S(Module1.eatCString(A("\"a\\\"b\" c"))));
+        // A backslash right before the end: the scan stops on the terminator, not past it.
+        var unclosed = stackalloc sbyte[] { (sbyte)'"', (sbyte)'a', (sbyte)'\\', 0, (sbyte)'x', 0 };
+        Assert.True(Module1.eatCString(unclosed) == unclosed + 3);
         Assert.Equal(" d", S(Module1.eatCBlock(A("{a {b} \"}\" c} d"))));
         var pair = Pair();
         Assert.Equal(" next", S(Module1.parsePair(A("name = \"x y\", next"), pair)));
