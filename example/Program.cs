@@ -32,7 +32,7 @@ static unsafe class Example
         Module1.ceo(&suffix);
         Module1.ceo(&text);
 
-        // emg is declared without an access modifier in Module1.5.cs, so it is reached by its function pointer.
+        // emg is declared without an access modifier in Module1.Int128VectorAndRegistry.cs, so it is reached by its function pointer.
         var emg = (delegate*<Porcupine.Int128*, int, byte*, Porcupine.Int128*>)typeof(Module1)
             .GetMethod("emg", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(Porcupine.Int128*), typeof(int), typeof(byte*) }, null)
             .MethodHandle.GetFunctionPointer();

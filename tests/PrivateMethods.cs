@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-// Module1.5.cs declares its functions without an access modifier (private). Tests reach one through
+// Module1.Int128VectorAndRegistry.cs declares its functions without an access modifier (private). Tests reach one through
 // its function pointer: (delegate*<std.rg*, uint, uint>)PrivateMethods.Get("eor", typeof(std.rg*), typeof(uint)).
 static class PrivateMethods
 {
