@@ -10,7 +10,7 @@ internal unsafe partial class Module1
 
     static void* cuDestroy(void* self, uint flags)
     {
-        cvg((cu*)self);
+        NarrowString_Destruct((cu*)self);
         if ((flags & 1u) != 0u)
         {
             delete(self);
@@ -20,7 +20,7 @@ internal unsafe partial class Module1
 
     static void* cvDestroy(void* self, uint flags)
     {
-        cgn((cv*)self);
+        WideString_Destruct((cv*)self);
         if ((flags & 1u) != 0u)
         {
             delete(self);
@@ -55,7 +55,7 @@ internal unsafe partial class Module1
         return table;
     }
 
-    internal static cu* cxp(cu* self, sbyte* sz)
+    internal static cu* NarrowString_Construct(cu* self, sbyte* sz)
     {
         int length = 0;
         while (sz[length] != 0)
@@ -64,12 +64,12 @@ internal unsafe partial class Module1
         }
         sbyte* characters;
         cgh(length + 1, &characters);
-        ceh(characters, sz, (uint)(length + 1));
+        CopyByteElements(characters, sz, (uint)(length + 1));
         InitStringObject(self, StringVtable(ref cuVtable, &cuDestroy), length, characters);
         return self;
     }
 
-    internal static cv* cgl(cv* self, char* sz)
+    internal static cv* WideString_Construct(cv* self, char* sz)
     {
         int length = 0;
         while (sz[length] != 0)
@@ -77,40 +77,40 @@ internal unsafe partial class Module1
             length++;
         }
         char* characters = (char*)@new((uint)((length + 1) * 2));
-        cmt(length + 1, sz, 0, characters, 0);
+        CopyWideCharRange(length + 1, sz, 0, characters, 0);
         InitStringObject(self, StringVtable(ref cvVtable, &cvDestroy), length, characters);
         return self;
     }
 
     /// <summary>The narrow character is taken as an unsigned byte, so 0xE9 becomes U+00E9.</summary>
-    internal static cv* cgl(cv* self, sbyte c)
+    internal static cv* WideString_Construct(cv* self, sbyte c)
     {
-        return cgl(self, (char)(byte)c);
+        return WideString_Construct(self, (char)(byte)c);
     }
 
-    internal static cv* cgl(cv* self, char c)
+    internal static cv* WideString_Construct(cv* self, char c)
     {
         char* text = stackalloc char[2];
         text[0] = c;
         text[1] = '\0';
-        return cgl(self, text);
+        return WideString_Construct(self, text);
     }
 
     /// <summary>Base-part teardown of cu: frees the characters of the view at +8.</summary>
-    internal static void cwj(dx* self)
+    internal static void NarrowStringBase_Destruct(dx* self)
     {
         cgi(*(int*)((byte*)self + 12), *(sbyte**)((byte*)self + 16));
     }
 
     /// <summary>Base-part teardown of cv: frees the wide characters of the view at +8.</summary>
-    internal static void ckx(ea* self)
+    internal static void WideStringBase_Destruct(ea* self)
     {
-        cri(*(int*)((byte*)self + 12), *(char**)((byte*)self + 16));
+        DeleteWideCharArray(*(int*)((byte*)self + 12), *(char**)((byte*)self + 16));
     }
 
-    /// <summary>Narrow twin of dco: the same start pointer, or a count of zero or less, is equal.</summary>
+    /// <summary>Narrow twin of WideCharsEqual: the same start pointer, or a count of zero or less, is equal.</summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool cyx(int count, sbyte* arrayA, int indexA, sbyte* arrayB, int indexB)
+    internal static bool NarrowCharsEqual(int count, sbyte* arrayA, int indexA, sbyte* arrayB, int indexB)
     {
         sbyte* left = arrayA + indexA;
         sbyte* right = arrayB + indexB;

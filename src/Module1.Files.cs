@@ -29,13 +29,13 @@ internal unsafe partial class Module1
     static extern int rename(sbyte* oldName, sbyte* newName);
 
     /// <summary>
-    /// Closes an output stream (a is its part at +8, as for cnl): writes out the buffered bytes,
+    /// Closes an output stream (a is its part at +8, as for InputStream_Close): writes out the buffered bytes,
     /// then releases the sink.
     /// </summary>
-    internal static void cnx(NEd.je* a)
+    internal static void OutputStream_Close(NEd.je* a)
     {
-        crs((NEd.je*)((byte*)a - 8), 0);
-        ceg(*(int*)((byte*)a + 4));
+        OutputStream_FlushBuffer((NEd.je*)((byte*)a - 8), 0);
+        ReleaseReference(*(int*)((byte*)a + 4));
         *(int*)((byte*)a + 4) = 0;
         *(int*)((byte*)a + 8) = 0;
     }
@@ -44,7 +44,7 @@ internal unsafe partial class Module1
     /// Finishes an rcExchangingFile: the newly written file (the rcFileSpec held at +12) takes the
     /// place of the file it replaces (the rcFileSpec held at +8). A spec's name is at its +8.
     /// </summary>
-    internal static void cjv(int a)
+    internal static void ExchangingFile_Finish(int a)
     {
         rename((sbyte*)(*(int*)(a + 12) + 8), (sbyte*)(*(int*)(a + 8) + 8));
     }

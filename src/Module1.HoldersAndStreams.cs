@@ -5,7 +5,7 @@ using NEd;
 
 internal unsafe partial class Module1
 {
-    internal static unsafe void csb(jb* self, int newCapacity)
+    internal static unsafe void ReallocateFileSystemPathVector(jb* self, int newCapacity)
     {
         int length;
         ia** data;
@@ -15,7 +15,7 @@ internal unsafe partial class Module1
         *(int*)((byte*)self + 20) = newCapacity;
     }
 
-    internal static unsafe void csc(jb* self, int newLength)
+    internal static unsafe void ResizeFileSystemPathVector(jb* self, int newLength)
     {
         // Capacity is ensured before the tail is touched. Growing passes the new slots to csu.
         // Shrinking releases the dropped elements through csv. The length at offset 12 is written
@@ -39,7 +39,7 @@ internal unsafe partial class Module1
         iv* target = *(iv**)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
         *(iv**)self = target;
         return self;
@@ -61,7 +61,7 @@ internal unsafe partial class Module1
         rc* target = *(rc**)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
         *(rc**)self = target;
         return self;
@@ -73,7 +73,7 @@ internal unsafe partial class Module1
         rc* target = *(rc**)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
         *(rc**)self = target;
         return self;
@@ -85,7 +85,7 @@ internal unsafe partial class Module1
         rc* target = *(rc**)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
         *(rc**)self = target;
         return self;
@@ -95,7 +95,7 @@ internal unsafe partial class Module1
     {
         // Always releases the referenced object. Flag bit 0 decides whether the slot's own storage
         // is deleted too, and csv passes 0 so the array keeps its buffer.
-        ceg(*(int*)self);
+        ReleaseReference(*(int*)self);
         if ((newFlags & 1u) != 0u)
         {
             delete((void*)self);
@@ -103,17 +103,17 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static unsafe fa* cfy(fa* self, cv* objectPointer)
+    internal static unsafe fa* WideStringPointer_Construct(fa* self, cv* objectPointer)
     {
         if (objectPointer != null)
         {
-            fzo((int*)((byte*)objectPointer + 4));
+            IncrementReferenceCount((int*)((byte*)objectPointer + 4));
         }
         *(cv**)self = objectPointer;
         return self;
     }
 
-    internal static unsafe fa* cfy(fa* self)
+    internal static unsafe fa* WideStringPointer_Construct(fa* self)
     {
         *(int*)self = 0;
         return self;
@@ -136,19 +136,19 @@ internal unsafe partial class Module1
         currentCapacity = *(int*)((byte*)self + 20);
         if (capacity > currentCapacity)
         {
-            csb(self, dde(currentCapacity, *(int*)((byte*)self + 24), capacity));
+            ReallocateFileSystemPathVector(self, GrowCapacity(currentCapacity, *(int*)((byte*)self + 24), capacity));
         }
     }
 
-    internal static unsafe void csd(jb* self, int index, int count, jg* insert, int offset)
+    internal static unsafe void FileSystemPathVector_Insert(jb* self, int index, int count, jg* insert, int offset)
     {
         int newCapacity;
-        // Computes the capacity for length + count with dde. ctb builds the new buffer with the
+        // Computes the capacity for length + count with GrowCapacity. InsertFileSystemPathsIntoNewBlock builds the new buffer with the
         // inserted elements at index, and then length and capacity are stored.
         int newLength = count + *(int*)((byte*)self + 12);
-        newCapacity = dde(*(int*)((byte*)self + 20), *(int*)((byte*)self + 24), newLength);
+        newCapacity = GrowCapacity(*(int*)((byte*)self + 20), *(int*)((byte*)self + 24), newLength);
         ia* inserted = (ia*)(*(byte**)((byte*)insert + 8) + offset * 4);
-        *(ia**)((byte*)self + 16) = ctb(newCapacity, *(int*)((byte*)self + 20), *(int*)((byte*)self + 12), *(ia**)((byte*)self + 16), count, inserted, index);
+        *(ia**)((byte*)self + 16) = InsertFileSystemPathsIntoNewBlock(newCapacity, *(int*)((byte*)self + 20), *(int*)((byte*)self + 12), *(ia**)((byte*)self + 16), count, inserted, index);
         *(int*)((byte*)self + 12) = newLength;
         *(int*)((byte*)self + 20) = newCapacity;
     }
@@ -163,7 +163,7 @@ internal unsafe partial class Module1
             // after the copy, and with its old length. When the buffer and size are unchanged,
             // nothing is reallocated.
             ctc(newDestinationLength, sourceLength, source, destination);
-            crz(oldDestinationLength, previous);
+            DeleteFileSystemPathArray(oldDestinationLength, previous);
         }
     }
 
@@ -212,14 +212,14 @@ internal unsafe partial class Module1
         rcFileSystemPath* path = *(rcFileSystemPath**)objectReference;
         if (path != null)
         {
-            fzo((int*)((byte*)path + 4));
+            IncrementReferenceCount((int*)((byte*)path + 4));
         }
         // The new object's count is raised before the previous one is released. If self and
         // objectReference hold the same object, its count therefore never drops to zero in
         // between.
         int previous = *(int*)self;
         *(rcFileSystemPath**)self = path;
-        ceg(previous);
+        ReleaseReference(previous);
         return self;
     }
 
@@ -238,7 +238,7 @@ internal unsafe partial class Module1
         delete(array);
     }
 
-    internal static unsafe int cul(byte* bp)
+    internal static unsafe int ReadBigEndianInt32(byte* bp)
     {
         uint value = *(uint*)bp;
         // Reverses the four bytes of a value loaded in host (little-endian) order, so a big-endian
@@ -248,7 +248,7 @@ internal unsafe partial class Module1
         return (int)(swapped << 16 | swapped >> 16);
     }
 
-    internal static unsafe short cum(byte* bp)
+    internal static unsafe short ReadBigEndianInt16(byte* bp)
     {
         short value = *(short*)bp;
         // Swaps the two bytes, so 0x3412 as loaded becomes 0x1234. The cast to byte keeps only the
@@ -257,99 +257,99 @@ internal unsafe partial class Module1
         return (short)((byte)(value >> 8) | (short)(value << 8));
     }
 
-    internal static unsafe void cun(int value, byte* bp)
+    internal static unsafe void WriteBigEndianInt32(int value, byte* bp)
     {
         uint bits = (uint)value;
         uint swapped = ((bits >> 8) ^ (bits << 8)) & 16711935u ^ (bits << 8);
         *(int*)bp = (int)(swapped << 16 | swapped >> 16);
     }
 
-    internal static unsafe void cuo(short value, byte* bp)
+    internal static unsafe void WriteBigEndianInt16(short value, byte* bp)
     {
         *(short*)bp = (short)((byte)(value >> 8) | (short)(value << 8));
     }
 
     internal static unsafe short cur(byte* bp)
     {
-        // Unlike cum, this read does no byte swap, so the two bytes are taken in host order.
+        // Unlike ReadBigEndianInt16, this read does no byte swap, so the two bytes are taken in host order.
         return *(short*)bp;
     }
 
-    internal static unsafe byte cus(im* inputStream)
+    internal static unsafe byte InputStream_ReadByte(im* inputStream)
     {
-        return *cwq(*(jc**)inputStream, 1);
+        return *InputStream_NextBytes(*(jc**)inputStream, 1);
     }
 
-    internal static unsafe sbyte cut(im* inputStream)
+    internal static unsafe sbyte InputStream_ReadSByte(im* inputStream)
     {
-        return *(sbyte*)cwq(*(jc**)inputStream, 1);
+        return *(sbyte*)InputStream_NextBytes(*(jc**)inputStream, 1);
     }
 
-    internal static unsafe short cuu(im* inputStream)
+    internal static unsafe short InputStream_ReadInt16(im* inputStream)
     {
-        return cum(cwq(*(jc**)inputStream, 2));
+        return ReadBigEndianInt16(InputStream_NextBytes(*(jc**)inputStream, 2));
     }
 
-    internal static unsafe int cuv(im* inputStream)
+    internal static unsafe int InputStream_ReadInt32(im* inputStream)
     {
-        return cul(cwq(*(jc**)inputStream, 4));
+        return ReadBigEndianInt32(InputStream_NextBytes(*(jc**)inputStream, 4));
     }
 
-    internal static unsafe short cuy(im* inputStream)
+    internal static unsafe short InputStream_ReadInt16HostOrder(im* inputStream)
     {
-        // Reads two bytes in host order without a swap, unlike cuu, which reads them big-endian.
-        return *(short*)cwq(*(jc**)inputStream, 2);
+        // Reads two bytes in host order without a swap, unlike InputStream_ReadInt16, which reads them big-endian.
+        return *(short*)InputStream_NextBytes(*(jc**)inputStream, 2);
     }
 
-    internal static unsafe void cuz(iq* outputStream, byte value)
+    internal static unsafe void OutputStream_WriteByte(iq* outputStream, byte value)
     {
-        *cxa(*(je**)outputStream, 1) = value;
+        *OutputStream_NextBytes(*(je**)outputStream, 1) = value;
     }
 
-    internal static unsafe void cva(iq* outputStream, short value)
+    internal static unsafe void OutputStream_WriteInt16(iq* outputStream, short value)
     {
-        *(short*)cxa(*(je**)outputStream, 2) = (short)((byte)(value >> 8) | (short)(value << 8));
+        *(short*)OutputStream_NextBytes(*(je**)outputStream, 2) = (short)((byte)(value >> 8) | (short)(value << 8));
     }
 
-    internal static unsafe void cvb(iq* outputStream, int value)
+    internal static unsafe void OutputStream_WriteInt32(iq* outputStream, int value)
     {
         je* stream = *(je**)outputStream;
-        cun(value, cxa(stream, 4));
+        WriteBigEndianInt32(value, OutputStream_NextBytes(stream, 4));
     }
 
-    internal static unsafe void cvg(cu* self)
+    internal static unsafe void NarrowString_Destruct(cu* self)
     {
-        cwj((dx*)self);
+        NarrowStringBase_Destruct((dx*)self);
     }
 
-    internal static unsafe uint cvh(rcString* self)
+    internal static unsafe uint RcString_GetLength(rcString* self)
     {
         // Offset 28 holds the element count including the terminator, so the text length is one
         // less.
         return (uint)(*(int*)((byte*)self + 28) - 1);
     }
 
-    internal static unsafe sbyte* cvi(rcString* self)
+    internal static unsafe sbyte* RcString_GetChars(rcString* self)
     {
         return *(sbyte**)((byte*)self + 8);
     }
 
-    internal static unsafe refString* cvj(refString* self, refString* other)
+    internal static unsafe refString* RefString_Assign(refString* self, refString* other)
     {
         cxs((fb*)self, (fb*)other);
         return self;
     }
 
-    internal static unsafe refString* cep(refString* self, rcString* p)
+    internal static unsafe refString* RefString_Construct(refString* self, rcString* p)
     {
         cfq((fb*)self, p);
         return self;
     }
 
-    internal static unsafe rcString* cvl(refString* self)
+    internal static unsafe rcString* RefString_CloneString(refString* self)
     {
         rcString* instance = (rcString*)@new(36u);
-        // If cen throws, the raw 36-byte block is freed in finally. If @new returns null, the
+        // If RcString_Construct throws, the raw 36-byte block is freed in finally. If @new returns null, the
         // result is null.
         bool constructed = false;
         rcString* result;
@@ -358,7 +358,7 @@ internal unsafe partial class Module1
             if (instance != null)
             {
                 rcString* source = *(rcString**)self;
-                result = cen(instance, source);
+                result = RcString_Construct(instance, source);
                 constructed = true;
             }
             else
@@ -377,9 +377,9 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static unsafe refString* cvo(refString* self, sbyte character)
+    internal static unsafe refString* RefString_Append(refString* self, sbyte character)
     {
-        cvk(cvn(self), character);
+        RcString_Append(RefString_GetWritable(self), character);
         return self;
     }
 
@@ -388,13 +388,13 @@ internal unsafe partial class Module1
         return *(jc**)self;
     }
 
-    internal static unsafe byte* cwq(jc* self, int count)
+    internal static unsafe byte* InputStream_NextBytes(jc* self, int count)
     {
-        // Calls crn when fewer than count bytes remain between the position at offset 32 and the
+        // Calls InputStream_FillBuffer when fewer than count bytes remain between the position at offset 32 and the
         // limit at offset 36. Then it returns the current pointer and advances the position.
         if (count + *(int*)((byte*)self + 32) > *(int*)((byte*)self + 36))
         {
-            crn(self, count);
+            InputStream_FillBuffer(self, count);
         }
         int position = *(int*)((byte*)self + 32);
         byte* result = *(byte**)((byte*)self + 28) + position;
@@ -403,14 +403,14 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Like cwq, but the position is not advanced, so the same bytes are read again by the next
+    /// Like InputStream_NextBytes, but the position is not advanced, so the same bytes are read again by the next
     /// call.
     /// </summary>
-    internal static unsafe byte* cwr(jc* self, int count)
+    internal static unsafe byte* InputStream_PeekBytes(jc* self, int count)
     {
         if (count + *(int*)((byte*)self + 32) > *(int*)((byte*)self + 36))
         {
-            crn(self, count);
+            InputStream_FillBuffer(self, count);
         }
         return *(byte**)((byte*)self + 28) + *(int*)((byte*)self + 32);
     }
@@ -435,13 +435,13 @@ internal unsafe partial class Module1
         return *(je**)self;
     }
 
-    internal static unsafe byte* cxa(je* self, int count)
+    internal static unsafe byte* OutputStream_NextBytes(je* self, int count)
     {
-        // The write limit is at offset 24. crs is called before returning a pointer to count
+        // The write limit is at offset 24. OutputStream_FlushBuffer is called before returning a pointer to count
         // writable bytes, and the position advances by count.
         if (count + *(int*)((byte*)self + 32) > *(int*)((byte*)self + 24))
         {
-            crs(self, count);
+            OutputStream_FlushBuffer(self, count);
         }
         int position = *(int*)((byte*)self + 32);
         byte* result = *(byte**)((byte*)self + 28) + position;
@@ -449,35 +449,35 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static unsafe ct* cfk(ct* self, uint initialCount)
+    internal static unsafe ct* ByteArray_Construct(ct* self, uint initialCount)
     {
         *(int*)self = (int)((byte*)self + 4);
         *(int*)((byte*)self + 20) = 0;
         *(int*)((byte*)self + 24) = 16;
-        cfv(self, initialCount);
+        ByteArray_SetSizeExactly(self, initialCount);
         return self;
     }
 
-    internal static unsafe uint cxb(ct* self)
+    internal static unsafe uint ByteArray_GetSize(ct* self)
     {
         return (uint)(*(int*)((byte*)self + 20));
     }
 
-    internal static unsafe void cxc(ct* self, uint newElementCount)
+    internal static unsafe void ByteArray_EnsureSize(ct* self, uint newElementCount)
     {
         // Only grows. A smaller count leaves the current count unchanged.
         if (newElementCount > (uint)(*(int*)((byte*)self + 20)))
         {
-            cyo(self, newElementCount);
+            ByteArray_SetSize(self, newElementCount);
         }
     }
 
-    internal static unsafe sbyte* cxd(ct* self, uint i)
+    internal static unsafe sbyte* ByteArray_GetAt(ct* self, uint i)
     {
         return *(sbyte**)self + (int)i;
     }
 
-    internal static unsafe sbyte* cxe(ct* self)
+    internal static unsafe sbyte* ByteArray_GetData(ct* self)
     {
         return *(sbyte**)self;
     }
@@ -509,13 +509,13 @@ internal unsafe partial class Module1
         return *(cu**)self;
     }
 
-    internal static unsafe cw* cfn(cw* self, cu* objectPointer)
+    internal static unsafe cw* NarrowStringRef_Construct(cw* self, cu* objectPointer)
     {
         cft((cy*)self, objectPointer);
         return self;
     }
 
-    internal static unsafe cv* cxr(fa* self)
+    internal static unsafe cv* WideStringPointer_GetPointer(fa* self)
     {
         return *(cv**)self;
     }
@@ -525,12 +525,12 @@ internal unsafe partial class Module1
         rcString* target = *(rcString**)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
         // Increments before releasing, so assigning a handle to itself keeps the object alive.
         int previous = *(int*)self;
         *(rcString**)self = target;
-        ceg(previous);
+        ReleaseReference(previous);
         return self;
     }
 
@@ -609,10 +609,10 @@ internal unsafe partial class Module1
         return *(byte**)((byte*)self + 8) + index;
     }
 
-    internal static unsafe void cyo(ct* self, uint newElementCount)
+    internal static unsafe void ByteArray_SetSize(ct* self, uint newElementCount)
     {
         // Doubles until the request fits, so a capacity of 16 with a request of 40 goes 32 and
-        // then 64. A capacity of zero would never grow, which is why both cfk constructors start
+        // then 64. A capacity of zero would never grow, which is why both ByteArray_Construct constructors start
         // it at 16.
         uint capacity = (uint)(*(int*)((byte*)self + 24));
         if (newElementCount > capacity)
@@ -622,7 +622,7 @@ internal unsafe partial class Module1
                 capacity <<= 1;
             }
             while (newElementCount > capacity);
-            cga(self, capacity);
+            ByteArray_MoveToHeapBuffer(self, capacity);
         }
         *(int*)((byte*)self + 20) = (int)newElementCount;
     }
@@ -637,7 +637,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((byte*)objectPointer + 4));
+            IncrementReferenceCount((int*)((byte*)objectPointer + 4));
         }
         *(cu**)self = objectPointer;
         return self;
@@ -645,7 +645,7 @@ internal unsafe partial class Module1
 
     internal static unsafe sbyte* strchr(sbyte* _Str, int _Ch)
     {
-        return gbw(_Str, _Ch);
+        return libcStrchr(_Str, _Ch);
     }
 
     internal static unsafe void* memchr(void* _Pv, int _C, uint _N)
@@ -655,7 +655,7 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Pointers are handled as 4-byte ints throughout, as in the 4-byte element strides and the
-    /// inline-buffer address stored by cfk.
+    /// inline-buffer address stored by ByteArray_Construct.
     /// </summary>
     internal static unsafe int cyw(void* pointer)
     {
@@ -663,7 +663,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cyy(cw* left, cw* right)
+    internal static unsafe bool StringRef_Equals(cw* left, cw* right)
     {
         // Both empty compares true, and exactly one empty compares false. Otherwise the string
         // parts at offset 8 are compared.
@@ -689,7 +689,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool cyy(cx* left, cx* right)
+    internal static unsafe bool StringRef_Equals(cx* left, cx* right)
     {
         bool result;
         byte* leftObject = *(byte**)left;
@@ -712,7 +712,7 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static unsafe cw* cza(cw* self, cw* other)
+    internal static unsafe cw* NarrowStringRef_Assign(cw* self, cw* other)
     {
         dbv((ez*)self, (ez*)other);
         return self;
@@ -724,7 +724,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static unsafe void cvk(rcString* self, sbyte* appendString)
+    internal static unsafe void RcString_Append(rcString* self, sbyte* appendString)
     {
         // Measures the C string by hand. An empty string gives length 0, and only its terminator
         // is appended.
@@ -740,31 +740,31 @@ internal unsafe partial class Module1
         int length = (int)((byte*)end - (byte*)appendString);
         // Writes length + 1 bytes starting at the old terminator, replacing it. With "ab" (stored
         // size 3) and "cd" appended, three bytes go to index 2, giving size 5.
-        dbr((ct*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 28) - 1), (uint)(length + 1), appendString);
+        ByteArray_WriteAt((ct*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 28) - 1), (uint)(length + 1), appendString);
     }
 
-    internal static unsafe void cvk(rcString* self, refString* appendString)
+    internal static unsafe void RcString_Append(rcString* self, refString* appendString)
     {
         // Appends the other string's whole buffer, including its terminator, over this string's
         // terminator.
-        dbr((ct*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 28) - 1), (ct*)(*(byte**)appendString + 8));
+        ByteArray_WriteAt((ct*)((byte*)self + 8), (uint)(*(int*)((byte*)self + 28) - 1), (ct*)(*(byte**)appendString + 8));
     }
 
-    internal static unsafe refString* cep(refString* self)
+    internal static unsafe refString* RefString_Construct(refString* self)
     {
         *(int*)self = 0;
         return self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czf(refString* self, refString* @string)
+    internal static unsafe bool RefString_Equals(refString* self, refString* @string)
     {
         int result;
         int other = *(int*)@string;
         int own = *(int*)self;
         // Two handles are equal when they hold the same pointer, which includes both null. Exactly
-        // one null means not equal. Otherwise czr compares the contents.
-        if (own != other && (own == 0 || other == 0 || !czr((rcString*)own, cvi(*(rcString**)@string))))
+        // one null means not equal. Otherwise RcString_Equals compares the contents.
+        if (own != other && (own == 0 || other == 0 || !RcString_Equals((rcString*)own, RcString_GetChars(*(rcString**)@string))))
         {
             result = 0;
         }
@@ -775,30 +775,30 @@ internal unsafe partial class Module1
         return result != 0;
     }
 
-    internal static unsafe refString* cvo(refString* self, refString* @string)
+    internal static unsafe refString* RefString_Append(refString* self, refString* @string)
     {
-        cvk(cvn(self), @string);
+        RcString_Append(RefString_GetWritable(self), @string);
         return self;
     }
 
-    internal static unsafe void czl()
+    internal static unsafe void RegisterExitHandler()
     {
         _atexit_m((delegate*<void>)&czm);
     }
 
-    internal static unsafe void czn(rcString* self)
+    internal static unsafe void RcString_ToUpper(rcString* self)
     {
         // Converts in place over the text length, excluding the terminator.
         CharUpperBuffA(*(sbyte**)((byte*)self + 8), (uint)(*(int*)((byte*)self + 28) - 1));
     }
 
-    internal static unsafe void czo(rcString* self)
+    internal static unsafe void RcString_ToLower(rcString* self)
     {
         CharLowerBuffA(*(sbyte**)((byte*)self + 8), (uint)(*(int*)((byte*)self + 28) - 1));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool czx(rcString* self, uint* index, uint offset, sbyte character)
+    internal static unsafe bool RcString_FindChar(rcString* self, uint* index, uint offset, sbyte character)
     {
         sbyte* found;
         uint size = (uint)(*(int*)((byte*)self + 28));
@@ -813,7 +813,7 @@ internal unsafe partial class Module1
         return false;
     }
 
-    internal static unsafe uint daf(rcString* self, uint offset, sbyte character)
+    internal static unsafe uint RcString_CountLeading(rcString* self, uint offset, sbyte character)
     {
         sbyte* start = *(sbyte**)((byte*)self + 8);
         sbyte* cursor;
@@ -836,7 +836,7 @@ internal unsafe partial class Module1
         return (uint)(cursor - start);
     }
 
-    internal static unsafe uint dag(rcString* self, sbyte character)
+    internal static unsafe uint RcString_CountTrailing(rcString* self, sbyte character)
     {
         sbyte* cursor;
         sbyte* start = *(sbyte**)((byte*)self + 8);
@@ -858,14 +858,14 @@ internal unsafe partial class Module1
         return (uint)(end - cursor - 1);
     }
 
-    internal static unsafe uint daf(rcString* self, uint offset, sbyte* characters)
+    internal static unsafe uint RcString_CountLeading(rcString* self, uint offset, sbyte* characters)
     {
         uint count = 0u;
         // Length of the leading run of characters that occur in the set, counted from offset.
         for (uint position = offset; position < (uint)(*(int*)((byte*)self + 28) - 1); position += 1u)
         {
             sbyte* current = *(sbyte**)((byte*)self + 8) + (int)position;
-            if (gbw(characters, (int)*current) == null)
+            if (libcStrchr(characters, (int)*current) == null)
             {
                 break;
             }
@@ -874,7 +874,7 @@ internal unsafe partial class Module1
         return count;
     }
 
-    internal static unsafe uint dah(rcString* self, uint offset, sbyte character)
+    internal static unsafe uint RcString_CountUntil(rcString* self, uint offset, sbyte character)
     {
         // Distance from offset to the first occurrence. If there is none, it returns the full
         // remaining length, so "abc" with offset 0 and 'z' gives 3.
@@ -894,7 +894,7 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static unsafe uint dah(rcString* self, uint offset, sbyte* characters)
+    internal static unsafe uint RcString_CountUntil(rcString* self, uint offset, sbyte* characters)
     {
         uint count = 0u;
         // Counts the characters before the first one in the set. If none occurs, the count runs to
@@ -902,7 +902,7 @@ internal unsafe partial class Module1
         for (uint position = offset; position < (uint)(*(int*)((byte*)self + 28) - 1); position += 1u)
         {
             sbyte* current = *(sbyte**)((byte*)self + 8) + (int)position;
-            if (gbw(characters, (int)*current) != null)
+            if (libcStrchr(characters, (int)*current) != null)
             {
                 break;
             }
@@ -911,77 +911,77 @@ internal unsafe partial class Module1
         return count;
     }
 
-    internal static unsafe int day(cu* self)
+    internal static unsafe int NarrowString_ToInt(cu* self)
     {
         return atoi(*(sbyte**)((byte*)self + 16));
     }
 
-    internal static unsafe int daz(cv* self)
+    internal static unsafe int WideString_ToInt(cv* self)
     {
         return _wtoi(*(char**)((byte*)self + 16));
     }
 
-    internal static unsafe double dba(cu* self)
+    internal static unsafe double NarrowString_ToDouble(cu* self)
     {
         return atof(*(sbyte**)((byte*)self + 16));
     }
 
-    internal static unsafe void dbn(CLocaleScope* self)
+    internal static unsafe void LocaleScope_Apply(CLocaleScope* self)
     {
         // Category 0 is LC_ALL in the C runtime. The locale name is read from the scope object's
         // leading bytes.
         setlocale(0, (sbyte*)self);
     }
 
-    internal static unsafe ct* cfk(ct* target, ct* source, uint copyFromIndex, uint copyElements)
+    internal static unsafe ct* ByteArray_Construct(ct* target, ct* source, uint copyFromIndex, uint copyElements)
     {
         *(int*)target = (int)((byte*)target + 4);
         *(int*)((byte*)target + 20) = 0;
         *(int*)((byte*)target + 24) = 16;
-        cfv(target, copyElements);
+        ByteArray_SetSizeExactly(target, copyElements);
         // Copies copyElements bytes starting at copyFromIndex of source into a new array with its
         // own inline buffer.
-        ceh(*(sbyte**)target, *(sbyte**)source + (int)copyFromIndex, copyElements);
+        CopyByteElements(*(sbyte**)target, *(sbyte**)source + (int)copyFromIndex, copyElements);
         return target;
     }
 
-    internal static unsafe uint dbp(ct* self)
+    internal static unsafe uint ByteArray_GetCount(ct* self)
     {
         return (uint)(*(int*)((byte*)self + 20));
     }
 
-    internal static unsafe uint dbq(ct* self)
+    internal static unsafe uint ByteArray_GetLength(ct* self)
     {
         return (uint)(*(int*)((byte*)self + 20));
     }
 
-    internal static unsafe void dbr(ct* self, uint copyToIndex, ct* source)
+    internal static unsafe void ByteArray_WriteAt(ct* self, uint copyToIndex, ct* source)
     {
         // The source count includes its terminator, so it is copied too.
         uint newCount = copyToIndex + (uint)(*(int*)((byte*)source + 20));
-        cxc(self, newCount);
-        ceh(*(sbyte**)self + (int)copyToIndex, *(sbyte**)source, (uint)(*(int*)((byte*)source + 20)));
+        ByteArray_EnsureSize(self, newCount);
+        CopyByteElements(*(sbyte**)self + (int)copyToIndex, *(sbyte**)source, (uint)(*(int*)((byte*)source + 20)));
     }
 
-    internal static unsafe void dbr(ct* self, uint copyToIndex, uint elementCount, sbyte* elements)
+    internal static unsafe void ByteArray_WriteAt(ct* self, uint copyToIndex, uint elementCount, sbyte* elements)
     {
-        cxc(self, copyToIndex + elementCount);
-        ceh(*(sbyte**)self + (int)copyToIndex, elements, elementCount);
+        ByteArray_EnsureSize(self, copyToIndex + elementCount);
+        CopyByteElements(*(sbyte**)self + (int)copyToIndex, elements, elementCount);
     }
 
-    internal static unsafe sbyte* cxe(ct* self, uint index, uint elements)
+    internal static unsafe sbyte* ByteArray_GetData(ct* self, uint index, uint elements)
     {
         return *(sbyte**)self + (int)index;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbs(dx* self, et* other)
+    internal static unsafe bool NarrowString_EqualsChars(dx* self, et* other)
     {
         return dcg((et*)((byte*)self + 8), other);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dbu(ea* self, ew* other)
+    internal static unsafe bool WideString_EqualsChars(ea* self, ew* other)
     {
         return dck((ew*)((byte*)self + 8), other);
     }
@@ -991,12 +991,12 @@ internal unsafe partial class Module1
         cu* target = *(cu**)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
         // Same order as cxs: take the new reference first, then release the old one.
         int previous = *(int*)self;
         *(cu**)self = target;
-        ceg(previous);
+        ReleaseReference(previous);
         return self;
     }
 
@@ -1010,17 +1010,17 @@ internal unsafe partial class Module1
         return *(cu**)self;
     }
 
-    internal static unsafe cw* cfn(cw* self, sbyte* sz)
+    internal static unsafe cw* NarrowStringRef_Construct(cw* self, sbyte* sz)
     {
         cu* instance = (cu*)@new(28u);
-        // Frees the 28-byte block only when cxp throws. A null allocation leaves the handle null.
+        // Frees the 28-byte block only when NarrowString_Construct throws. A null allocation leaves the handle null.
         bool constructed = false;
         cu* objectPointer;
         try
         {
             if (instance != null)
             {
-                objectPointer = cxp(instance, sz);
+                objectPointer = NarrowString_Construct(instance, sz);
                 constructed = true;
             }
             else
@@ -1040,12 +1040,12 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static unsafe cv* dby(fa* self)
+    internal static unsafe cv* WideStringPointer_Dereference(fa* self)
     {
         return *(cv**)self;
     }
 
-    internal static unsafe cx* cfp(cx* self, [MarshalAs(UnmanagedType.U2)] char character)
+    internal static unsafe cx* WideStringRef_Construct(cx* self, [MarshalAs(UnmanagedType.U2)] char character)
     {
         cv* instance = (cv*)@new(28u);
         bool constructed = false;
@@ -1054,7 +1054,7 @@ internal unsafe partial class Module1
         {
             if (instance != null)
             {
-                objectPointer = cgl(instance, character);
+                objectPointer = WideString_Construct(instance, character);
                 constructed = true;
             }
             else
@@ -1090,12 +1090,12 @@ internal unsafe partial class Module1
         return *(rcString**)self;
     }
 
-    internal static unsafe uint dcc(fc* self, refString* element)
+    internal static unsafe uint RefStringList_Append(fc* self, refString* element)
     {
         uint index = (uint)(*(int*)((byte*)self + 68));
         // The count is raised first so that the new last slot is valid, and then it is assigned.
         // The returned value is the new element's index.
-        dcl(self, index + 1u);
+        RefStringList_SetSize(self, index + 1u);
         cxs((fb*)(*(byte**)self + index * 4u), (fb*)element);
         return index;
     }
@@ -1120,7 +1120,7 @@ internal unsafe partial class Module1
         int result;
         int length = *(int*)((byte*)self + 4);
         // Contents are compared only when the lengths at offset 4 match.
-        if (length == *(int*)((byte*)other + 4) && cyx(length, *(sbyte**)((byte*)self + 8), 0, *(sbyte**)((byte*)other + 8), 0))
+        if (length == *(int*)((byte*)other + 4) && NarrowCharsEqual(length, *(sbyte**)((byte*)self + 8), 0, *(sbyte**)((byte*)other + 8), 0))
         {
             result = 1;
         }
@@ -1146,7 +1146,7 @@ internal unsafe partial class Module1
     {
         int result;
         int length = *(int*)((byte*)self + 4);
-        if (length == *(int*)((byte*)other + 4) && dco(length, *(char**)((byte*)self + 8), 0, *(char**)((byte*)other + 8), 0))
+        if (length == *(int*)((byte*)other + 4) && WideCharsEqual(length, *(char**)((byte*)self + 8), 0, *(char**)((byte*)other + 8), 0))
         {
             result = 1;
         }
@@ -1157,9 +1157,9 @@ internal unsafe partial class Module1
         return result != 0;
     }
 
-    internal static unsafe void dcl(fc* self, uint newElementCount)
+    internal static unsafe void RefStringList_SetSize(fc* self, uint newElementCount)
     {
-        // Same doubling as cyo. The stored capacity must be nonzero, or the loop cannot end.
+        // Same doubling as ByteArray_SetSize. The stored capacity must be nonzero, or the loop cannot end.
         uint capacity = (uint)(*(int*)((byte*)self + 72));
         if (newElementCount > capacity)
         {
@@ -1168,22 +1168,22 @@ internal unsafe partial class Module1
                 capacity <<= 1;
             }
             while (newElementCount > capacity);
-            dcp(self, capacity);
+            RefStringList_MoveToHeapBuffer(self, capacity);
         }
         *(int*)((byte*)self + 68) = (int)newElementCount;
     }
 
-    internal static unsafe void dcm(refString* array)
+    internal static unsafe void DeleteRefStringArray(refString* array)
     {
         // A null array is ignored.
         if (array != null)
         {
-            dcn(array, 3u);
+            DestroyRefStringArray(array, 3u);
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dco(int count, char* arrayA, int indexA, char* arrayB, int indexB)
+    internal static unsafe bool WideCharsEqual(int count, char* arrayA, int indexA, char* arrayB, int indexB)
     {
         char* left = (char*)((byte*)arrayA + indexA * 2);
         char* right = (char*)((byte*)arrayB + indexB * 2);
@@ -1215,7 +1215,7 @@ internal unsafe partial class Module1
         return true;
     }
 
-    internal static unsafe void dcr(refString* dest, refString* source, uint elements)
+    internal static unsafe void MoveRefStrings(refString* dest, refString* source, uint elements)
     {
         // Moves elements by handle assignment. When dest lies before an overlapping source, it
         // copies forward. In every other case it copies from the last element back, so no source
@@ -1229,7 +1229,7 @@ internal unsafe partial class Module1
                 uint remaining = elements;
                 do
                 {
-                    cvj(current, (refString*)((byte*)current + distance));
+                    RefString_Assign(current, (refString*)((byte*)current + distance));
                     current = (refString*)((byte*)current + 4);
                     remaining--;
                 }
@@ -1243,7 +1243,7 @@ internal unsafe partial class Module1
             uint remaining = elements;
             do
             {
-                cvj(current, (refString*)((byte*)current + distance));
+                RefString_Assign(current, (refString*)((byte*)current + distance));
                 current = (refString*)((byte*)current - 4);
                 remaining--;
             }
@@ -1251,23 +1251,23 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static unsafe void dct(cThreadLocalVariable* self)
+    internal static unsafe void ThreadLocalVariable_Clear(cThreadLocalVariable* self)
     {
         // Stores 0 in this thread's slot. The slot index is held in the first field.
         TlsSetValue((uint)(*(int*)self), 0);
     }
 
-    internal static unsafe void dcu(cThreadLocalVariable* self, int v)
+    internal static unsafe void ThreadLocalVariable_SetInt(cThreadLocalVariable* self, int v)
     {
         TlsSetValue((uint)(*(int*)self), v);
     }
 
-    internal static unsafe int dcv(cThreadLocalVariable* self)
+    internal static unsafe int ThreadLocalVariable_GetInt(cThreadLocalVariable* self)
     {
         return (int)TlsGetValue((uint)(*(int*)self));
     }
 
-    internal static unsafe void ddc(cCriticalSection* self)
+    internal static unsafe void CriticalSection_Destruct(cCriticalSection* self)
     {
         DeleteCriticalSection((_RTL_CRITICAL_SECTION*)self);
     }
@@ -1277,7 +1277,7 @@ internal unsafe partial class Module1
     /// 0: old 0, min 3 gives 3 (0 doubles to 0, is forced to 1, then raised to 3), and old 4, min 5
     /// gives 8. With increment 10: old 4, min 5 gives 14.
     /// </summary>
-    internal static int dde(int oldCapacity, int capacityIncrement, int minCapacity)
+    internal static int GrowCapacity(int oldCapacity, int capacityIncrement, int minCapacity)
     {
         int result = oldCapacity;
         if (minCapacity > oldCapacity)

@@ -9,7 +9,7 @@ internal unsafe partial class Module1
     /// digest. The output is the state after these steps; the input state is not added back here.
     /// Pointers are cast to int, so the layout assumes 32-bit addresses.
     /// </summary>
-    static Int128* emc(Int128* result,
+    static Int128* Md5RoundH(Int128* result,
   Int128* digest, uint* ints)
     {
         uint
@@ -58,10 +58,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Same shape as emc but uses emd. The word index is 7*i modulo 16 (0, 7, 14, 5, 12, ...), so
+    /// Same shape as Md5RoundH but uses emd. The word index is 7*i modulo 16 (0, 7, 14, 5, 12, ...), so
     /// all 16 words are used once. Rotations cycle through 6, 10, 15, 21.
     /// </summary>
-    static Int128* eme(Int128* result,
+    static Int128* Md5RoundI(Int128* result,
   Int128* digest, uint* ints)
     {
         uint
@@ -94,10 +94,10 @@ internal unsafe partial class Module1
         return result;
     }
 
-    static Int128* emg(Int128* result,
+    static Int128* ComputeMd5(Int128* result,
   std.ci* s)
     {
-        emg(result, *(int*)((int)s + 16), ((byte*)deb(s)));
+        ComputeMd5(result, *(int*)((int)s + 16), ((byte*)StdString_GetConstBuffer(s)));
         return result;
     }
 
@@ -105,7 +105,7 @@ internal unsafe partial class Module1
     /// Element index is at byte offset 16 * index from the data pointer at obj+4. No bounds check
     /// is made.
     /// </summary>
-    static Int128* emt(Porcupine.ByteArrayReader* obj,
+    static Int128* ByteArrayReader_GetInt128(Porcupine.ByteArrayReader* obj,
   Int128* b, int index)
     {
         Int128FromBytes(b, (byte*)((*(int*)((int)obj + 4)) + (16 * index)));
@@ -115,82 +115,82 @@ internal unsafe partial class Module1
     /// <summary>
     /// Returns a power of two taken from the exponent at +0x3C. Example: 4 gives 16.
     /// </summary>
-    static int ena(Porcupine.Porcupine* porcupine)
+    static int Porcupine_GetLength(Porcupine.Porcupine* porcupine)
     {
         return 1 << (*((int*)((int)porcupine + 0x3C)));
     }
 
-    static std.ci* enl(std.ci* handle, std.ci* str)
+    static std.ci* StdString_AddAssign(std.ci* handle, std.ci* str)
     {
-        return dlz(handle, str, 0, 0xFFFFFFFF);
+        return StdString_Append(handle, str, 0, 0xFFFFFFFF);
     }
 
-    static sbyte* gcf(std.ci* handle,
+    static sbyte* StdString_GetAt(std.ci* handle,
   uint _Off)
     {
-        return (sbyte*)((int)deb(handle) + (int)_Off);
+        return (sbyte*)((int)StdString_GetConstBuffer(handle) + (int)_Off);
     }
 
-    static sbyte* enm(std.ci* handle) { return deb(handle); }
+    static sbyte* StdString_CStr(std.ci* handle) { return StdString_GetConstBuffer(handle); }
 
-    static void enn(std.ci* handle, uint _Newsize)
+    static void StdString_Resize(std.ci* handle, uint _Newsize)
     {
-        enn(handle, _Newsize, (sbyte)0);
+        StdString_Resize(handle, _Newsize, (sbyte)0);
     }
 
     /// <summary>
-    /// The three pointers are zeroed first so that env sees an empty vector and never frees
+    /// The three pointers are zeroed first so that Int128Vector_Resize sees an empty vector and never frees
     /// uninitialised memory.
     /// </summary>
-    static std.rg* enq(std.rg* handle, uint _Count)
+    static std.rg* Int128Vector_Construct(std.rg* handle, uint _Count)
     {
         *(int*)handle = 0;
         *(int*)((int)handle + 4) = 0;
         *(int*)((int)handle + 8) = 0;
-        env(handle, _Count);
+        Int128Vector_Resize(handle, _Count);
         return handle;
     }
 
     /// <summary>
-    /// Zeroing comes before enu because enu calls enw, which frees whatever the first pointer
+    /// Zeroing comes before Int128Vector_Assign because Int128Vector_Assign calls Int128Vector_ReleaseStorage, which frees whatever the first pointer
     /// holds.
     /// </summary>
-    static std.rg* enq(std.rg* handle, std.rg* _Right)
+    static std.rg* Int128Vector_Construct(std.rg* handle, std.rg* _Right)
     {
         *(int*)handle = 0;
         *(int*)((int)handle + 4) = 0;
         *(int*)((int)handle + 8) = 0;
-        enu(handle, _Right);
+        Int128Vector_Assign(handle, _Right);
         return handle;
     }
 
-    static void enr(std.rg* handle)
+    static void Int128Vector_Destruct(std.rg* handle)
     {
-        enw(handle);
+        Int128Vector_ReleaseStorage(handle);
     }
 
-    static uint ens(std.rg* handle)
+    static uint Int128Vector_GetSize(std.rg* handle)
     {
         // Layout is first at +0, last at +4, end at +8, with 16-byte elements. Example: last -
         // first = 48 gives a size of 3.
         return (uint)((*(int*)((int)handle + 4) - *(int*)handle) >> 4);
     }
 
-    static Int128* ent(std.rg* handle, uint _Pos)
+    static Int128* Int128Vector_GetAt(std.rg* handle, uint _Pos)
     {
-        // No bounds check; _Pos must be below ens(handle).
+        // No bounds check; _Pos must be below Int128Vector_GetSize(handle).
         return (Int128*)((int)(_Pos * 16u) + *(int*)handle);
     }
 
-    static Int128* gcl(std.rg* handle, uint _Pos)
+    static Int128* Int128Vector_GetAtConst(std.rg* handle, uint _Pos)
     {
         return (Int128*)((int)(_Pos * 16u) + *(int*)handle);
     }
 
-    static std.ci* ddn(std.ci* handle, std.ci* _Right, uint _Roff, uint _Count, std.ek* _Al)
+    static std.ci* StdString_Construct(std.ci* handle, std.ci* _Right, uint _Roff, uint _Count, std.ek* _Al)
     {
-        dea(handle, false, 0u);
-        ddz(handle, _Right, _Roff, _Count);
+        StdString_Tidy(handle, false, 0u);
+        StdString_AssignSubstring(handle, _Right, _Roff, _Count);
         return handle;
     }
 
@@ -198,17 +198,17 @@ internal unsafe partial class Module1
     /// Size is stored at +0x10. A smaller or equal _Newsize erases from _Newsize to the end; a
     /// larger one appends (_Newsize - size) copies of _Ch.
     /// </summary>
-    static void enn(std.ci* handle, uint _Newsize, sbyte _Ch)
+    static void StdString_Resize(std.ci* handle, uint _Newsize, sbyte _Ch)
     {
         uint size;
         size = ((*(uint*)((int)handle + 0x10)));
         if (_Newsize <= size)
         {
-            des(handle, _Newsize, uint.MaxValue);
+            StdString_Erase(handle, _Newsize, uint.MaxValue);
         }
         else
         {
-            dlz(handle, ((_Newsize - size)), _Ch);
+            StdString_Append(handle, ((_Newsize - size)), _Ch);
         }
     }
 
@@ -216,7 +216,7 @@ internal unsafe partial class Module1
     /// Finds _Count bytes of _Ptr in the string starting at _Off. It returns 0xFFFFFFFF when there
     /// is no match or when _Off is at or past the size.
     /// </summary>
-    static uint eno(std.ci* handle, sbyte* _Ptr,
+    static uint StdString_Find(std.ci* handle, sbyte* _Ptr,
   uint _Off, uint _Count)
     {
         // An empty needle matches at _Off whenever _Off does not pass the end, including at the
@@ -236,15 +236,15 @@ internal unsafe partial class Module1
                 // Converts remaining into the number of possible start positions. Example: size
                 // 10, _Off 0, _Count 3 gives 8 starts (0 through 7).
                 remaining = 1u - _Count + remaining;
-                sbyte* start = (sbyte*)((int)deb(handle) + (int)_Off);
+                sbyte* start = (sbyte*)((int)StdString_GetConstBuffer(handle) + (int)_Off);
                 // gbx receives the first needle byte and the number of candidate starts. Each hit
-                // is then confirmed over the full _Count bytes by ekj.
+                // is then confirmed over the full _Count bytes by CharTraits_Compare.
                 sbyte* match = (sbyte*)gbx((void*)start, (int)(*_Ptr), remaining);
                 while (match != null)
                 {
-                    if (ekj(match, _Ptr, _Count) == 0)
+                    if (CharTraits_Compare(match, _Ptr, _Count) == 0)
                     {
-                        return ((uint)((int)match - (int)deb(handle)));
+                        return ((uint)((int)match - (int)StdString_GetConstBuffer(handle)));
                     }
                     // After a failed candidate, the starts up to and including match are dropped
                     // from remaining, and the search resumes one byte past match.
@@ -261,12 +261,12 @@ internal unsafe partial class Module1
     /// Move-assign. Self-assignment is skipped. Own storage is freed before the three pointers are
     /// taken over, and the source is left empty, so the block has exactly one owner.
     /// </summary>
-    static void enu(std.rg* handle, std.rg* _Right)
+    static void Int128Vector_Assign(std.rg* handle, std.rg* _Right)
     {
         if (handle != _Right)
         {
-            enw(handle);
-            gbc(((std._Container_base0*)handle), ((std._Container_base0*)_Right));
+            Int128Vector_ReleaseStorage(handle);
+            ContainerBase_SwapAll(((std._Container_base0*)handle), ((std._Container_base0*)_Right));
             *(uint*)handle = (*(uint*)_Right);
             *(uint*)((int)handle + 4) = ((*(uint*)((int)_Right + 4)));
             *(uint*)((int)handle + 8) = ((*(uint*)((int)_Right + 8)));
@@ -280,11 +280,11 @@ internal unsafe partial class Module1
     /// Frees only when storage exists, but always zeroes first, last and end, so calling this twice
     /// is harmless.
     /// </summary>
-    static void enw(std.rg* handle)
+    static void Int128Vector_ReleaseStorage(std.rg* handle)
     {
         if (*(int*)handle != 0)
         {
-            fzx(((std._Container_base0*)handle));
+            ContainerBase_OrphanAll(((std._Container_base0*)handle));
             delete((void*)(*(int*)handle));
         }
         *(uint*)handle = (0);
@@ -308,18 +308,18 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Appends a copy of *_Val. If _Val points into this vector's own storage, its index is taken
-    /// before eoh may grow the buffer, and the source is re-addressed from that index afterwards.
+    /// before Int128Vector_Reserve may grow the buffer, and the source is re-addressed from that index afterwards.
     /// Without this, growing could leave _Val pointing at released memory.
     /// </summary>
-    static void eoa(std.rg* handle, Int128* _Val)
+    static void Int128Vector_Append(std.rg* handle, Int128* _Val)
     {
-        if (eos(handle, _Val))
+        if (Int128Vector_ContainsPointer(handle, _Val))
         {
             uint index;
             index = (uint)(((int)_Val - *(int*)handle) >> 4);
             if (*(int*)((int)handle + 4) == *(int*)((int)handle + 8))
             {
-                eoh(handle, 1);
+                Int128Vector_Reserve(handle, 1);
             }
             eps(((std.rh*)((int)handle + 0xC)), (Int128*)(*(int*)((int)handle + 4)), (Int128*)((int)(index * 16u) + *(int*)handle));
             *(int*)((int)handle + 4) = *(int*)((int)handle + 4) + 16;
@@ -328,31 +328,31 @@ internal unsafe partial class Module1
         {
             if (*(int*)((int)handle + 4) == *(int*)((int)handle + 8))
             {
-                eoh(handle, 1);
+                Int128Vector_Reserve(handle, 1);
             }
             eps(((std.rh*)((int)handle + 0xC)), (Int128*)(*(int*)((int)handle + 4)), _Val);
             *(int*)((int)handle + 4) = *(int*)((int)handle + 4) + 16;
         }
     }
 
-    static std.rk* eob(std.rg* handle, std.rk* b)
+    static std.rk* Int128Vector_Begin(std.rg* handle, std.rk* b)
     {
         *((uint*)b) = (*(uint*)handle);
         return b;
     }
 
-    static std.rk* eoc(std.rg* handle, std.rk* b)
+    static std.rk* Int128Vector_End(std.rg* handle, std.rk* b)
     {
         *(uint*)b = (*(uint*)((int)handle + 4));
         return b;
     }
 
-    static std.rh* eod(std.rg* handle, std.rh* b)
+    static std.rh* Int128Vector_GetAllocator(std.rg* handle, std.rh* b)
     {
         return b;
     }
 
-    static void eog(std.rg* handle, Int128* _First,
+    static void Int128Vector_DestroyRange(std.rg* handle, Int128* _First,
   Int128* _Last)
     {
     }
@@ -380,12 +380,12 @@ internal unsafe partial class Module1
         return !((*(uint*)handle) == (*(uint*)_Right));
     }
 
-    static uint eoo(std.rg* handle)
+    static uint Int128Vector_GetCapacity(std.rg* handle)
     {
         return ((*(uint*)((int)handle + 8) - *(uint*)handle) >> 4);
     }
 
-    static uint eoq(std.rg* handle)
+    static uint Int128Vector_GetMaxSize(std.rg* handle)
     {
         // 268435455 is 2^28 - 1, the largest element count whose byte size, at 16 bytes per
         // element, still fits in 32 bits.
@@ -397,7 +397,7 @@ internal unsafe partial class Module1
     /// Example: capacity 10 and _Count 12 give 15; _Count 20 gives 20. If the 1.5x value would pass
     /// the 268435455 limit, or capacity is 0, the result is _Count.
     /// </summary>
-    static uint eor(std.rg* handle, uint _Count)
+    static uint Int128Vector_ComputeGrowth(std.rg* handle, uint _Count)
     {
         uint capacity;
         uint half;
@@ -420,7 +420,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    static bool eos(std.rg* handle, Int128* _Ptr)
+    static bool Int128Vector_ContainsPointer(std.rg* handle, Int128* _Ptr)
     {
         // True only when first <= _Ptr < last, meaning the pointer lies inside the used part of
         // the storage.
@@ -428,7 +428,7 @@ internal unsafe partial class Module1
       && !(unchecked(((uint)(*(uint*)handle))) > ((uint)_Ptr));
     }
 
-    static void eou(std.rg* handle, Int128* b, Int128* c)
+    static void Int128Vector_OrphanRange(std.rg* handle, Int128* b, Int128* c)
     {
     }
 
@@ -464,7 +464,7 @@ internal unsafe partial class Module1
 
     static Int128* epa(std.rh* handle, uint _Count)
     {
-        return epq(_Count, 0);
+        return AllocateInt128s(_Count, 0);
     }
 
     static uint epb(std.rh* handle)
@@ -516,12 +516,12 @@ internal unsafe partial class Module1
         return _Arg;
     }
 
-    static void epk(Int128* _First, uint _Count,
+    static void FillInt128Range(Int128* _First, uint _Count,
   Int128* _Pval, std.rh* _Al)
     {
         std._Nonscalar_ptr_iterator_tag tag =
         new std._Nonscalar_ptr_iterator_tag();
-        epw(_First, _Count, _Pval, _Al, 0, tag);
+        UninitializedFillInt128(_First, _Count, _Pval, _Al, 0, tag);
     }
 
     static Int128* epl(Int128* _Val)
@@ -540,7 +540,7 @@ internal unsafe partial class Module1
     {
     }
 
-    static Int128* epp(std.rg* handle, Int128* _First,
+    static Int128* Int128Vector_MoveElements(std.rg* handle, Int128* _First,
   Int128* _Last, Int128* _Ptr)
     {
         return epx(_First, _Last, _Ptr, ((std.rh*)((int)handle + 12)));
@@ -548,18 +548,18 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Acts only when the new capacity still holds the current size and differs from the capacity
-    /// at +20. After deu succeeds, the size is restored and the terminating zero is rewritten.
+    /// at +20. After StdString_Grow succeeds, the size is restored and the terminating zero is rewritten.
     /// </summary>
-    static void epr(std.ci* handle, uint _Newcap)
+    static void StdString_SetCapacity(std.ci* handle, uint _Newcap)
     {
         uint size;
         size = ((*(uint*)((int)handle + 0x10)));
         if (size <= _Newcap && (int)(*(uint*)((int)handle + 20)) != (int)_Newcap)
         {
-            if (deu(handle, _Newcap, true))
+            if (StdString_Grow(handle, _Newcap, true))
             {
                 *(uint*)((int)handle + 0x10) = (size);
-                *(sbyte*)((int)gcb(handle) + (int)size) = (0);
+                *(sbyte*)((int)StdString_GetBuffer(handle) + (int)size) = (0);
             }
         }
     }
@@ -593,7 +593,7 @@ internal unsafe partial class Module1
     {
         std._Nonscalar_ptr_iterator_tag tag =
         new std._Nonscalar_ptr_iterator_tag();
-        return eqa(_First, _Last, _Dest, _Al, 0, tag);
+        return UninitializedCopyInt128(_First, _Last, _Dest, _Al, 0, tag);
     }
 
     static void epy(std.rh* _Alval, Int128*
@@ -624,32 +624,32 @@ internal unsafe partial class Module1
 
     static void eqh(NEd.xInvalidFormat* handle)
     {
-        cgv(((NEd.xExceptionWithRCString*)handle));
+        ExceptionWithRCString_Destruct(((NEd.xExceptionWithRCString*)handle));
     }
 
     static void eqn(xGlobalMutexEnterTimedOut*
   handle)
     {
-        cgv(((NEd.xExceptionWithRCString*)handle));
+        ExceptionWithRCString_Destruct(((NEd.xExceptionWithRCString*)handle));
     }
 
-    static void eqr(rcRevolverCipher* handle, NEd.ie* bytes)
+    static void RevolverCipher_Encrypt(rcRevolverCipher* handle, NEd.ie* bytes)
     {
-        exy(handle, bytes);
+        RevolverCipher_Apply(handle, bytes);
     }
 
-    static void eqs(rcRevolverCipher* handle, NEd.ie* bytes)
+    static void RevolverCipher_Decrypt(rcRevolverCipher* handle, NEd.ie* bytes)
     {
-        exy(handle, bytes);
+        RevolverCipher_Apply(handle, bytes);
     }
 
-    static sbyte* equ(Exception* handle)
+    static sbyte* Exception_GetMessage(Exception* handle)
     {
-        return deb(((std.ci*)((int)handle + 0xC)));
+        return StdString_GetConstBuffer(((std.ci*)((int)handle + 0xC)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    static bool erc(rcGlobalMutex* handle, int timeOutMilliseconds)
+    static bool GlobalMutex_TryEnter(rcGlobalMutex* handle, int timeOutMilliseconds)
     {
         // A negative timeout cast to uint becomes a large wait; -1 becomes 0xFFFFFFFF, the
         // infinite wait value.
@@ -657,7 +657,7 @@ internal unsafe partial class Module1
   (uint)timeOutMilliseconds, 1);
         // WaitForSingleObjectEx with alertable set. 0 means signalled and 128 means abandoned;
         // both count as acquired, so an abandoned mutex is still owned. 0xC0 (woken by an APC) and
-        // 0x102 (timed out) return false. Only 0xFFFFFFFF (failed) reaches chu before returning
+        // 0x102 (timed out) return false. Only 0xFFFFFFFF (failed) reaches ThrowLastWindowsError before returning
         // false.
         switch (waitResult)
         {
@@ -673,45 +673,45 @@ internal unsafe partial class Module1
                 {
                     return false;
                 }
-                chu();
+                ThrowLastWindowsError();
                 break;
         }
         return false;
     }
 
-    static void erd(rcGlobalMutex* handle)
+    static void GlobalMutex_Enter(rcGlobalMutex* handle)
     {
-        eqo(handle, -1);
+        GlobalMutex_EnterWithTimeout(handle, -1);
     }
 
-    static void ere(rcGlobalMutex* handle)
+    static void GlobalMutex_Leave(rcGlobalMutex* handle)
     {
         // ReleaseMutex returns zero on failure, for example when the calling thread does not own
         // the mutex.
         if (!(((ReleaseMutex(((*((int*)((int)handle + 8))))))) != 0))
         {
-            chu();
+            ThrowLastWindowsError();
         }
     }
 
-    static void eri(rcGlobalEvent* handle)
+    static void GlobalEvent_Set(rcGlobalEvent* handle)
     {
         if (!(((SetEvent(((*((int*)((int)handle + 8))))))) != 0))
         {
-            chu();
+            ThrowLastWindowsError();
         }
     }
 
-    static void erj(rcGlobalEvent* handle)
+    static void GlobalEvent_Reset(rcGlobalEvent* handle)
     {
         if (!(((ResetEvent(((*((int*)((int)handle + 8))))))) != 0))
         {
-            chu();
+            ThrowLastWindowsError();
         }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    static bool erk(rcGlobalEvent* handle, int timeOutMilliseconds)
+    static bool GlobalEvent_Wait(rcGlobalEvent* handle, int timeOutMilliseconds)
     {
         uint waitResult = WaitForSingleObjectEx(((*((int*)((int)handle + 8)))),
   (uint)timeOutMilliseconds, 1);
@@ -729,7 +729,7 @@ internal unsafe partial class Module1
                 {
                     return false;
                 }
-                chu();
+                ThrowLastWindowsError();
                 break;
         }
         return false;
@@ -740,15 +740,15 @@ internal unsafe partial class Module1
         _atexit_m((delegate*<void>)&erp);
     }
 
-    static void erv(rcOblaVanRegistry* handle, NEd.refString* key)
+    static void OblaVanRegistry_Remove(rcOblaVanRegistry* handle, NEd.refString* key)
     {
-        ete(((NEd.sj*)((int)handle + 8)), key);
+        HashMap_Remove(((NEd.sj*)((int)handle + 8)), key);
     }
 
-    static void erw(rcOblaVanRegistry* handle,
+    static void OblaVanRegistry_Set(rcOblaVanRegistry* handle,
   NEd.refString* key, NEd.ol* value)
     {
-        etd(((NEd.sj*)((int)handle + 8)), key, ((NEd.ok*)value));
+        HashMap_Set(((NEd.sj*)((int)handle + 8)), key, ((NEd.ok*)value));
     }
 
     static NEd.ol* dwi(NEd.ol* target,
@@ -760,17 +760,17 @@ internal unsafe partial class Module1
 
     static void erz(NEd.ry* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
     static void esa(NEd.rx* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
     static void esg(NEd.sa* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
     static byte* est(NEd.ig* handle, int index)
@@ -792,7 +792,7 @@ internal unsafe partial class Module1
         rcGlobalMutex* mutex = (rcGlobalMutex*)(*(int*)objectReference);
         if (mutex != null)
         {
-            fzo((int*)((int)mutex + 4));
+            IncrementReferenceCount((int*)((int)mutex + 4));
         }
         (*(int*)container) = (int)mutex;
         return container;
@@ -814,11 +814,11 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((int)objectPointer + 4));
+            IncrementReferenceCount((int*)((int)objectPointer + 4));
         }
         int previous = *(int*)container;
         (*(int*)container) = (int)objectPointer;
-        ceg(previous);
+        ReleaseReference(previous);
         return container;
     }
 
@@ -838,7 +838,7 @@ internal unsafe partial class Module1
     /// </summary>
     static void esz(NEd.ru* container)
     {
-        ceg(*(int*)container);
+        ReleaseReference(*(int*)container);
         (*(int*)container) = (0);
     }
 
@@ -847,10 +847,10 @@ internal unsafe partial class Module1
     /// </summary>
     static void eta(NEd.ru* container)
     {
-        ceg(*(int*)container);
+        ReleaseReference(*(int*)container);
     }
 
-    static uint etc(NEd.sj* handle)
+    static uint HashMap_GetCount(NEd.sj* handle)
     {
         return (*(uint*)((int)handle + 20));
     }
@@ -860,12 +860,12 @@ internal unsafe partial class Module1
     /// the value at +8, in the array held at map+28.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    static bool etj(NEd.sj* map,
+    static bool HashMap_TryGet(NEd.sj* map,
   NEd.refString* key,
   NEd.ok* value)
     {
         uint index;
-        index = (evp(map, key));
+        index = (HashMap_Find(map, key));
         if (index != uint.MaxValue)
         {
             dvw(value, (NEd.ok*)((*(int*)((int)map + 28)) + (int)(index * 12) + 8));
@@ -887,7 +887,7 @@ internal unsafe partial class Module1
         rcOblaVanRegistry* registry = (rcOblaVanRegistry*)(*(int*)objectReference);
         if (registry != null)
         {
-            fzo((int*)((int)registry + 4));
+            IncrementReferenceCount((int*)((int)registry + 4));
         }
         (*(int*)container) = (int)registry;
         return container;
@@ -901,7 +901,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((int)objectPointer + 4));
+            IncrementReferenceCount((int*)((int)objectPointer + 4));
         }
         (*(int*)container) = (int)objectPointer;
         return container;
@@ -915,11 +915,11 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((int)objectPointer + 4));
+            IncrementReferenceCount((int*)((int)objectPointer + 4));
         }
         int previous = *(int*)container;
         (*(int*)container) = (int)objectPointer;
-        ceg(previous);
+        ReleaseReference(previous);
         return container;
     }
 
@@ -935,12 +935,12 @@ internal unsafe partial class Module1
 
     static void etp(NEd.rw* container)
     {
-        ceg(*(int*)container);
+        ReleaseReference(*(int*)container);
     }
 
     static void etq(NEd.sk* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
     static int etu(NEd.sb* handle)
@@ -1025,13 +1025,13 @@ internal unsafe partial class Module1
 
     static void eud(NEd.so* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
-    static void euf(NEd.se* str,
+    static void AppendRefString(NEd.se* str,
   NEd.refString* append)
     {
-        evw(str, *(int*)((int)str + 12), append);
+        InsertRefString(str, *(int*)((int)str + 12), append);
     }
 
     static int eug(NEd.se* handle)
@@ -1040,10 +1040,10 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Grows the string through evv when index + count passes the current length, before copying
+    /// Grows the string through ResizeRefStringVector when index + count passes the current length, before copying
     /// into it.
     /// </summary>
-    static void euh(NEd.se* str,
+    static void WriteRefStringRange(NEd.se* str,
   int index, int count, NEd.sl* array, int offset)
     {
         NEd.se* buffer;
@@ -1051,7 +1051,7 @@ internal unsafe partial class Module1
         requiredLength = (count + index);
         if (requiredLength > *(int*)(((int)str) - 12))
         {
-            evv(((NEd.se*)(((int)str) - 24)), requiredLength);
+            ResizeRefStringVector(((NEd.se*)(((int)str) - 24)), requiredLength);
         }
         if (!(((((int)str) - 24)) == 0))
         {
@@ -1083,7 +1083,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((int)objectPointer + 4));
+            IncrementReferenceCount((int*)((int)objectPointer + 4));
         }
         (*(int*)container) = (int)objectPointer;
         return container;
@@ -1096,13 +1096,13 @@ internal unsafe partial class Module1
 
     static void euo(NEd.sp* container)
     {
-        ceg(*(int*)container);
+        ReleaseReference(*(int*)container);
         (*(int*)container) = (0);
     }
 
     static void eup(NEd.sp* container)
     {
-        ceg(*(int*)container);
+        ReleaseReference(*(int*)container);
     }
 
     static NEd.sq* euq(NEd.sq* handle,
@@ -1110,7 +1110,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((int)objectPointer + 4));
+            IncrementReferenceCount((int*)((int)objectPointer + 4));
         }
         (*(int*)handle) = (int)objectPointer;
         return handle;
@@ -1123,7 +1123,7 @@ internal unsafe partial class Module1
 
     static void eus(NEd.sq* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
     static NEd.sf* euu(NEd.sr* handle)
@@ -1138,7 +1138,7 @@ internal unsafe partial class Module1
 
     static void euw(NEd.sr* handle)
     {
-        ceg(*(int*)handle);
+        ReleaseReference(*(int*)handle);
     }
 
     static int euy(NEd.sf* handle)
@@ -1180,20 +1180,20 @@ internal unsafe partial class Module1
     /// <summary>
     /// Rehashes to entry count divided by load. Example: 30 entries at load 0.75 gives 40.
     /// </summary>
-    static void evo(NEd.sj* map, double load)
+    static void HashMap_RehashForLoad(NEd.sj* map, double load)
     {
-        evn(map, (uint)((*(int*)((int)map + 20)) / load));
+        HashMap_Rehash(map, (uint)((*(int*)((int)map + 20)) / load));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    static bool evq(NEd.refString* a,
-  NEd.refString* b) { return czf(a, b); }
+    static bool RefStringKeysEqual(NEd.refString* a,
+  NEd.refString* b) { return RefString_Equals(a, b); }
 
     /// <summary>
     /// Releases each 4-byte element, then frees the block. The block is freed even when length is 0
     /// or negative.
     /// </summary>
-    static void evr(int length, NEd.refString* array)
+    static void DeleteRefStringArray(int length, NEd.refString* array)
     {
         if (!((length <= 0)))
         {
@@ -1203,7 +1203,7 @@ internal unsafe partial class Module1
             m_length = (length);
             do
             {
-                ewg(pnt, 0u);
+                DestroyRefStringElement(pnt, 0u);
                 pnt = (NEd.refString*)(((int)pnt) + 4);
                 m_length = (m_length - 1);
             } while (!((((uint)m_length) <= 0)));
@@ -1227,7 +1227,7 @@ internal unsafe partial class Module1
     {
         if (!((objectPointer == null)))
         {
-            fzo((int*)((int)objectPointer + 4));
+            IncrementReferenceCount((int*)((int)objectPointer + 4));
         }
         (*(int*)container) = (int)objectPointer;
         return container;
@@ -1237,10 +1237,10 @@ internal unsafe partial class Module1
     /// The stored length at +12 is updated only after ewq or ewr have handled the tail, so both
     /// helpers still see the old length.
     /// </summary>
-    static void evv(NEd.se* str,
+    static void ResizeRefStringVector(NEd.se* str,
   int newLength)
     {
-        ewp(str, newLength);
+        ReserveRefStringVector(str, newLength);
         int length = *(int*)((int)str + 12);
         if (newLength > length)
         {
@@ -1263,7 +1263,7 @@ internal unsafe partial class Module1
         NEd.sb* str = (NEd.sb*)(*(int*)objectReference);
         if (str != null)
         {
-            fzo((int*)((int)str + 4));
+            IncrementReferenceCount((int*)((int)str + 4));
         }
         (*(int*)container) = (int)str;
         return container;

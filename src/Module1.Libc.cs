@@ -7,7 +7,7 @@ internal unsafe partial class Module1
     internal static extern void* memmove(void* destination, void* source, uint count);
 
     [DllImport("libc", EntryPoint = "strchr")]
-    internal static extern sbyte* gbw(sbyte* text, int character);
+    internal static extern sbyte* libcStrchr(sbyte* text, int character);
 
     [DllImport("libc", EntryPoint = "memchr")]
     internal static extern void* gbx(void* block, int character, uint count);

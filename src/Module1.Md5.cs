@@ -7,7 +7,7 @@ internal unsafe partial class Module1
     /// usual digest bytes. The padding (0x80, zeros, the bit length) is built in a separate buffer
     /// of one or two blocks, so the input is never read past count.
     /// </summary>
-    static Int128* emg(Int128* result, int count, byte* bytes)
+    static Int128* ComputeMd5(Int128* result, int count, byte* bytes)
     {
         InitInt128(result, 0x10325476, 0x98badcfe, 0xefcdab89, 0x67452301);
         int full = count & ~63;
@@ -27,8 +27,8 @@ internal unsafe partial class Module1
             LoadMd5Block(offset < full ? bytes + offset : tail + (offset - full), block);
             Md5RoundF(&work, result, block);
             Md5RoundG(&work, &work, block);
-            emc(&work, &work, block);
-            eme(&work, &work, block);
+            Md5RoundH(&work, &work, block);
+            Md5RoundI(&work, &work, block);
             for (int i = 0; i < 4; ++i)
             {
                 ((uint*)result)[i] += ((uint*)&work)[i];

@@ -17,7 +17,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void fzo(int* count)
+    internal static void IncrementReferenceCount(int* count)
     {
         Interlocked.Increment(ref *count);
     }
@@ -26,7 +26,7 @@ internal unsafe partial class Module1
     /// Drops one reference of a counted object (vtable at +0, count at +4). At zero the deleting
     /// destructor in slot 0 of the vtable runs with flag 1.
     /// </summary>
-    internal static void ceg(int objectPointer)
+    internal static void ReleaseReference(int objectPointer)
     {
         if (objectPointer != 0 && Interlocked.Decrement(ref *(int*)(objectPointer + 4)) == 0)
         {
@@ -34,29 +34,29 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void ceg(NEd.rc* objectPointer)
+    internal static void ReleaseReference(NEd.rc* objectPointer)
     {
-        ceg((int)objectPointer);
+        ReleaseReference((int)objectPointer);
     }
 
-    internal static void ceg(NEd.rcString* objectPointer)
+    internal static void ReleaseReference(NEd.rcString* objectPointer)
     {
-        ceg((int)objectPointer);
+        ReleaseReference((int)objectPointer);
     }
 
     /// <summary>Takes a reference on a locale implementation (its count at +4).</summary>
-    internal static void fzn(int implementation)
+    internal static void LocaleImpl_AddReference(int implementation)
     {
         Interlocked.Increment(ref *(int*)(implementation + 4));
     }
 
     /// <summary>Orphans a container's iterators: a container without iterator tracking has none.</summary>
-    internal static void fzx(std._Container_base0* container)
+    internal static void ContainerBase_OrphanAll(std._Container_base0* container)
     {
     }
 
     /// <summary>Tears down a std exception: its message at +4 is freed when the flag at +8 says it is owned.</summary>
-    internal static void fzw(std.exception* exception)
+    internal static void StdException_Destruct(std.exception* exception)
     {
         if (*((byte*)exception + 8) != 0)
         {
@@ -79,21 +79,21 @@ internal unsafe partial class Module1
         *(int*)((byte*)destination + 4) = *(int*)((byte*)source + 4);
         if (*(int*)((byte*)source + 4) != 0)
         {
-            fzo((int*)(*(int*)((byte*)source + 4) + 4));
+            IncrementReferenceCount((int*)(*(int*)((byte*)source + 4) + 4));
         }
     }
 
     /// <summary>Raises the Windows error of the last failed call as an exception.</summary>
-    internal static void chu()
+    internal static void ThrowLastWindowsError()
     {
         throw new System.ComponentModel.Win32Exception((int)kernel32LastError);
     }
 
     /// <summary>Tears down an exception that carries a counted message: the rcString held at +4.</summary>
-    internal static void cgv(NEd.xExceptionWithRCString* exception)
+    internal static void ExceptionWithRCString_Destruct(NEd.xExceptionWithRCString* exception)
     {
         int message = *(int*)((byte*)exception + 4);
         *(int*)((byte*)exception + 4) = 0;
-        ceg(message);
+        ReleaseReference(message);
     }
 }

@@ -34,20 +34,20 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Copies the pointer held by another reference using the same fzo-then-ceg order. Assigning a
-    /// reference to itself therefore passes through fzo before ceg on the same object.
+    /// Copies the pointer held by another reference using the same IncrementReferenceCount-then-ReleaseReference order. Assigning a
+    /// reference to itself therefore passes through IncrementReferenceCount before ReleaseReference on the same object.
     /// </summary>
     internal static unsafe Native.ObjectVectorRefBase* AssignObjectVectorRef(Native.ObjectVectorRefBase* reference, Native.ObjectVectorRefBase* objectReference)
     {
         Native.ObjectVector* target = (Native.ObjectVector*)*(int*)objectReference;
         if (target != null)
         {
-            fzo((int*)((byte*)target + 4));
+            IncrementReferenceCount((int*)((byte*)target + 4));
         }
 
         int previous = *(int*)reference;
         *(int*)reference = (int)target;
-        ceg(previous);
+        ReleaseReference(previous);
         return reference;
     }
 
@@ -63,17 +63,17 @@ internal partial class Module1
 
     /// <summary>
     /// Unlike ReleaseObjectVectorRef, this also zeroes the slot, so a later release or assignment
-    /// does not call ceg on the same value twice.
+    /// does not call ReleaseReference on the same value twice.
     /// </summary>
     internal static unsafe void ResetObjectVectorRef(Native.ObjectVectorRefBase* reference)
     {
-        ceg(*(int*)reference);
+        ReleaseReference(*(int*)reference);
         *(int*)reference = 0;
     }
 
     internal static unsafe void ReleaseObjectVectorRef(Native.ObjectVectorRefBase* reference)
     {
-        ceg(*(int*)reference);
+        ReleaseReference(*(int*)reference);
     }
 
     internal static unsafe int GetObjectArrayLength(Native.ObjectArrayView* array)
@@ -174,7 +174,7 @@ internal partial class Module1
 
     internal static unsafe void AppendObject(Native.ObjectVector* vector, Native.ObjectPointer* append)
     {
-        ein(vector, *(int*)((byte*)vector + 12), append);
+        InsertObject(vector, *(int*)((byte*)vector + 12), append);
     }
 
     internal static unsafe int GetObjectVectorMaxSize(Native.ObjectVector* vector)
@@ -278,31 +278,31 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// fzo runs on the new object before ceg runs on the previous value. This ordering matters when
-    /// both are the same object. A null pointer skips fzo and stores 0.
+    /// IncrementReferenceCount runs on the new object before ReleaseReference runs on the previous value. This ordering matters when
+    /// both are the same object. A null pointer skips IncrementReferenceCount and stores 0.
     /// </summary>
     internal static unsafe Native.RefCountedPointer* AssignRefCountedPointer(Native.RefCountedPointer* reference, Native.RefCounted* objectPointer)
     {
         if (objectPointer != null)
         {
-            fzo((int*)((byte*)objectPointer + 4));
+            IncrementReferenceCount((int*)((byte*)objectPointer + 4));
         }
 
         int previous = *(int*)reference;
         *(int*)reference = (int)objectPointer;
-        ceg(previous);
+        ReleaseReference(previous);
         return reference;
     }
 
     /// <summary>
-    /// Stores the pointer without calling ceg on any previous value. Use only on memory that holds
+    /// Stores the pointer without calling ReleaseReference on any previous value. Use only on memory that holds
     /// no live reference.
     /// </summary>
     internal static unsafe Native.TracerVectorRefBase* InitTracerVectorRefBase(Native.TracerVectorRefBase* reference, Native.TracerVector* objectPointer)
     {
         if (objectPointer != null)
         {
-            fzo((int*)((byte*)objectPointer + 4));
+            IncrementReferenceCount((int*)((byte*)objectPointer + 4));
         }
 
         *(int*)reference = (int)objectPointer;
@@ -350,7 +350,7 @@ internal partial class Module1
         int length = *(int*)((byte*)vector + 12);
         if (newLength > length)
         {
-            eit(newLength - length, *(int*)((byte*)vector + 16), length);
+            ConstructTracerRange(newLength - length, *(int*)((byte*)vector + 16), length);
         }
         else if (newLength < length)
         {
@@ -379,7 +379,7 @@ internal partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((byte*)objectPointer + 4));
+            IncrementReferenceCount((int*)((byte*)objectPointer + 4));
         }
 
         *(int*)reference = (int)objectPointer;
@@ -423,7 +423,7 @@ internal partial class Module1
         int length = *(int*)((byte*)vector + 12);
         if (newLength > length)
         {
-            ejf(newLength - length, *(int*)((byte*)vector + 16), length);
+            ConstructObjectRange(newLength - length, *(int*)((byte*)vector + 16), length);
         }
         else if (newLength < length)
         {
@@ -439,7 +439,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* DestroyTracerReference(Native.TracerReference* reference, uint flags)
     {
-        ceg(*(int*)reference);
+        ReleaseReference(*(int*)reference);
         if ((flags & 1u) != 0u)
         {
             delete((void*)reference);
@@ -450,7 +450,7 @@ internal partial class Module1
 
     internal static unsafe void* DestroyObjectPointer(Native.ObjectPointer* pointer, uint flags)
     {
-        cgo((NEd.cw*)pointer);
+        NarrowStringRef_Destruct((NEd.cw*)pointer);
         if ((flags & 1u) != 0u)
         {
             delete((void*)pointer);
@@ -460,7 +460,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Never shrinks storage. dde receives the current capacity at +20, the word at +24 and the
+    /// Never shrinks storage. GrowCapacity receives the current capacity at +20, the word at +24 and the
     /// needed capacity. Its result becomes the new capacity.
     /// </summary>
     internal static unsafe void ReserveTracerVector(Native.TracerVector* vector, int capacity)
@@ -468,7 +468,7 @@ internal partial class Module1
         int currentCapacity = *(int*)((byte*)vector + 20);
         if (capacity > currentCapacity)
         {
-            ReallocateTracerVector(vector, dde(currentCapacity, *(int*)((byte*)vector + 24), capacity));
+            ReallocateTracerVector(vector, GrowCapacity(currentCapacity, *(int*)((byte*)vector + 24), capacity));
         }
     }
 
@@ -480,7 +480,7 @@ internal partial class Module1
     {
         int newCapacity;
         int newLength = count + *(int*)((byte*)vector + 12);
-        newCapacity = dde(*(int*)((byte*)vector + 20), *(int*)((byte*)vector + 24), newLength);
+        newCapacity = GrowCapacity(*(int*)((byte*)vector + 20), *(int*)((byte*)vector + 24), newLength);
         Native.TracerReference* inserted = (Native.TracerReference*)(offset * 8 + *(int*)((byte*)insert + 8));
         *(int*)((byte*)vector + 16) = (int)eji(newCapacity, *(int*)((byte*)vector + 20), *(int*)((byte*)vector + 12), *(int*)((byte*)vector + 16), count, inserted, index);
         *(int*)((byte*)vector + 12) = newLength;
@@ -534,7 +534,7 @@ internal partial class Module1
 
             do
             {
-                efv(destinationElement, sourceElement);
+                TracerReference_Assign(destinationElement, sourceElement);
                 sourceElement = (Native.TracerReference*)((byte*)sourceElement + 8);
                 destinationElement = (Native.TracerReference*)((byte*)destinationElement + 8);
                 remaining = remaining - 1;
@@ -560,7 +560,7 @@ internal partial class Module1
 
             do
             {
-                cza((NEd.cw*)destinationElement, (NEd.cw*)sourceElement);
+                NarrowStringRef_Assign((NEd.cw*)destinationElement, (NEd.cw*)sourceElement);
                 sourceElement = (Native.ObjectPointer*)((byte*)sourceElement + 4);
                 destinationElement = (Native.ObjectPointer*)((byte*)destinationElement + 4);
                 remaining = remaining - 1;
@@ -580,7 +580,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The object vector keeps its capacity at +28 and the value passed to dde at +32, unlike the
+    /// The object vector keeps its capacity at +28 and the value passed to GrowCapacity at +32, unlike the
     /// tracer vector's +20 and +24.
     /// </summary>
     internal static unsafe void ReserveObjectVector(Native.ObjectVector* vector, int capacity)
@@ -588,7 +588,7 @@ internal partial class Module1
         int currentCapacity = *(int*)((byte*)vector + 28);
         if (capacity > currentCapacity)
         {
-            ReallocateObjectVector(vector, dde(currentCapacity, *(int*)((byte*)vector + 32), capacity));
+            ReallocateObjectVector(vector, GrowCapacity(currentCapacity, *(int*)((byte*)vector + 32), capacity));
         }
     }
 
@@ -596,9 +596,9 @@ internal partial class Module1
     {
         int newCapacity;
         int newLength = count + *(int*)((byte*)vector + 12);
-        newCapacity = dde(*(int*)((byte*)vector + 28), *(int*)((byte*)vector + 32), newLength);
+        newCapacity = GrowCapacity(*(int*)((byte*)vector + 28), *(int*)((byte*)vector + 32), newLength);
         Native.ObjectPointer* inserted = (Native.ObjectPointer*)(offset * 4 + *(int*)((byte*)insert + 8));
-        *(int*)((byte*)vector + 16) = (int)ejp(newCapacity, *(int*)((byte*)vector + 28), *(int*)((byte*)vector + 12), *(int*)((byte*)vector + 16), count, inserted, index);
+        *(int*)((byte*)vector + 16) = (int)InsertObjectsIntoNewBlock(newCapacity, *(int*)((byte*)vector + 28), *(int*)((byte*)vector + 12), *(int*)((byte*)vector + 16), count, inserted, index);
         *(int*)((byte*)vector + 12) = newLength;
         *(int*)((byte*)vector + 28) = newCapacity;
     }
@@ -654,7 +654,7 @@ internal partial class Module1
 
                 do
                 {
-                    efv(backwardDestination, backwardSource);
+                    TracerReference_Assign(backwardDestination, backwardSource);
                     index = index - 1;
                     backwardSource = (Native.TracerReference*)((byte*)backwardSource - 8);
                     backwardDestination = (Native.TracerReference*)((byte*)backwardDestination - 8);
@@ -670,7 +670,7 @@ internal partial class Module1
 
             do
             {
-                efv(forwardDestination, forwardSource);
+                TracerReference_Assign(forwardDestination, forwardSource);
                 forwardSource = (Native.TracerReference*)((byte*)forwardSource + 8);
                 forwardDestination = (Native.TracerReference*)((byte*)forwardDestination + 8);
                 remaining = remaining - 1;
@@ -710,7 +710,7 @@ internal partial class Module1
         if ((uint)source != current || newDestinationLength != oldDestinationLength)
         {
             Native.ObjectPointer* previous = (Native.ObjectPointer*)current;
-            ejy(newDestinationLength, sourceLength, source, destination);
+            CopyObjectsIntoNewBlock(newDestinationLength, sourceLength, source, destination);
             DeleteObjectArray(oldDestinationLength, previous);
         }
     }

@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 
     static void* rcStringDestroy(void* self, uint flags)
     {
-        cfl((ct*)((byte*)self + 8));
+        ByteArray_Destruct((ct*)((byte*)self + 8));
         if ((flags & 1u) != 0u)
         {
             delete(self);
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
         return self;
     }
 
-    internal static rcString* cen(rcString* self, sbyte* cstring)
+    internal static rcString* RcString_Construct(rcString* self, sbyte* cstring)
     {
         sbyte* end = cstring;
         while (*end != 0)
@@ -39,53 +39,53 @@ internal unsafe partial class Module1
             end++;
         }
         InitRcString(self);
-        cfk((ct*)((byte*)self + 8), (uint)(end - cstring) + 1u, cstring);
+        ByteArray_Construct((ct*)((byte*)self + 8), (uint)(end - cstring) + 1u, cstring);
         return self;
     }
 
-    internal static rcString* cen(rcString* self, sbyte character)
+    internal static rcString* RcString_Construct(rcString* self, sbyte character)
     {
         sbyte* text = stackalloc sbyte[2];
         text[0] = character;
         text[1] = 0;
-        return cen(self, text);
+        return RcString_Construct(self, text);
     }
 
-    internal static rcString* cen(rcString* self, rcString* source)
+    internal static rcString* RcString_Construct(rcString* self, rcString* source)
     {
         InitRcString(self);
-        cfk((ct*)((byte*)self + 8), (ct*)((byte*)source + 8));
+        ByteArray_Construct((ct*)((byte*)self + 8), (ct*)((byte*)source + 8));
         return self;
     }
 
     /// <summary>
     /// The string an append may change: a string held by others too is first replaced in this
-    /// holder by a copy of its own (cvl), so the other holders keep the old text.
+    /// holder by a copy of its own (RefString_CloneString), so the other holders keep the old text.
     /// </summary>
-    internal static rcString* cvn(refString* self)
+    internal static rcString* RefString_GetWritable(refString* self)
     {
         if (*(int*)(*(int*)self + 4) > 1)
         {
             refString copy;
-            cep(&copy, cvl(self));
-            cvj(self, &copy);
-            ceo(&copy);
+            RefString_Construct(&copy, RefString_CloneString(self));
+            RefString_Assign(self, &copy);
+            RefString_Destruct(&copy);
         }
         return *(rcString**)self;
     }
 
-    internal static void cvk(rcString* self, sbyte character)
+    internal static void RcString_Append(rcString* self, sbyte character)
     {
         sbyte* text = stackalloc sbyte[2];
         text[0] = character;
         text[1] = 0;
-        cvk(self, text);
+        RcString_Append(self, text);
     }
 
     /// <summary>Compares like strcmp: 0 when the text equals cstring.</summary>
-    internal static int czp(rcString* self, sbyte* cstring)
+    internal static int RcString_Compare(rcString* self, sbyte* cstring)
     {
-        byte* text = (byte*)cvi(self);
+        byte* text = (byte*)RcString_GetChars(self);
         byte* other = (byte*)cstring;
         while (*text == *other && *text != 0)
         {
@@ -95,38 +95,38 @@ internal unsafe partial class Module1
         return *text - *other;
     }
 
-    internal static int czp(int self, sbyte* cstring)
+    internal static int RcString_Compare(int self, sbyte* cstring)
     {
-        return czp((rcString*)self, cstring);
+        return RcString_Compare((rcString*)self, cstring);
     }
 
     /// <summary>
     /// Moves the holders in use (count at +68) to a new heap array of that capacity (made like
-    /// new refString[capacity], its length stored before it, as dcn expects), then releases the
-    /// earlier array (dcm) or empties the inline holders, and stores the capacity at +72.
+    /// new refString[capacity], its length stored before it, as DestroyRefStringArray expects), then releases the
+    /// earlier array (DeleteRefStringArray) or empties the inline holders, and stores the capacity at +72.
     /// </summary>
-    internal static void dcp(fc* self, uint capacity)
+    internal static void RefStringList_MoveToHeapBuffer(fc* self, uint capacity)
     {
         int* block = (int*)@new(capacity * 4u + 4u);
         *block = (int)capacity;
         refString* array = (refString*)(block + 1);
         for (uint i = 0u; i < capacity; i++)
         {
-            cep((refString*)((byte*)array + i * 4u));
+            RefString_Construct((refString*)((byte*)array + i * 4u));
         }
         refString* data = *(refString**)self;
         uint count = (uint)*(int*)((byte*)self + 68);
-        dcr(array, data, count);
+        MoveRefStrings(array, data, count);
         if (data != (refString*)((byte*)self + 4))
         {
-            dcm(data);
+            DeleteRefStringArray(data);
         }
         else
         {
             for (uint i = 0u; i < count; i++)
             {
-                ceo((refString*)((byte*)data + i * 4u));
-                cep((refString*)((byte*)data + i * 4u));
+                RefString_Destruct((refString*)((byte*)data + i * 4u));
+                RefString_Construct((refString*)((byte*)data + i * 4u));
             }
         }
         *(int*)self = (int)array;
@@ -138,7 +138,7 @@ internal unsafe partial class Module1
     /// the 4 bytes before it (released last to first, then the block is freed with flag 1),
     /// otherwise one holder (DestroyRefString).
     /// </summary>
-    internal static void* dcn(refString* array, uint flags)
+    internal static void* DestroyRefStringArray(refString* array, uint flags)
     {
         if ((flags & 2u) == 0u)
         {

@@ -14,7 +14,7 @@ internal unsafe partial class Module1
         {
             if (source[i] != 0)
             {
-                fzo((int*)(source[i] + 4));
+                IncrementReferenceCount((int*)(source[i] + 4));
             }
             for (int w = 0; w < words; w++)
             {
@@ -58,10 +58,10 @@ internal unsafe partial class Module1
         NullHolders(count, 1, (int*)array, offset);
     }
 
-    internal static NEd.ia* ctb(int newCapacity, int oldCapacity, int length, NEd.ia* array, int count, NEd.ia* insert, int index)
+    internal static NEd.ia* InsertFileSystemPathsIntoNewBlock(int newCapacity, int oldCapacity, int length, NEd.ia* array, int count, NEd.ia* insert, int index)
     {
         NEd.ia* block = (NEd.ia*)InsertIntoNewBlock(newCapacity, length, (int*)array, count, (int*)insert, index, 1);
-        crz(length, array);
+        DeleteFileSystemPathArray(length, array);
         return block;
     }
 
@@ -73,23 +73,23 @@ internal unsafe partial class Module1
     /// <summary>
     /// Inserts one element through the five-argument form, with a view (data pointer at +8) on it.
     /// </summary>
-    internal static void csd(NEd.jb* a, int index, NEd.ia* insert)
+    internal static void FileSystemPathVector_Insert(NEd.jb* a, int index, NEd.ia* insert)
     {
         int* view = stackalloc int[3];
         view[2] = (int)insert;
-        csd(a, index, 1, (NEd.jg*)view, 0);
+        FileSystemPathVector_Insert(a, index, 1, (NEd.jg*)view, 0);
     }
 
     // Tracer vector: 8-byte tracer references (counted object at +0, interface at +4).
 
-    internal static Native.TracerReference* efv(Native.TracerReference* reference, Native.TracerReference* other)
+    internal static Native.TracerReference* TracerReference_Assign(Native.TracerReference* reference, Native.TracerReference* other)
     {
         AssignRefCountedPointer((Native.RefCountedPointer*)reference, (Native.RefCounted*)*(int*)other);
         *(int*)((byte*)reference + 4) = *(int*)((byte*)other + 4);
         return reference;
     }
 
-    internal static void eit(int count, int array, int offset)
+    internal static void ConstructTracerRange(int count, int array, int offset)
     {
         NullHolders(count, 2, (int*)array, offset);
     }
@@ -108,24 +108,24 @@ internal unsafe partial class Module1
 
     // Object vector: 4-byte object holders.
 
-    internal static void ejf(int count, int array, int offset)
+    internal static void ConstructObjectRange(int count, int array, int offset)
     {
         NullHolders(count, 1, (int*)array, offset);
     }
 
-    internal static Native.ObjectPointer* ejp(int newCapacity, int oldCapacity, int length, int array, int count, Native.ObjectPointer* insert, int index)
+    internal static Native.ObjectPointer* InsertObjectsIntoNewBlock(int newCapacity, int oldCapacity, int length, int array, int count, Native.ObjectPointer* insert, int index)
     {
         Native.ObjectPointer* block = (Native.ObjectPointer*)InsertIntoNewBlock(newCapacity, length, (int*)array, count, (int*)insert, index, 1);
         DeleteObjectArray(length, (Native.ObjectPointer*)array);
         return block;
     }
 
-    internal static void ejy(int newDestinationLength, int sourceLength, Native.ObjectPointer* source, Native.ObjectPointer** destination)
+    internal static void CopyObjectsIntoNewBlock(int newDestinationLength, int sourceLength, Native.ObjectPointer* source, Native.ObjectPointer** destination)
     {
         *destination = (Native.ObjectPointer*)CopyIntoNewBlock(newDestinationLength, sourceLength, (int*)source, 1);
     }
 
-    internal static void ein(Native.ObjectVector* vector, int index, Native.ObjectPointer* insert)
+    internal static void InsertObject(Native.ObjectVector* vector, int index, Native.ObjectPointer* insert)
     {
         int* view = stackalloc int[3];
         view[2] = (int)insert;
@@ -134,26 +134,26 @@ internal unsafe partial class Module1
 
     // se: refString holders; sf: bytes.
 
-    internal static void exc(int newDestinationLength, int sourceLength, NEd.refString* source, NEd.refString** destination)
+    internal static void CopyRefStringsIntoNewBlock(int newDestinationLength, int sourceLength, NEd.refString* source, NEd.refString** destination)
     {
         *destination = (NEd.refString*)CopyIntoNewBlock(newDestinationLength, sourceLength, (int*)source, 1);
     }
 
-    internal static void exd(int newDestinationLength, int sourceLength, byte* source, byte** destination)
+    internal static void CopyBytesIntoNewBlock(int newDestinationLength, int sourceLength, byte* source, byte** destination)
     {
         byte* block = (byte*)@new((uint)newDestinationLength);
-        ceh((sbyte*)block, (sbyte*)source, (uint)sourceLength);
+        CopyByteElements((sbyte*)block, (sbyte*)source, (uint)sourceLength);
         *destination = block;
     }
 
     internal static NEd.refString* eww(int newCapacity, int oldCapacity, int length, NEd.refString* array, int count, NEd.refString* insert, int index)
     {
         NEd.refString* block = (NEd.refString*)InsertIntoNewBlock(newCapacity, length, (int*)array, count, (int*)insert, index, 1);
-        evr(length, array);
+        DeleteRefStringArray(length, array);
         return block;
     }
 
-    internal static void ewp(NEd.se* array, int capacity)
+    internal static void ReserveRefStringVector(NEd.se* array, int capacity)
     {
         Reserve(array, capacity);
     }
@@ -168,12 +168,12 @@ internal unsafe partial class Module1
         DestroyRefStrings(count, (NEd.refString*)array, offset);
     }
 
-    internal static void* ewg(NEd.refString* value, uint flags)
+    internal static void* DestroyRefStringElement(NEd.refString* value, uint flags)
     {
         return DestroyRefString(value, flags);
     }
 
-    internal static void evw(NEd.se* array, int index, NEd.refString* insert)
+    internal static void InsertRefString(NEd.se* array, int index, NEd.refString* insert)
     {
         int* view = stackalloc int[3];
         view[2] = (int)insert;
@@ -191,12 +191,12 @@ internal unsafe partial class Module1
     }
 
     // ed list: 8-byte fl entries (counted pointer at +0, int at +4); length at +12, data at +16,
-    // capacity at +20 and the dde increment at +24, as in jb and the tracer vector.
+    // capacity at +20 and the GrowCapacity increment at +24, as in jb and the tracer vector.
 
-    internal static void eif(NEd.ed* list, int index, NEd.fl* insert)
+    internal static void List_Insert(NEd.ed* list, int index, NEd.fl* insert)
     {
         int length = *(int*)((byte*)list + 12);
-        int newCapacity = dde(*(int*)((byte*)list + 20), *(int*)((byte*)list + 24), length + 1);
+        int newCapacity = GrowCapacity(*(int*)((byte*)list + 20), *(int*)((byte*)list + 24), length + 1);
         NEd.fl* old = *(NEd.fl**)((byte*)list + 16);
         *(int**)((byte*)list + 16) = InsertIntoNewBlock(newCapacity, length, (int*)old, 1, (int*)insert, index, 2);
         for (int i = 0; i < length; i++)
@@ -211,7 +211,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves the tail down over the removed entries, then releases the last count entries.
     /// </summary>
-    internal static void egp(NEd.ed* list, int index, int count)
+    internal static void List_RemoveRange(NEd.ed* list, int index, int count)
     {
         int length = *(int*)((byte*)list + 12);
         byte* data = *(byte**)((byte*)list + 16);
@@ -226,16 +226,16 @@ internal unsafe partial class Module1
         *(int*)((byte*)list + 12) = length - count;
     }
 
-    internal static NEd.fh* egu(NEd.fh* reference, NEd.fh* other)
+    internal static NEd.fh* CountedHolder_Assign(NEd.fh* reference, NEd.fh* other)
     {
         int target = *(int*)other;
         if (target != 0)
         {
-            fzo((int*)(target + 4));
+            IncrementReferenceCount((int*)(target + 4));
         }
         int previous = *(int*)reference;
         *(int*)reference = target;
-        ceg(previous);
+        ReleaseReference(previous);
         return reference;
     }
 }

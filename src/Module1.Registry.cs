@@ -9,9 +9,9 @@ internal unsafe partial class Module1
     static uint sjHash(refString* name)
     {
         rcString* text = *(rcString**)name;
-        byte* c = (byte*)cvi(text);
+        byte* c = (byte*)RcString_GetChars(text);
         uint hash = 0u;
-        for (uint i = cvh(text); i > 0u; i--)
+        for (uint i = RcString_GetLength(text); i > 0u; i--)
         {
             hash = hash * 31u + *c++;
         }
@@ -49,9 +49,9 @@ internal unsafe partial class Module1
     /// Sets a name's value: a name already there gets the new value (the old one released), any
     /// other name is added, the entries doubling and the buckets growing past one entry each.
     /// </summary>
-    static void etd(sj* map, refString* key, ok* value)
+    static void HashMap_Set(sj* map, refString* key, ok* value)
     {
-        uint index = evp(map, key);
+        uint index = HashMap_Find(map, key);
         if (index != uint.MaxValue)
         {
             dvw((ok*)(sjEntry(map, index) + 8), value);
@@ -69,13 +69,13 @@ internal unsafe partial class Module1
             *(uint*)((byte*)map + 24) = capacity;
         }
         byte* entry = sjEntry(map, count);
-        cep((refString*)(entry + 4), key);
+        RefString_Construct((refString*)(entry + 4), key);
         dvv((ok*)(entry + 8), value);
         *(uint*)((byte*)map + 20) = count + 1u;
         if (count + 1u > *(uint*)((byte*)map + 4))
         {
-            // evn links every entry, the new one too.
-            evn(map, (count + 1u) * 2u);
+            // HashMap_Rehash links every entry, the new one too.
+            HashMap_Rehash(map, (count + 1u) * 2u);
         }
         else
         {
@@ -86,16 +86,16 @@ internal unsafe partial class Module1
     /// <summary>
     /// Removes the name's entry, releasing its name and value; the last entry moves into its place.
     /// </summary>
-    static void ete(sj* map, refString* key)
+    static void HashMap_Remove(sj* map, refString* key)
     {
-        uint index = evp(map, key);
+        uint index = HashMap_Find(map, key);
         if (index == uint.MaxValue)
         {
             return;
         }
         uint last = *(uint*)((byte*)map + 20) - 1u;
         sjUnlink(map, index);
-        ceo((refString*)(sjEntry(map, index) + 4));
+        RefString_Destruct((refString*)(sjEntry(map, index) + 4));
         dvy((ok*)(sjEntry(map, index) + 8));
         if (index != last)
         {
@@ -106,7 +106,7 @@ internal unsafe partial class Module1
         *(uint*)((byte*)map + 20) = last;
     }
 
-    static uint evp(sj* map, refString* key)
+    static uint HashMap_Find(sj* map, refString* key)
     {
         if (*(int*)((byte*)map + 4) == 0)
         {
@@ -114,7 +114,7 @@ internal unsafe partial class Module1
         }
         for (int next = *sjBucket(map, key); next != 0; next = *(int*)sjEntry(map, (uint)(next - 1)))
         {
-            if (evq((refString*)(sjEntry(map, (uint)(next - 1)) + 4), key))
+            if (RefStringKeysEqual((refString*)(sjEntry(map, (uint)(next - 1)) + 4), key))
             {
                 return (uint)(next - 1);
             }
@@ -123,7 +123,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Rehashes into the smallest prime number of buckets not less than buckets.</summary>
-    static void evn(sj* map, uint buckets)
+    static void HashMap_Rehash(sj* map, uint buckets)
     {
         buckets = GetSmallestPrimeNotLessThan(buckets);
         int* array = (int*)@new(buckets * 4u);

@@ -8,7 +8,7 @@ internal unsafe partial class Module1
     /// restores the bytes. Each block is worked on a copy, so a short last block touches nothing
     /// past the array.
     /// </summary>
-    static void exy(rcRevolverCipher* cipher, NEd.ie* bytes)
+    static void RevolverCipher_Apply(rcRevolverCipher* cipher, NEd.ie* bytes)
     {
         uint* words = (uint*)cipher;
         uint revolver = words[3];

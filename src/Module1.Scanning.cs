@@ -30,15 +30,15 @@ internal unsafe partial class Module1
     /// or one of = : , ; (where parsePair looks next). Returns past the white space and comments after
     /// it, stopping at a line end.
     /// </summary>
-    internal static sbyte* ezd(sbyte* p, std.ci* key)
+    internal static sbyte* parseKey(sbyte* p, std.ci* key)
     {
         return ReadPairItem(p, key, true);
     }
 
     /// <summary>
-    /// Reads a value as ezd reads a key, except that a token ends only at white space , or ;.
+    /// Reads a value as parseKey reads a key, except that a token ends only at white space , or ;.
     /// </summary>
-    internal static sbyte* ezc(sbyte* p, std.ci* value)
+    internal static sbyte* parseValue(sbyte* p, std.ci* value)
     {
         return ReadPairItem(p, value, false);
     }
@@ -65,10 +65,10 @@ internal unsafe partial class Module1
         return eatWhiteAndCComments(p, true);
     }
 
-    internal static void ezg(std.un* pair)
+    internal static void StringPair_Destruct(std.un* pair)
     {
-        dea((std.ci*)((byte*)pair + 28), true, 0u);
-        dea((std.ci*)pair, true, 0u);
+        StdString_Tidy((std.ci*)((byte*)pair + 28), true, 0u);
+        StdString_Tidy((std.ci*)pair, true, 0u);
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ internal unsafe partial class Module1
     /// parent link. A node: left +0, parent +4, right +8, the pair at +12, colour +68, and at +69 the
     /// nil flag, set only in the head, which also stands for every missing child.
     /// </summary>
-    internal static void fam(std.up* container)
+    internal static void StringPairMap_Destruct(std.up* container)
     {
         int head = *(int*)((byte*)container + 4);
         EraseTreeNodes(*(int*)(head + 4));
@@ -89,7 +89,7 @@ internal unsafe partial class Module1
         {
             EraseTreeNodes(*(int*)(node + 8));
             int left = *(int*)node;
-            ezg((std.un*)(node + 12));
+            StringPair_Destruct((std.un*)(node + 12));
             delete((void*)node);
             node = left;
         }

@@ -3,13 +3,13 @@ internal unsafe partial class Module1
 {
     /// <summary>
     /// Moves the bytes in use (count at +20) into a new heap block of the given capacity, frees an
-    /// earlier heap block (cfl leaves the inline buffer alone) and stores the capacity at +24.
+    /// earlier heap block (ByteArray_Destruct leaves the inline buffer alone) and stores the capacity at +24.
     /// </summary>
-    internal static void cga(ct* a, uint capacity)
+    internal static void ByteArray_MoveToHeapBuffer(ct* a, uint capacity)
     {
-        sbyte* block = cgc(capacity);
-        ceh(block, (sbyte*)*(int*)a, (uint)*(int*)((byte*)a + 20));
-        cfl(a);
+        sbyte* block = AllocateByteElements(capacity);
+        CopyByteElements(block, (sbyte*)*(int*)a, (uint)*(int*)((byte*)a + 20));
+        ByteArray_Destruct(a);
         *(int*)a = (int)block;
         *(int*)((byte*)a + 24) = (int)capacity;
     }
@@ -17,7 +17,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// The same for pg: count at +68, capacity at +72.
     /// </summary>
-    internal static void dys(pg* array, uint capacity)
+    internal static void Array_MoveToHeapBuffer(pg* array, uint capacity)
     {
         void** block = AllocateElements(capacity);
         CopyElements(block, *(void***)array, *(uint*)((byte*)array + 68));

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 internal unsafe partial class Module1
 {
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dli(std.my* a, NuXFiles.Path* _Ptr)
+    internal static bool PathVector_IsInside(std.my* a, NuXFiles.Path* _Ptr)
     {
         int num;
         // True only when _Ptr lies in [begin, end) of the array, meaning it points at an element
@@ -18,13 +18,13 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static std.mk* dll(std.mk* a, char* _Parg, std._Container_base0* _Pstring)
+    internal static std.mk* WStringIterator_Construct(std.mk* a, char* _Parg, std._Container_base0* _Pstring)
     {
         *(int*)a = (int)_Parg;
         return a;
     }
 
-    internal static char* dlm(std.mk* a)
+    internal static char* WStringIterator_Dereference(std.mk* a)
     {
         return (char*)(*(int*)a);
     }
@@ -32,7 +32,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Moves back by _Off characters, that is 2 * _Off bytes.
     /// </summary>
-    internal static std.mk* dln(std.mk* a, int _Off)
+    internal static std.mk* WStringIterator_SubtractOffset(std.mk* a, int _Off)
     {
         *(int*)a += _Off * -2;
         return a;
@@ -41,13 +41,13 @@ internal unsafe partial class Module1
     /// <summary>
     /// Distance in characters: the byte difference divided by 2.
     /// </summary>
-    internal static int dkt(std.mk* a, std.mk* _Right)
+    internal static int WStringIterator_Distance(std.mk* a, std.mk* _Right)
     {
         return (*(int*)a - *(int*)_Right) >> 1;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dlo(std.mk* a, std.mk* _Right)
+    internal static bool WStringIterator_NotEquals(std.mk* a, std.mk* _Right)
     {
         int num = ((*(int*)a != *(int*)_Right) ? 1 : 0);
         return (byte)num != 0;
@@ -58,23 +58,23 @@ internal unsafe partial class Module1
     /// released. The pointers and counters are reset every time, and the bit is cleared so a second
     /// call frees nothing.
     /// </summary>
-    internal static void dlr(std.na* a)
+    internal static void StringBuffer_FreeBuffer(std.na* a)
     {
         if ((*(int*)((nint)a + 64) & 1) != 0)
         {
-            if (gam((std.de*)a) != null)
+            if (StreamBuffer_Pptr((std.de*)a) != null)
             {
-                gaq((std.de*)a);
+                StreamBuffer_Epptr((std.de*)a);
             }
             else
             {
-                gan((std.de*)a);
+                StreamBuffer_Egptr((std.de*)a);
             }
-            gaj((std.de*)a);
-            delete((void*)gaj((std.de*)a));
+            StreamBuffer_Eback((std.de*)a);
+            delete((void*)StreamBuffer_Eback((std.de*)a));
         }
-        gap((std.de*)a, 0u, 0u, 0);
-        gas((std.de*)a, 0u, 0u);
+        StreamBuffer_Setg((std.de*)a, 0u, 0u, 0);
+        StreamBuffer_Setp((std.de*)a, 0u, 0u);
         *(int*)((nint)a + 60) = 0;
         *(int*)((nint)a + 64) &= -2;
     }
@@ -87,7 +87,7 @@ internal unsafe partial class Module1
     {
         if (*(int*)a != 0)
         {
-            fzx((std._Container_base0*)a);
+            ContainerBase_OrphanAll((std._Container_base0*)a);
             delete((void*)(*(int*)a));
         }
         *(int*)a = 0;
@@ -107,24 +107,24 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static std.ci* ddn(std.ci* a, sbyte* _Ptr, uint _Count)
+    internal static std.ci* StdString_Construct(std.ci* a, sbyte* _Ptr, uint _Count)
     {
-        dea(a, false, 0u);
+        StdString_Tidy(a, false, 0u);
         AssignChars(a, _Ptr, _Count);
         return a;
     }
 
-    internal static std.ci* gce(std.ci* a, std.ci* _Right)
+    internal static std.ci* StdString_AssignFrom(std.ci* a, std.ci* _Right)
     {
-        return ddz(a, _Right, 0u, uint.MaxValue);
+        return StdString_AssignSubstring(a, _Right, 0u, uint.MaxValue);
     }
 
-    internal static std.ci* dlz(std.ci* a, std.ci* _Right)
+    internal static std.ci* StdString_Append(std.ci* a, std.ci* _Right)
     {
-        return dlz(a, _Right, 0u, uint.MaxValue);
+        return StdString_Append(a, _Right, 0u, uint.MaxValue);
     }
 
-    internal static std.ek* dma(std.ci* a, std.ek* b)
+    internal static std.ek* StdString_GetAllocator(std.ci* a, std.ek* b)
     {
         return b;
     }
@@ -132,7 +132,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Capacity in 8-byte elements, from begin at offset 0 to the end of storage at offset 8.
     /// </summary>
-    internal static uint dmd(std.my* a)
+    internal static uint PathVector_GetCapacity(std.my* a)
     {
         return (uint)((*(int*)((nint)a + 8) - *(int*)a) >> 3);
     }
@@ -140,12 +140,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Element count, from begin to last at offset 4, in 8-byte steps.
     /// </summary>
-    internal static uint dme(std.my* a)
+    internal static uint PathVector_GetSize(std.my* a)
     {
         return (uint)((*(int*)((nint)a + 4) - *(int*)a) >> 3);
     }
 
-    internal static uint dmf(std.my* a)
+    internal static uint PathVector_GetMaxSize(std.my* a)
     {
         return 536870911u;
     }
@@ -156,7 +156,7 @@ internal unsafe partial class Module1
     /// capacity 10 and _Count 20 gives 20. If adding the half would pass the 536870911 element
     /// limit, growth becomes 0, so _Count alone decides.
     /// </summary>
-    internal static uint dmg(std.my* a, uint _Count)
+    internal static uint PathVector_CalculateGrowth(std.my* a, uint _Count)
     {
         uint num2;
         uint num = (uint)((*(int*)((nint)a + 8) - *(int*)a) >> 3);
@@ -179,14 +179,14 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static std.mk* dmi(std.mk* a, int _Off)
+    internal static std.mk* WStringIterator_AddOffset(std.mk* a, int _Off)
     {
         *(int*)a += _Off << 1;
         return a;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dmj(std.mk* a, std.mk* _Right)
+    internal static bool WStringIterator_Equals(std.mk* a, std.mk* _Right)
     {
         int num = ((*(int*)a == *(int*)_Right) ? 1 : 0);
         return (byte)num != 0;
@@ -200,7 +200,7 @@ internal unsafe partial class Module1
     /// Maps mode bits to another flag set. Bit 1 clear adds 4, bit 2 clear adds 2, bit 8 adds 8,
     /// and bit 4 adds 0x10. Example: mode 0 gives 6; mode 3 gives 0.
     /// </summary>
-    internal static int dmm(std.na* a, int _Mode)
+    internal static int StringBuffer_GetStateFromMode(std.na* a, int _Mode)
     {
         int num = 0;
         if ((_Mode & 1) == 0)
@@ -243,37 +243,37 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static std.ci* gch(std.ci* a, std.ci* _Right)
+    internal static std.ci* StdString_CopyAssign(std.ci* a, std.ci* _Right)
     {
-        return ddz(a, _Right, 0u, uint.MaxValue);
+        return StdString_AssignSubstring(a, _Right, 0u, uint.MaxValue);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dmw(std.ci* a, sbyte* _Ptr)
+    internal static bool StdString_IsInside(std.ci* a, sbyte* _Ptr)
     {
         int num;
         // True only when _Ptr points inside this string's own characters, from the start up to but
         // not including the length stored at offset 16. A null _Ptr always gives false.
-        num = ((_Ptr != null && (ulong)(nint)_Ptr >= (nuint)(nint)gcb(a) && (ulong)(nint)_Ptr < (nuint)((nint)gcb(a) + *(int*)((nint)a + 16))) ? 1 : 0);
+        num = ((_Ptr != null && (ulong)(nint)_Ptr >= (nuint)(nint)StdString_GetBuffer(a) && (ulong)(nint)_Ptr < (nuint)((nint)StdString_GetBuffer(a) + *(int*)((nint)a + 16))) ? 1 : 0);
         return (byte)num != 0;
     }
 
-    internal static void dmx(std.my* a, NuXFiles.Path* _First, NuXFiles.Path* _Last)
+    internal static void PathVector_DestroyRange(std.my* a, NuXFiles.Path* _First, NuXFiles.Path* _Last)
     {
         dof(_First, _Last, (std.ne*)((nint)a + 12));
     }
 
-    internal static void dmy(std.ne* a, NuXFiles.Path* _Ptr, uint count)
+    internal static void PathAllocator_Deallocate(std.ne* a, NuXFiles.Path* _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
 
-    internal static NuXFiles.Path* dmz(std.ne* a, uint _Count)
+    internal static NuXFiles.Path* PathAllocator_Allocate(std.ne* a, uint _Count)
     {
-        return (NuXFiles.Path*)dog(_Count, 0u);
+        return (NuXFiles.Path*)AllocatePaths(_Count, 0u);
     }
 
-    internal static uint dna(std.ne* a)
+    internal static uint PathAllocator_GetMaxSize(std.ne* a)
     {
         return 536870911u;
     }
@@ -289,7 +289,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Same growth rule as dmg, for 2-byte characters with a limit of 2147483647. Example: capacity
+    /// Same growth rule as PathVector_CalculateGrowth, for 2-byte characters with a limit of 2147483647. Example: capacity
     /// 8 and _Count 9 gives 12; if capacity plus half would pass the limit, _Count is returned
     /// unchanged.
     /// </summary>
@@ -369,23 +369,23 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dfv(std.cs* _Left, char* _Right)
+    internal static bool StdWString_Equals(std.cs* _Left, char* _Right)
     {
-        int num = ((dgh(_Left, _Right) == 0) ? 1 : 0);
+        int num = ((StdWString_Compare(_Left, _Right) == 0) ? 1 : 0);
         return (byte)num != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dnt(std.cs* _Left, std.cs* _Right)
+    internal static bool StdWString_LessThan(std.cs* _Left, std.cs* _Right)
     {
-        int num = ((dgh(_Left, _Right) < 0) ? 1 : 0);
+        int num = ((StdWString_Compare(_Left, _Right) < 0) ? 1 : 0);
         return (byte)num != 0;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dnu(std.cs* _Left, std.cs* _Right)
+    internal static bool StdWString_NotEquals(std.cs* _Left, std.cs* _Right)
     {
-        int num = ((!dfv(_Left, _Right)) ? 1 : 0);
+        int num = ((!StdWString_Equals(_Left, _Right)) ? 1 : 0);
         return (byte)num != 0;
     }
 
@@ -411,7 +411,7 @@ internal unsafe partial class Module1
 
     internal static void dnz(std.ne* _Alval, NuXFiles.Path* _Pdest, NuXFiles.Path* _Src)
     {
-        don(_Alval, _Pdest, _Src);
+        PathAllocator_Construct(_Alval, _Pdest, _Src);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -420,7 +420,7 @@ internal unsafe partial class Module1
         return false;
     }
 
-    internal static NuXFiles.Path* doc(std.my* a, NuXFiles.Path* _First, NuXFiles.Path* _Last, NuXFiles.Path* _Ptr)
+    internal static NuXFiles.Path* PathVector_UninitializedCopy(std.my* a, NuXFiles.Path* _First, NuXFiles.Path* _Last, NuXFiles.Path* _Ptr)
     {
         return dot(_First, _Last, _Ptr, (std.ne*)((nint)a + 12));
     }
@@ -440,7 +440,7 @@ internal unsafe partial class Module1
         // Destroys each Path in [_First, _Last) in 8-byte steps; an empty range does nothing.
         for (NuXFiles.Path* ptr = _First; ptr != _Last; ptr = (NuXFiles.Path*)((nint)ptr + 8))
         {
-            doz(_Al, ptr);
+            PathAllocator_DestroyElement(_Al, ptr);
         }
     }
 
@@ -449,22 +449,22 @@ internal unsafe partial class Module1
         return dov(_First, _Last, _Ptr, (std.em*)((nint)a + 12));
     }
 
-    internal static std.ci* doi(std.ci* a, uint _Off, std.ci* _Right)
+    internal static std.ci* StdString_Insert(std.ci* a, uint _Off, std.ci* _Right)
     {
-        return doi(a, _Off, _Right, 0u, uint.MaxValue);
+        return StdString_Insert(a, _Off, _Right, 0u, uint.MaxValue);
     }
 
-    internal static uint doj(std.ci* a)
+    internal static uint StdString_GetCapacity(std.ci* a)
     {
         return *(uint*)((nint)a + 20);
     }
 
-    internal static std.cs* dok(std.cs* a, uint _Off, std.cs* _Right)
+    internal static std.cs* StdWString_Insert(std.cs* a, uint _Off, std.cs* _Right)
     {
-        return dok(a, _Off, _Right, 0u, uint.MaxValue);
+        return StdWString_Insert(a, _Off, _Right, 0u, uint.MaxValue);
     }
 
-    internal static uint dol(std.cs* a)
+    internal static uint StdWString_GetCapacity(std.cs* a)
     {
         return *(uint*)((nint)a + 20);
     }
@@ -474,27 +474,27 @@ internal unsafe partial class Module1
     /// offset 20. After a successful reallocation it restores the length and writes the terminating
     /// zero character at index length.
     /// </summary>
-    internal static void dom(std.cs* a, uint _Newcap)
+    internal static void StdWString_Reserve(std.cs* a, uint _Newcap)
     {
         uint num = (uint)(*(int*)((nint)a + 16));
-        // The length is saved first because cfc may change the field at offset 16.
-        if (num <= _Newcap && *(int*)((nint)a + 20) != (int)_Newcap && cfc(a, _Newcap, true))
+        // The length is saved first because StdWString_Grow may change the field at offset 16.
+        if (num <= _Newcap && *(int*)((nint)a + 20) != (int)_Newcap && StdWString_Grow(a, _Newcap, true))
         {
             *(int*)((nint)a + 16) = (int)num;
-            *(ushort*)((int)(num * 2u) + (nint)gbu(a)) = 0;
+            *(ushort*)((int)(num * 2u) + (nint)StdWString_GetBuffer(a)) = 0;
         }
     }
 
-    internal static int dgh(std.cs* a, char* _Ptr)
+    internal static int StdWString_Compare(std.cs* a, char* _Ptr)
     {
-        return dgh(a, 0u, (uint)(*(int*)((nint)a + 16)), _Ptr, ddg(_Ptr));
+        return StdWString_Compare(a, 0u, (uint)(*(int*)((nint)a + 16)), _Ptr, WideCharTraits_Length(_Ptr));
     }
 
     /// <summary>
-    /// Copy-constructs a Path into raw storage at _Ptr. A null destination is skipped. If dhi
+    /// Copy-constructs a Path into raw storage at _Ptr. A null destination is skipped. If Path_Construct
     /// throws, the finally block calls the placement delete.
     /// </summary>
-    internal static void don(std.ne* a, NuXFiles.Path* _Ptr, NuXFiles.Path* _Val)
+    internal static void PathAllocator_Construct(std.ne* a, NuXFiles.Path* _Ptr, NuXFiles.Path* _Val)
     {
         NuXFiles.Path* ptr = _Ptr;
         bool succeeded = false;
@@ -505,7 +505,7 @@ internal unsafe partial class Module1
                 succeeded = true;
                 return;
             }
-            dhi(_Ptr, _Val);
+            Path_Construct(_Ptr, _Val);
             succeeded = true;
         }
         finally
@@ -571,7 +571,7 @@ internal unsafe partial class Module1
     {
         for (; _First != _Last; _First = (NuXFiles.Path*)((nint)_First + 8))
         {
-            doz(_Al, _First);
+            PathAllocator_DestroyElement(_Al, _First);
         }
     }
 
@@ -615,7 +615,7 @@ internal unsafe partial class Module1
 
     internal static sbyte* dph(NuXThreads.Exception* a)
     {
-        return deb((std.ci*)((nint)a + 12));
+        return StdString_GetConstBuffer((std.ci*)((nint)a + 12));
     }
 
     internal static NuXThreads.Mutex.Impl* dpl(NuXThreads.Mutex.Impl* a)
@@ -631,21 +631,21 @@ internal unsafe partial class Module1
     /// <summary>
     /// The critical section pointer is held at offset 4 of the mutex.
     /// </summary>
-    internal static void dpp(NuXThreads.Mutex* a)
+    internal static void NuXMutex_Lock(NuXThreads.Mutex* a)
     {
         EnterCriticalSection(*(int*)((nint)a + 4));
     }
 
     /// <summary>
-    /// True only when the section was entered without waiting; the caller must then call dpr.
+    /// True only when the section was entered without waiting; the caller must then call NuXMutex_Unlock.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dpq(NuXThreads.Mutex* a)
+    internal static bool NuXMutex_TryLock(NuXThreads.Mutex* a)
     {
         return TryEnterCriticalSection(*(int*)((nint)a + 4)) == 1;
     }
 
-    internal static void dpr(NuXThreads.Mutex* a)
+    internal static void NuXMutex_Unlock(NuXThreads.Mutex* a)
     {
         LeaveCriticalSection(*(int*)((nint)a + 4));
     }
@@ -653,37 +653,37 @@ internal unsafe partial class Module1
     /// <summary>
     /// -1 marks an event that has no handle yet.
     /// </summary>
-    internal static NuXThreads.Event.Impl* dpt(NuXThreads.Event.Impl* a)
+    internal static NuXThreads.Event.Impl* NuXEventImpl_Construct(NuXThreads.Event.Impl* a)
     {
         *(int*)a = -1;
         return a;
     }
 
-    internal static void* dpu(NuXThreads.Event.Impl* a)
+    internal static void* NuXEventImpl_GetHandle(NuXThreads.Event.Impl* a)
     {
         return (void*)(*(int*)a);
     }
 
-    internal static void dqa(NuXThreads.Event* a)
+    internal static void NuXEvent_WaitForever(NuXThreads.Event* a)
     {
-        dpz(a, -1);
+        NuXEvent_Wait(a, -1);
     }
 
     /// <summary>
-    /// Returns the value written, not the previous one; dqg returns the previous one.
+    /// Returns the value written, not the previous one; AtomicExchange returns the previous one.
     /// </summary>
-    internal static int dqc(int* x, int y)
+    internal static int AtomicStore(int* x, int y)
     {
         InterlockedExchange(x, y);
         return y;
     }
 
-    internal static int dqd(int* x)
+    internal static int AtomicIncrement(int* x)
     {
         return InterlockedIncrement(x);
     }
 
-    internal static int dqe(int* x)
+    internal static int AtomicDecrement(int* x)
     {
         return InterlockedDecrement(x);
     }
@@ -691,12 +691,12 @@ internal unsafe partial class Module1
     /// <summary>
     /// Returns the value after the add. InterlockedExchangeAdd itself returns the value before it.
     /// </summary>
-    internal static int dqf(int* x, int y)
+    internal static int AtomicAdd(int* x, int y)
     {
         return InterlockedExchangeAdd(x, y) + y;
     }
 
-    internal static int dqg(int* x, int y)
+    internal static int AtomicExchange(int* x, int y)
     {
         return InterlockedExchange(x, y);
     }
@@ -705,34 +705,34 @@ internal unsafe partial class Module1
     /// True only when *x held equalTo and was replaced by y.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dqh(int* x, int equalTo, int y)
+    internal static bool AtomicCompareAndSwap(int* x, int equalTo, int y)
     {
         int num = ((InterlockedCompareExchange(x, y, equalTo) == equalTo) ? 1 : 0);
         return (byte)num != 0;
     }
 
-    internal static void* dql(void** p, void* q)
+    internal static void* AtomicExchangePointer(void** p, void* q)
     {
         return (void*)InterlockedExchange((int*)p, (int)q);
     }
 
     /// <summary>
-    /// Returns the pointer just stored; dql returns the one it replaced.
+    /// Returns the pointer just stored; AtomicExchangePointer returns the one it replaced.
     /// </summary>
-    internal static void* dqm(void** p, void* q)
+    internal static void* AtomicStorePointer(void** p, void* q)
     {
         InterlockedExchange((int*)p, (int)q);
         return (void*)(nint)q;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dqn(void** p, void* equalTo, void* q)
+    internal static bool AtomicCompareAndSwapPointer(void** p, void* equalTo, void* q)
     {
         int num = ((InterlockedCompareExchange((int*)p, (int)q, (int)equalTo) == (nint)equalTo) ? 1 : 0);
         return (byte)num != 0;
     }
 
-    internal static void* dqr(NuXThreads.Thread.Impl* a)
+    internal static void* NuXThreadImpl_GetHandle(NuXThreads.Thread.Impl* a)
     {
         return (void*)(*(int*)((nint)a + 4));
     }
@@ -757,9 +757,9 @@ internal unsafe partial class Module1
         return (NuXThreads.ThreadIdVoid*)GetCurrentThreadId();
     }
 
-    internal static void drd(NuXThreads.Thread* a)
+    internal static void NuXThread_WaitForEnd(NuXThreads.Thread* a)
     {
-        drc(a, -1);
+        NuXThread_Join(a, -1);
     }
 
     internal static void drh(NuXThreads.Thread* a)
@@ -775,7 +775,7 @@ internal unsafe partial class Module1
     /// strncpy does not terminate the copy when the source has maxSize or more characters, so a
     /// zero is written at dest[maxSize]. dest therefore needs room for maxSize + 1 bytes.
     /// </summary>
-    internal static void drk(sbyte* dest, sbyte* source, uint maxSize)
+    internal static void CopyStringBounded(sbyte* dest, sbyte* source, uint maxSize)
     {
         strncpy(dest, source, maxSize);
         *(sbyte*)((nint)dest + (int)maxSize) = 0;
@@ -787,20 +787,20 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool czr(NEd.rcString* a, sbyte* s)
+    internal static bool RcString_Equals(NEd.rcString* a, sbyte* s)
     {
-        int num = ((czp(a, s) == 0) ? 1 : 0);
+        int num = ((RcString_Compare(a, s) == 0) ? 1 : 0);
         return (byte)num != 0;
     }
 
     /// <summary>
-    /// A null reference never matches, so this returns false without calling czp.
+    /// A null reference never matches, so this returns false without calling RcString_Compare.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool czf(NEd.refString* a, sbyte* cstring)
+    internal static bool RefString_Equals(NEd.refString* a, sbyte* cstring)
     {
         int num;
-        num = ((*(int*)a != 0 && czp(*(int*)a, cstring) == 0) ? 1 : 0);
+        num = ((*(int*)a != 0 && RcString_Compare(*(int*)a, cstring) == 0) ? 1 : 0);
         return (byte)num != 0;
     }
 
@@ -825,30 +825,30 @@ internal unsafe partial class Module1
 
     internal static void drx(NEd.xMedia* a)
     {
-        cgv((NEd.xExceptionWithRCString*)a);
+        ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)a);
     }
 
     internal static void drz(NEd.xMediaWriteOutSideMedia* a)
     {
-        cgv((NEd.xExceptionWithRCString*)a);
+        ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)a);
     }
 
     internal static void dsb(NEd.xMediaReadOutsideMedia* a)
     {
-        cgv((NEd.xExceptionWithRCString*)a);
+        ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)a);
     }
 
-    internal static sbyte* dsf(NEd.cFileType* a)
+    internal static sbyte* FileType_GetExtension(NEd.cFileType* a)
     {
         return (sbyte*)((nint)a + 140);
     }
 
-    internal static sbyte* dsg(NEd.cDirSpec* a)
+    internal static sbyte* DirSpec_GetPath(NEd.cDirSpec* a)
     {
         return (sbyte*)a;
     }
 
-    internal static NEd.cFileType* dsq(NEd.cFileType* a)
+    internal static NEd.cFileType* FileType_Construct(NEd.cFileType* a)
     {
         *(int*)((nint)a + 132) = 1061109567;
         *(int*)((nint)a + 136) = 1061109567;
@@ -862,7 +862,7 @@ internal unsafe partial class Module1
     /// characters and is always zero-terminated at its own offset plus 128. The creator field gets
     /// the same constant as the default constructor.
     /// </summary>
-    internal static NEd.cFileType* dsq(NEd.cFileType* a, sbyte* description, sbyte* extension, uint macType)
+    internal static NEd.cFileType* FileType_Construct(NEd.cFileType* a, sbyte* description, sbyte* extension, uint macType)
     {
         *(int*)((nint)a + 132) = 1061109567;
         *(int*)((nint)a + 136) = (int)macType;
@@ -874,7 +874,7 @@ internal unsafe partial class Module1
         return a;
     }
 
-    internal static NEd.cFileType* dsq(NEd.cFileType* a, sbyte* description, sbyte* extension, uint macCreator, uint macType)
+    internal static NEd.cFileType* FileType_Construct(NEd.cFileType* a, sbyte* description, sbyte* extension, uint macCreator, uint macType)
     {
         *(int*)((nint)a + 132) = (int)macCreator;
         *(int*)((nint)a + 136) = (int)macType;
@@ -891,7 +891,7 @@ internal unsafe partial class Module1
     /// the path is not empty, the length is under 260 and the path does not already end with one.
     /// Example: "C:\dir" becomes "C:\dir\"; "" stays "".
     /// </summary>
-    internal static NEd.cDirSpec* dsr(NEd.cDirSpec* a, sbyte* dirPath)
+    internal static NEd.cDirSpec* DirSpec_Construct(NEd.cDirSpec* a, sbyte* dirPath)
     {
         strncpy((sbyte*)a, dirPath, 260u);
         *(sbyte*)((nint)a + 260) = 0;
@@ -913,7 +913,7 @@ internal unsafe partial class Module1
         return a;
     }
 
-    internal static NEd.cFileSpec* dss(NEd.cFileSpec* a, sbyte* filePath)
+    internal static NEd.cFileSpec* FileSpec_Construct(NEd.cFileSpec* a, sbyte* filePath)
     {
         strncpy((sbyte*)a, filePath, 260u);
         *(sbyte*)((nint)a + 260) = 0;
@@ -925,7 +925,7 @@ internal unsafe partial class Module1
     /// up to and including the terminator; it stops at the first difference.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dst(NEd.cFileSpec* a, NEd.cFileSpec* b)
+    internal static bool FileSpec_Equals(NEd.cFileSpec* a, NEd.cFileSpec* b)
     {
         NEd.cFileSpec* ptr = b;
         sbyte b2;
@@ -960,7 +960,7 @@ internal unsafe partial class Module1
     /// Returns the file-name part: the text after the last backslash, otherwise after the last
     /// colon, otherwise null. Example: for "C:\x\y.dat" the result points at "y.dat".
     /// </summary>
-    internal static sbyte* dsv(NEd.cFileSpec* a)
+    internal static sbyte* FileSpec_GetFileName(NEd.cFileSpec* a)
     {
         sbyte* ptr = strrchr((sbyte*)a, 92);
         if (ptr != null)
@@ -982,9 +982,9 @@ internal unsafe partial class Module1
     /// Copies the file-name part into str, or the whole spec when it holds no separator. str must
     /// be large enough for that text and its terminator.
     /// </summary>
-    internal static void dsw(NEd.cFileSpec* a, sbyte* str)
+    internal static void FileSpec_CopyFileName(NEd.cFileSpec* a, sbyte* str)
     {
-        sbyte* ptr = dsv(a);
+        sbyte* ptr = FileSpec_GetFileName(a);
         if (ptr != null)
         {
             sbyte* ptr2 = ptr;
@@ -1015,7 +1015,7 @@ internal unsafe partial class Module1
     /// _access with mode 0 tests only that the path exists, not any permission.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dta(NEd.rcFileSpec* a)
+    internal static bool FileSpec_Exists(NEd.rcFileSpec* a)
     {
         return _access((sbyte*)((nint)a + 8), 0) == 0;
     }
@@ -1028,7 +1028,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((nint)objectPointer + 4));
+            IncrementReferenceCount((int*)((nint)objectPointer + 4));
         }
         *(int*)a = (int)objectPointer;
         return a;
@@ -1041,14 +1041,14 @@ internal unsafe partial class Module1
 
     internal static void dtk(NEd.nt* a)
     {
-        ceg(*(int*)a);
+        ReleaseReference(*(int*)a);
     }
 
     internal static NEd.ns* dtl(NEd.ns* a, NEd.rcDirSpec* objectPointer)
     {
         if (objectPointer != null)
         {
-            fzo((int*)((nint)objectPointer + 4));
+            IncrementReferenceCount((int*)((nint)objectPointer + 4));
         }
         *(int*)a = (int)objectPointer;
         return a;
@@ -1061,7 +1061,7 @@ internal unsafe partial class Module1
 
     internal static void dtn(NEd.ns* a)
     {
-        ceg(*(int*)a);
+        ReleaseReference(*(int*)a);
     }
 
     /// <summary>
@@ -1069,7 +1069,7 @@ internal unsafe partial class Module1
     /// their contents unequal at offset 8. Two nulls compare equal.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dto(NEd.cx* left, NEd.cx* right)
+    internal static bool WideStringRef_NotEquals(NEd.cx* left, NEd.cx* right)
     {
         int num = *(int*)left;
         if (num != 0)
@@ -1091,7 +1091,7 @@ internal unsafe partial class Module1
     /// Allocates 36 bytes for the string object. If the constructor throws, the memory is freed
     /// before the exception leaves. A failed allocation passes null on to cfq.
     /// </summary>
-    internal static NEd.refString* cep(NEd.refString* a, sbyte c)
+    internal static NEd.refString* RefString_Construct(NEd.refString* a, sbyte c)
     {
         NEd.rcString* ptr = (NEd.rcString*)@new(36u);
         bool succeeded = false;
@@ -1100,7 +1100,7 @@ internal unsafe partial class Module1
         {
             if (ptr != null)
             {
-                result = cen(ptr, c);
+                result = RcString_Construct(ptr, c);
                 succeeded = true;
             }
             else
@@ -1125,12 +1125,12 @@ internal unsafe partial class Module1
     /// null gives true.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dtr(NEd.refString* a, NEd.refString* @string)
+    internal static bool RefString_NotEquals(NEd.refString* a, NEd.refString* @string)
     {
         int num;
         if ((num = *(int*)a) != *(int*)@string)
         {
-            if (num != 0 && *(int*)@string != 0 && czr((NEd.rcString*)num, cvi(*(NEd.rcString**)@string)))
+            if (num != 0 && *(int*)@string != 0 && RcString_Equals((NEd.rcString*)num, RcString_GetChars(*(NEd.rcString**)@string)))
             {
                 return false;
             }
@@ -1139,24 +1139,24 @@ internal unsafe partial class Module1
         return false;
     }
 
-    internal static sbyte* dts(NEd.cFileType* a)
+    internal static sbyte* FileType_GetDescription(NEd.cFileType* a)
     {
         return (sbyte*)a;
     }
 
-    internal static sbyte* dtt(NEd.cFileSpec* a)
+    internal static sbyte* FileSpec_GetPath(NEd.cFileSpec* a)
     {
         return (sbyte*)a;
     }
 
     internal static void dtw(NEd.xRegistryKeyNotOfExpectedType* a)
     {
-        cgv((NEd.xExceptionWithRCString*)a);
+        ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)a);
     }
 
     internal static void dve(NEd.ol* a)
     {
-        ceg(*(int*)a);
+        ReleaseReference(*(int*)a);
     }
 
     internal static NEd.ol* dvf(NEd.ol* a, NEd.ol* b)
@@ -1185,7 +1185,7 @@ internal unsafe partial class Module1
         NEd.rcRegistryKey* ptr = (NEd.rcRegistryKey*)(*(int*)objectReference);
         if (ptr != null)
         {
-            fzo((int*)((nint)ptr + 4));
+            IncrementReferenceCount((int*)((nint)ptr + 4));
         }
         *(int*)a = (int)ptr;
         return a;
@@ -1195,7 +1195,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((nint)objectPointer + 4));
+            IncrementReferenceCount((int*)((nint)objectPointer + 4));
         }
         *(int*)a = (int)objectPointer;
         return a;
@@ -1208,7 +1208,7 @@ internal unsafe partial class Module1
 
     internal static void dvu(NEd.oj* a)
     {
-        ceg(*(int*)a);
+        ReleaseReference(*(int*)a);
     }
 
     [SpecialName]
@@ -1217,7 +1217,7 @@ internal unsafe partial class Module1
         NEd.oo* ptr = (NEd.oo*)(*(int*)objectReference);
         if (ptr != null)
         {
-            fzo((int*)((nint)ptr + 4));
+            IncrementReferenceCount((int*)((nint)ptr + 4));
         }
         *(int*)a = (int)ptr;
         return a;
@@ -1233,12 +1233,12 @@ internal unsafe partial class Module1
         NEd.oo* ptr = (NEd.oo*)(*(int*)objectReference);
         if (ptr != null)
         {
-            fzo((int*)((nint)ptr + 4));
+            IncrementReferenceCount((int*)((nint)ptr + 4));
         }
         // The old pointer is read before the overwrite so it can still be released afterwards.
         int num = *(int*)a;
         *(int*)a = (int)ptr;
-        ceg((NEd.rcString*)num);
+        ReleaseReference((NEd.rcString*)num);
         return a;
     }
 
@@ -1249,7 +1249,7 @@ internal unsafe partial class Module1
 
     internal static void dvy(NEd.ok* a)
     {
-        ceg(*(int*)a);
+        ReleaseReference(*(int*)a);
     }
 
     /// <summary>

@@ -13,9 +13,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Empty state: capacity 15 in the inline buffer, length _Newsize. With _Built, heap storage is
-    /// freed, its first _Newsize characters moved into the buffer first (dea(s, true, 0) tears down).
+    /// freed, its first _Newsize characters moved into the buffer first (StdString_Tidy(s, true, 0) tears down).
     /// </summary>
-    internal static void dea(std.ci* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
+    internal static void StdString_Tidy(std.ci* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
     {
         if (_Built && *(uint*)((byte*)a + 20) >= 16u)
         {
@@ -30,12 +30,12 @@ internal unsafe partial class Module1
         SetLength(a, _Newsize);
     }
 
-    internal static sbyte* deb(std.ci* a)
+    internal static sbyte* StdString_GetConstBuffer(std.ci* a)
     {
         return *(uint*)((byte*)a + 20) >= 16u ? (sbyte*)(*(int*)a) : (sbyte*)a;
     }
 
-    internal static sbyte* gcb(std.ci* a)
+    internal static sbyte* StdString_GetBuffer(std.ci* a)
     {
         return *(uint*)((byte*)a + 20) >= 16u ? (sbyte*)(*(int*)a) : (sbyte*)a;
     }
@@ -43,10 +43,10 @@ internal unsafe partial class Module1
     private static void SetLength(std.ci* a, uint length)
     {
         *(int*)((byte*)a + 16) = (int)length;
-        gcb(a)[length] = 0;
+        StdString_GetBuffer(a)[length] = 0;
     }
 
-    internal static uint dgy(sbyte* _Ptr)
+    internal static uint CharTraits_Length(sbyte* _Ptr)
     {
         uint length = 0u;
         while (_Ptr[length] != 0)
@@ -59,7 +59,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Assigns at most _Count characters of _Right from _Roff (_Roff must not pass its length).
     /// </summary>
-    internal static std.ci* ddz(std.ci* a, std.ci* _Right, uint _Roff, uint _Count)
+    internal static std.ci* StdString_AssignSubstring(std.ci* a, std.ci* _Right, uint _Roff, uint _Count)
     {
         uint num = (uint)(*(int*)((byte*)_Right + 16)) - _Roff;
         if (_Count < num)
@@ -68,12 +68,12 @@ internal unsafe partial class Module1
         }
         if (a == _Right)
         {
-            des(a, _Roff + num, uint.MaxValue);
-            des(a, 0u, _Roff);
+            StdString_Erase(a, _Roff + num, uint.MaxValue);
+            StdString_Erase(a, 0u, _Roff);
         }
-        else if (deu(a, num, false))
+        else if (StdString_Grow(a, num, false))
         {
-            memmove(gcb(a), deb(_Right) + _Roff, num);
+            memmove(StdString_GetBuffer(a), StdString_GetConstBuffer(_Right) + _Roff, num);
             SetLength(a, num);
         }
         return a;
@@ -84,13 +84,13 @@ internal unsafe partial class Module1
     /// </summary>
     internal static std.ci* AssignChars(std.ci* str, sbyte* _Ptr, uint _Count)
     {
-        if (dmw(str, _Ptr))
+        if (StdString_IsInside(str, _Ptr))
         {
-            return ddz(str, str, (uint)(_Ptr - deb(str)), _Count);
+            return StdString_AssignSubstring(str, str, (uint)(_Ptr - StdString_GetConstBuffer(str)), _Count);
         }
-        if (deu(str, _Count, false))
+        if (StdString_Grow(str, _Count, false))
         {
-            memmove(gcb(str), _Ptr, _Count);
+            memmove(StdString_GetBuffer(str), _Ptr, _Count);
             SetLength(str, _Count);
         }
         return str;
@@ -98,9 +98,9 @@ internal unsafe partial class Module1
 
     internal static std.ci* AssignChars(std.ci* str, uint _Count, sbyte _Ch)
     {
-        if (deu(str, _Count, false))
+        if (StdString_Grow(str, _Count, false))
         {
-            FillChars(gcb(str), _Count, _Ch);
+            FillChars(StdString_GetBuffer(str), _Count, _Ch);
             SetLength(str, _Count);
         }
         return str;
@@ -117,7 +117,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Appends at most _Count characters of _Right from _Roff; _Right may be the string itself.
     /// </summary>
-    internal static std.ci* dlz(std.ci* a, std.ci* _Right, uint _Roff, uint _Count)
+    internal static std.ci* StdString_Append(std.ci* a, std.ci* _Right, uint _Roff, uint _Count)
     {
         uint num = (uint)(*(int*)((byte*)_Right + 16)) - _Roff;
         if (_Count < num)
@@ -125,20 +125,20 @@ internal unsafe partial class Module1
             num = _Count;
         }
         uint size = (uint)(*(int*)((byte*)a + 16));
-        if (deu(a, size + num, true))
+        if (StdString_Grow(a, size + num, true))
         {
-            memmove(gcb(a) + size, deb(_Right) + _Roff, num);
+            memmove(StdString_GetBuffer(a) + size, StdString_GetConstBuffer(_Right) + _Roff, num);
             SetLength(a, size + num);
         }
         return a;
     }
 
-    internal static std.ci* dlz(std.ci* a, uint _Count, sbyte _Ch)
+    internal static std.ci* StdString_Append(std.ci* a, uint _Count, sbyte _Ch)
     {
         uint size = (uint)(*(int*)((byte*)a + 16));
-        if (deu(a, size + _Count, true))
+        if (StdString_Grow(a, size + _Count, true))
         {
-            FillChars(gcb(a) + size, _Count, _Ch);
+            FillChars(StdString_GetBuffer(a) + size, _Count, _Ch);
             SetLength(a, size + _Count);
         }
         return a;
@@ -147,7 +147,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Erases at most _Count characters from _Off (_Off must not pass the length).
     /// </summary>
-    internal static std.ci* des(std.ci* a, uint _Off, uint _Count)
+    internal static std.ci* StdString_Erase(std.ci* a, uint _Off, uint _Count)
     {
         uint size = (uint)(*(int*)((byte*)a + 16));
         if (size - _Off < _Count)
@@ -156,7 +156,7 @@ internal unsafe partial class Module1
         }
         if (_Count > 0u)
         {
-            sbyte* ptr = gcb(a) + _Off;
+            sbyte* ptr = StdString_GetBuffer(a) + _Off;
             memmove(ptr, ptr + _Count, size - _Off - _Count);
             SetLength(a, size - _Count);
         }
@@ -169,7 +169,7 @@ internal unsafe partial class Module1
     /// A _Newsize of 0 empties the string and gives false: there is nothing to copy.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool deu(std.ci* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Keep)
+    internal static bool StdString_Grow(std.ci* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Keep)
     {
         uint capacity = *(uint*)((byte*)a + 20);
         if (capacity < _Newsize)
@@ -181,8 +181,8 @@ internal unsafe partial class Module1
             }
             sbyte* ptr = (sbyte*)@new(newcap + 1u);
             uint length = _Keep ? (uint)(*(int*)((byte*)a + 16)) : 0u;
-            memmove(ptr, gcb(a), length);
-            dea(a, true, 0u);
+            memmove(ptr, StdString_GetBuffer(a), length);
+            StdString_Tidy(a, true, 0u);
             *(int*)a = (int)ptr;
             *(int*)((byte*)a + 20) = (int)newcap;
             SetLength(a, length);
@@ -196,9 +196,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Inserts at most _Count characters of _Right from _Roff at _Off. When _Right is the string
-    /// itself, the part of the source that the opening gap moved is read from its new place.
+    /// itself, the part of the source that the opening StreamBuffer_Setg moved is read from its new place.
     /// </summary>
-    internal static std.ci* doi(std.ci* a, uint _Off, std.ci* _Right, uint _Roff, uint _Count)
+    internal static std.ci* StdString_Insert(std.ci* a, uint _Off, std.ci* _Right, uint _Roff, uint _Count)
     {
         uint num = (uint)(*(int*)((byte*)_Right + 16)) - _Roff;
         if (_Count < num)
@@ -206,9 +206,9 @@ internal unsafe partial class Module1
             num = _Count;
         }
         uint size = (uint)(*(int*)((byte*)a + 16));
-        if (deu(a, size + num, true))
+        if (StdString_Grow(a, size + num, true))
         {
-            sbyte* ptr = gcb(a);
+            sbyte* ptr = StdString_GetBuffer(a);
             memmove(ptr + _Off + num, ptr + _Off, size - _Off);
             if (a == _Right)
             {
@@ -218,7 +218,7 @@ internal unsafe partial class Module1
             }
             else
             {
-                memmove(ptr + _Off, deb(_Right) + _Roff, num);
+                memmove(ptr + _Off, StdString_GetConstBuffer(_Right) + _Roff, num);
             }
             SetLength(a, size + num);
         }
@@ -227,14 +227,14 @@ internal unsafe partial class Module1
 
     internal static std.ci* InsertChars(std.ci* str, uint _Off, sbyte* _Ptr, uint _Count)
     {
-        if (dmw(str, _Ptr))
+        if (StdString_IsInside(str, _Ptr))
         {
-            return doi(str, _Off, str, (uint)(_Ptr - deb(str)), _Count);
+            return StdString_Insert(str, _Off, str, (uint)(_Ptr - StdString_GetConstBuffer(str)), _Count);
         }
         uint size = (uint)(*(int*)((byte*)str + 16));
-        if (deu(str, size + _Count, true))
+        if (StdString_Grow(str, size + _Count, true))
         {
-            sbyte* ptr = gcb(str);
+            sbyte* ptr = StdString_GetBuffer(str);
             memmove(ptr + _Off + _Count, ptr + _Off, size - _Off);
             memmove(ptr + _Off, _Ptr, _Count);
             SetLength(str, size + _Count);
@@ -253,7 +253,7 @@ internal unsafe partial class Module1
         {
             _N0 = size - _Off;
         }
-        int result = ekj(deb(str) + _Off, _Ptr, _N0 < _Count ? _N0 : _Count);
+        int result = CharTraits_Compare(StdString_GetConstBuffer(str) + _Off, _Ptr, _N0 < _Count ? _N0 : _Count);
         if (result != 0)
         {
             return result;
@@ -261,7 +261,7 @@ internal unsafe partial class Module1
         return _N0 < _Count ? -1 : _N0 == _Count ? 0 : 1;
     }
 
-    internal static void eyp(std.ci* a, sbyte* _First, sbyte* _Last, std.forward_iterator_tag category)
+    internal static void StdString_AssignRange(std.ci* a, sbyte* _First, sbyte* _Last, std.forward_iterator_tag category)
     {
         uint count = 0u;
         AddDistance(_First, _Last, &count);
@@ -271,7 +271,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// The difference of the first unequal bytes (unsigned), or 0.
     /// </summary>
-    internal static int ekj(sbyte* _First1, sbyte* _First2, uint _Count)
+    internal static int CharTraits_Compare(sbyte* _First1, sbyte* _First2, uint _Count)
     {
         for (uint i = 0u; i < _Count; ++i)
         {
@@ -285,9 +285,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Wide empty state: capacity 7 in the inline buffer, length _Newsize; _Built frees heap storage
-    /// as dea does.
+    /// as StdString_Tidy does.
     /// </summary>
-    internal static void cev(std.cs* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
+    internal static void StdWString_Tidy(std.cs* a, [MarshalAs(UnmanagedType.U1)] bool _Built, uint _Newsize)
     {
         if (_Built && *(uint*)((byte*)a + 20) >= 8u)
         {
@@ -296,13 +296,13 @@ internal unsafe partial class Module1
             {
                 memmove(a, ptr, _Newsize * 2u);
             }
-            cfe((std.em*)((byte*)a + 24), ptr, *(uint*)((byte*)a + 20) + 1u);
+            WideCharAllocator_Deallocate((std.em*)((byte*)a + 24), ptr, *(uint*)((byte*)a + 20) + 1u);
         }
         *(int*)((byte*)a + 20) = 7;
-        cfb(a, _Newsize);
+        StdWString_SetLength(a, _Newsize);
     }
 
-    internal static std.cs* cet(std.cs* a, std.cs* _Right, uint _Roff, uint _Count)
+    internal static std.cs* StdWString_AssignSubstring(std.cs* a, std.cs* _Right, uint _Roff, uint _Count)
     {
         uint num = (uint)(*(int*)((byte*)_Right + 16)) - _Roff;
         if (_Count < num)
@@ -312,32 +312,32 @@ internal unsafe partial class Module1
         if (a == _Right)
         {
             // Keeps [_Roff, _Roff + num) by moving it to the front.
-            memmove(gbu(a), gbu(a) + _Roff, num * 2u);
-            cfb(a, num);
+            memmove(StdWString_GetBuffer(a), StdWString_GetBuffer(a) + _Roff, num * 2u);
+            StdWString_SetLength(a, num);
         }
-        else if (cfc(a, num, false))
+        else if (StdWString_Grow(a, num, false))
         {
-            memmove(gbu(a), cew(_Right) + _Roff, num * 2u);
-            cfb(a, num);
+            memmove(StdWString_GetBuffer(a), StdWString_GetConstBuffer(_Right) + _Roff, num * 2u);
+            StdWString_SetLength(a, num);
         }
         return a;
     }
 
-    internal static char* gbu(std.cs* a)
+    internal static char* StdWString_GetBuffer(std.cs* a)
     {
         return *(uint*)((byte*)a + 20) >= 8u ? (char*)(*(int*)a) : (char*)a;
     }
 
-    internal static char* cew(std.cs* a)
+    internal static char* StdWString_GetConstBuffer(std.cs* a)
     {
         return *(uint*)((byte*)a + 20) >= 8u ? (char*)(*(int*)a) : (char*)a;
     }
 
     /// <summary>
-    /// As deu, for wide characters: capacity _Newsize | 7 or half as much again.
+    /// As StdString_Grow, for wide characters: capacity _Newsize | 7 or half as much again.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool cfc(std.cs* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Keep)
+    internal static bool StdWString_Grow(std.cs* a, uint _Newsize, [MarshalAs(UnmanagedType.U1)] bool _Keep)
     {
         uint capacity = *(uint*)((byte*)a + 20);
         if (capacity < _Newsize)
@@ -347,27 +347,27 @@ internal unsafe partial class Module1
             {
                 newcap = capacity + capacity / 2u;
             }
-            char* ptr = cfi((std.em*)((byte*)a + 24), newcap + 1u);
+            char* ptr = WideCharAllocator_Allocate((std.em*)((byte*)a + 24), newcap + 1u);
             uint length = _Keep ? (uint)(*(int*)((byte*)a + 16)) : 0u;
-            memmove(ptr, gbu(a), length * 2u);
-            cev(a, true, 0u);
+            memmove(ptr, StdWString_GetBuffer(a), length * 2u);
+            StdWString_Tidy(a, true, 0u);
             *(int*)a = (int)ptr;
             *(int*)((byte*)a + 20) = (int)newcap;
-            cfb(a, length);
+            StdWString_SetLength(a, length);
         }
         else if (_Newsize == 0u)
         {
-            cfb(a, 0u);
+            StdWString_SetLength(a, 0u);
         }
         return _Newsize > 0u;
     }
 
-    internal static char* cfs(uint _Count, char* __unnamed001)
+    internal static char* AllocateWideChars(uint _Count, char* __unnamed001)
     {
         return (char*)@new(_Count * 2u);
     }
 
-    internal static uint ddg(char* _Ptr)
+    internal static uint WideCharTraits_Length(char* _Ptr)
     {
         uint length = 0u;
         while (_Ptr[length] != 0)
@@ -380,14 +380,14 @@ internal unsafe partial class Module1
     /// <summary>
     /// As Compare, for wide characters (compared as unsigned 16-bit values).
     /// </summary>
-    internal static int dgh(std.cs* a, uint _Off, uint _N0, char* _Ptr, uint _Count)
+    internal static int StdWString_Compare(std.cs* a, uint _Off, uint _N0, char* _Ptr, uint _Count)
     {
         uint size = (uint)(*(int*)((byte*)a + 16));
         if (size - _Off < _N0)
         {
             _N0 = size - _Off;
         }
-        char* chars = cew(a) + _Off;
+        char* chars = StdWString_GetConstBuffer(a) + _Off;
         uint n = _N0 < _Count ? _N0 : _Count;
         for (uint i = 0u; i < n; ++i)
         {
@@ -399,21 +399,21 @@ internal unsafe partial class Module1
         return _N0 < _Count ? -1 : _N0 == _Count ? 0 : 1;
     }
 
-    internal static int dgh(std.cs* a, std.cs* _Right)
+    internal static int StdWString_Compare(std.cs* a, std.cs* _Right)
     {
-        return dgh(a, 0u, (uint)(*(int*)((byte*)a + 16)), cew(_Right), (uint)(*(int*)((byte*)_Right + 16)));
+        return StdWString_Compare(a, 0u, (uint)(*(int*)((byte*)a + 16)), StdWString_GetConstBuffer(_Right), (uint)(*(int*)((byte*)_Right + 16)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool dfv(std.cs* _Left, std.cs* _Right)
+    internal static bool StdWString_Equals(std.cs* _Left, std.cs* _Right)
     {
-        return dgh(_Left, _Right) == 0;
+        return StdWString_Compare(_Left, _Right) == 0;
     }
 
     /// <summary>
-    /// As doi, for wide characters.
+    /// As StdString_Insert, for wide characters.
     /// </summary>
-    internal static std.cs* dok(std.cs* a, uint _Off, std.cs* _Right, uint _Roff, uint _Count)
+    internal static std.cs* StdWString_Insert(std.cs* a, uint _Off, std.cs* _Right, uint _Roff, uint _Count)
     {
         uint num = (uint)(*(int*)((byte*)_Right + 16)) - _Roff;
         if (_Count < num)
@@ -421,9 +421,9 @@ internal unsafe partial class Module1
             num = _Count;
         }
         uint size = (uint)(*(int*)((byte*)a + 16));
-        if (cfc(a, size + num, true))
+        if (StdWString_Grow(a, size + num, true))
         {
-            char* ptr = gbu(a);
+            char* ptr = StdWString_GetBuffer(a);
             memmove(ptr + _Off + num, ptr + _Off, (size - _Off) * 2u);
             if (a == _Right)
             {
@@ -433,9 +433,9 @@ internal unsafe partial class Module1
             }
             else
             {
-                memmove(ptr + _Off, cew(_Right) + _Roff, num * 2u);
+                memmove(ptr + _Off, StdWString_GetConstBuffer(_Right) + _Roff, num * 2u);
             }
-            cfb(a, size + num);
+            StdWString_SetLength(a, size + num);
         }
         return a;
     }
@@ -448,16 +448,16 @@ internal unsafe partial class Module1
         uint size = (uint)(*(int*)((byte*)str + 16));
         if (_Newsize <= size)
         {
-            cfb(str, _Newsize);
+            StdWString_SetLength(str, _Newsize);
         }
-        else if (cfc(str, _Newsize, true))
+        else if (StdWString_Grow(str, _Newsize, true))
         {
-            char* ptr = gbu(str);
+            char* ptr = StdWString_GetBuffer(str);
             for (uint i = size; i < _Newsize; ++i)
             {
                 ptr[i] = _Ch;
             }
-            cfb(str, _Newsize);
+            StdWString_SetLength(str, _Newsize);
         }
     }
 }

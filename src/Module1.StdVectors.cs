@@ -8,9 +8,9 @@ internal unsafe partial class Module1
     /// <summary>
     /// Resize: a smaller _Newsize drops the tail, a larger one appends zeroed elements.
     /// </summary>
-    static void env(std.rg* handle, uint _Newsize)
+    static void Int128Vector_Resize(std.rg* handle, uint _Newsize)
     {
-        uint size = ens(handle);
+        uint size = Int128Vector_GetSize(handle);
         if (_Newsize < size)
         {
             *(int*)((int)handle + 4) = *(int*)handle + (int)(_Newsize * 16u);
@@ -18,27 +18,27 @@ internal unsafe partial class Module1
         else if (size < _Newsize)
         {
             Int128 zero = new Int128();
-            eoh(handle, _Newsize - size);
-            epk((Int128*)(*(int*)((int)handle + 4)), _Newsize - size, &zero, ((std.rh*)((int)handle + 12)));
+            Int128Vector_Reserve(handle, _Newsize - size);
+            FillInt128Range((Int128*)(*(int*)((int)handle + 4)), _Newsize - size, &zero, ((std.rh*)((int)handle + 12)));
             *(int*)((int)handle + 4) = *(int*)handle + (int)(_Newsize * 16u);
         }
     }
 
     /// <summary>
     /// Makes room for _Count more elements. Storage is reallocated only when size + _Count passes
-    /// the capacity, to the size eor picks; the elements are copied over and the old block freed.
+    /// the capacity, to the size Int128Vector_ComputeGrowth picks; the elements are copied over and the old block freed.
     /// </summary>
-    static void eoh(std.rg* handle, uint _Count)
+    static void Int128Vector_Reserve(std.rg* handle, uint _Count)
     {
-        uint size = ens(handle);
-        if (eoo(handle) < size + _Count)
+        uint size = Int128Vector_GetSize(handle);
+        if (Int128Vector_GetCapacity(handle) < size + _Count)
         {
-            uint capacity = eor(handle, size + _Count);
+            uint capacity = Int128Vector_ComputeGrowth(handle, size + _Count);
             Int128* ptr = epa(((std.rh*)((int)handle + 12)), capacity);
-            epp(handle, (Int128*)(*(int*)handle), (Int128*)(*(int*)((int)handle + 4)), ptr);
+            Int128Vector_MoveElements(handle, (Int128*)(*(int*)handle), (Int128*)(*(int*)((int)handle + 4)), ptr);
             if (*(int*)handle != 0)
             {
-                eoi(((std.rh*)((int)handle + 12)), (Int128*)(*(int*)handle), eoo(handle));
+                eoi(((std.rh*)((int)handle + 12)), (Int128*)(*(int*)handle), Int128Vector_GetCapacity(handle));
             }
             *(int*)handle = (int)ptr;
             *(int*)((int)handle + 4) = (int)ptr + (int)(size * 16u);
@@ -54,12 +54,12 @@ internal unsafe partial class Module1
         }
     }
 
-    static Int128* epq(uint _Count, int b)
+    static Int128* AllocateInt128s(uint _Count, int b)
     {
         return (Int128*)@new(_Count * 16u);
     }
 
-    static void epw(Int128* _First, uint _Count, Int128* _Pval, std.rh* _Al, int b, std._Nonscalar_ptr_iterator_tag tag)
+    static void UninitializedFillInt128(Int128* _First, uint _Count, Int128* _Pval, std.rh* _Al, int b, std._Nonscalar_ptr_iterator_tag tag)
     {
         for (; 0 < _Count; _Count--, _First = (Int128*)((int)_First + 16))
         {
@@ -70,7 +70,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Copies [_First, _Last) to _Dest element by element and returns the end of the copy.
     /// </summary>
-    static Int128* eqa(Int128* _First, Int128* _Last, Int128* _Dest, std.rh* _Al, int b, std._Nonscalar_ptr_iterator_tag tag)
+    static Int128* UninitializedCopyInt128(Int128* _First, Int128* _Last, Int128* _Dest, std.rh* _Al, int b, std._Nonscalar_ptr_iterator_tag tag)
     {
         for (; _First != _Last; _First = (Int128*)((int)_First + 16), _Dest = (Int128*)((int)_Dest + 16))
         {
@@ -82,7 +82,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Containers without iterator tracking have no iterators to hand over.
     /// </summary>
-    static void gbc(std._Container_base0* handle, std._Container_base0* _Right)
+    static void ContainerBase_SwapAll(std._Container_base0* handle, std._Container_base0* _Right)
     {
     }
 
@@ -90,7 +90,7 @@ internal unsafe partial class Module1
     /// Resize of a byte vector: a larger _Newsize pads with zero bytes, growing the storage by half
     /// its capacity (or to _Newsize when that is more); a smaller one drops the tail.
     /// </summary>
-    internal static void fab(std.rv* v, uint _Newsize)
+    internal static void StdByteVector_Resize(std.rv* v, uint _Newsize)
     {
         uint size = (uint)(*(int*)((byte*)v + 4) - *(int*)v);
         uint capacity = (uint)(*(int*)((byte*)v + 8) - *(int*)v);
@@ -121,7 +121,7 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static void fbb(std.rv* v)
+    internal static void StdByteVector_Tidy(std.rv* v)
     {
         if (*(int*)v != 0)
         {
@@ -135,7 +135,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Copies other into a: the text, with its zero, goes into new memory.
     /// </summary>
-    internal static void dhi(NuXFiles.Path* a, NuXFiles.Path* other)
+    internal static void Path_Construct(NuXFiles.Path* a, NuXFiles.Path* other)
     {
         int length = *(int*)((byte*)other + 4);
         void* text = @new((uint)length + 1u);
@@ -144,7 +144,7 @@ internal unsafe partial class Module1
         *(int*)((byte*)a + 4) = length;
     }
 
-    internal static void doz(std.ne* a, NuXFiles.Path* _Ptr)
+    internal static void PathAllocator_DestroyElement(std.ne* a, NuXFiles.Path* _Ptr)
     {
         delete((void*)(*(int*)_Ptr));
     }
@@ -156,12 +156,12 @@ internal unsafe partial class Module1
     {
         for (; _First != _Last; _First = (NuXFiles.Path*)((int)_First + 8), _Dest = (NuXFiles.Path*)((int)_Dest + 8))
         {
-            don(_Al, _Dest, _First);
+            PathAllocator_Construct(_Al, _Dest, _First);
         }
         return _Dest;
     }
 
-    internal static NuXFiles.Path* dog(uint _Count, uint b)
+    internal static NuXFiles.Path* AllocatePaths(uint _Count, uint b)
     {
         return (NuXFiles.Path*)@new(_Count * 8u);
     }
@@ -169,7 +169,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Compares the two texts byte by byte as unsigned; 0 when they are equal.
     /// </summary>
-    internal static int diu(NuXFiles.Path* a, NuXFiles.Path* other)
+    internal static int Path_Compare(NuXFiles.Path* a, NuXFiles.Path* other)
     {
         byte* p = (byte*)(*(int*)a);
         byte* q = (byte*)(*(int*)other);
@@ -183,34 +183,34 @@ internal unsafe partial class Module1
 
     // Stream buffer areas: get first +8, get next +12, get end +16, put first +20, put next +24,
     // put end +28.
-    internal static sbyte* gaj(std.de* a)
+    internal static sbyte* StreamBuffer_Eback(std.de* a)
     {
         return (sbyte*)(*(int*)((byte*)a + 8));
     }
 
-    internal static sbyte* gam(std.de* a)
+    internal static sbyte* StreamBuffer_Pptr(std.de* a)
     {
         return (sbyte*)(*(int*)((byte*)a + 24));
     }
 
-    internal static sbyte* gan(std.de* a)
+    internal static sbyte* StreamBuffer_Egptr(std.de* a)
     {
         return (sbyte*)(*(int*)((byte*)a + 16));
     }
 
-    internal static sbyte* gaq(std.de* a)
+    internal static sbyte* StreamBuffer_Epptr(std.de* a)
     {
         return (sbyte*)(*(int*)((byte*)a + 28));
     }
 
-    internal static void gap(std.de* a, uint _First, uint _Next, int _Last)
+    internal static void StreamBuffer_Setg(std.de* a, uint _First, uint _Next, int _Last)
     {
         *(uint*)((byte*)a + 8) = _First;
         *(uint*)((byte*)a + 12) = _Next;
         *(int*)((byte*)a + 16) = _Last;
     }
 
-    internal static void gas(std.de* a, uint _First, uint _Last)
+    internal static void StreamBuffer_Setp(std.de* a, uint _First, uint _Last)
     {
         *(uint*)((byte*)a + 20) = _First;
         *(uint*)((byte*)a + 24) = _First;

@@ -2,11 +2,11 @@
 // buffer to its sink, and the FIFO buffer behind rcFIFOStream.
 //
 // An input stream (jc) holds at +12 its source (counted), at +16 the source's rcExtReadOnlyStdFile
-// that the bytes are read from (cnd: open while not null), at +20 the source position of the byte
+// that the bytes are read from (InputStream_IsOpen: open while not null), at +20 the source position of the byte
 // after the buffered ones, at +24 the buffer's size, at +28 the buffer, at +32 the position and at
 // +36 the readable end. An output stream (je) holds its sink at +12 and +16 (an rcExtStdFile), the
 // sink position at +20, the writable end (the buffer's size) at +24, the buffer at +28 and the
-// position at +32. cnd, cni, cnl, cnp and cnx get the part at +8 of a stream.
+// position at +32. InputStream_IsOpen, InputStream_ReadFully, InputStream_Close, OutputStream_IsOpen and OutputStream_Close get the part at +8 of a stream.
 internal unsafe partial class Module1
 {
     /// <summary>
@@ -14,7 +14,7 @@ internal unsafe partial class Module1
     /// until count bytes are readable or the source has no more (then EndOfStreamException). With
     /// count 0 it reads once.
     /// </summary>
-    internal static void crn(NEd.jc* a, int count)
+    internal static void InputStream_FillBuffer(NEd.jc* a, int count)
     {
         byte* buffer = *(byte**)((byte*)a + 28);
         int position = *(int*)((byte*)a + 32);
@@ -28,7 +28,7 @@ internal unsafe partial class Module1
         int read;
         do
         {
-            read = cjz(*(NEd.rcExtReadOnlyStdFile**)((byte*)a + 16), *(int*)((byte*)a + 20), view[1] - end, (NEd.ie*)view, end);
+            read = ExtReadOnlyStdFile_ReadAt(*(NEd.rcExtReadOnlyStdFile**)((byte*)a + 16), *(int*)((byte*)a + 20), view[1] - end, (NEd.ie*)view, end);
             *(int*)((byte*)a + 20) += read;
             end += read;
         }
@@ -44,7 +44,7 @@ internal unsafe partial class Module1
     /// Copies up to count buffered bytes into the array at offset, then reads the rest straight
     /// from the source. Returns the number of bytes copied, 0 at the end of the data.
     /// </summary>
-    internal static int cro(NEd.jc* a, int count, NEd.ie* array, int offset)
+    internal static int InputStream_ReadSome(NEd.jc* a, int count, NEd.ie* array, int offset)
     {
         int position = *(int*)((byte*)a + 32);
         int buffered = *(int*)((byte*)a + 36) - position;
@@ -58,7 +58,7 @@ internal unsafe partial class Module1
         {
             return count;
         }
-        int read = cjz(*(NEd.rcExtReadOnlyStdFile**)((byte*)a + 16), *(int*)((byte*)a + 20), count - buffered, array, offset + buffered);
+        int read = ExtReadOnlyStdFile_ReadAt(*(NEd.rcExtReadOnlyStdFile**)((byte*)a + 16), *(int*)((byte*)a + 20), count - buffered, array, offset + buffered);
         *(int*)((byte*)a + 20) += read;
         return buffered + read;
     }
@@ -67,19 +67,19 @@ internal unsafe partial class Module1
     /// Writes the bytes before the position to the sink and starts the buffer over, leaving the
     /// whole buffer writable.
     /// </summary>
-    internal static void crs(NEd.je* a, int count)
+    internal static void OutputStream_FlushBuffer(NEd.je* a, int count)
     {
         int* view = stackalloc int[3];
         view[1] = *(int*)((byte*)a + 24);
         view[2] = *(int*)((byte*)a + 28);
-        *(int*)((byte*)a + 20) += ckc(*(NEd.rcExtStdFile**)((byte*)a + 16), *(int*)((byte*)a + 20), *(int*)((byte*)a + 32), (NEd.ig*)view, 0);
+        *(int*)((byte*)a + 20) += ExtStdFile_WriteAt(*(NEd.rcExtStdFile**)((byte*)a + 16), *(int*)((byte*)a + 20), *(int*)((byte*)a + 32), (NEd.ig*)view, 0);
         *(int*)((byte*)a + 32) = 0;
     }
 
     // The FIFO buffer (qo): storage at +0, its size at +4, the index of the first unread byte at
     // +12 and the index after the last byte at +16 (FIFOBuffer_GetLength). All zero is empty.
 
-    internal static bool edq(NEd.qo* a)
+    internal static bool FIFOBuffer_IsEmpty(NEd.qo* a)
     {
         return *(int*)((byte*)a + 16) == *(int*)((byte*)a + 12);
     }
@@ -89,7 +89,7 @@ internal unsafe partial class Module1
     /// front of the storage, or of a new one twice the size (or just large enough) when they still
     /// do not fit.
     /// </summary>
-    internal static void eds(NEd.qo* a, uint byteCount, byte* bytes)
+    internal static void FIFOBuffer_Write(NEd.qo* a, uint byteCount, byte* bytes)
     {
         byte* storage = *(byte**)a;
         int size = *(int*)((byte*)a + 4);
@@ -118,7 +118,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Takes byteCount bytes (at most the length) from the front.</summary>
-    internal static void edt(NEd.qo* a, uint byteCount, byte* bytes)
+    internal static void FIFOBuffer_Read(NEd.qo* a, uint byteCount, byte* bytes)
     {
         int start = *(int*)((byte*)a + 12);
         memmove(bytes, *(byte**)a + start, byteCount);

@@ -4,7 +4,7 @@ internal unsafe partial class Module1
 {
     /// <summary>
     /// The target is cleared before anything else. The word at offset 4 of a non-null object goes
-    /// through fzo before the pointer is stored, and a null reference stores null.
+    /// through IncrementReferenceCount before the pointer is stored, and a null reference stores null.
     /// </summary>
     internal static NEd.fm* CopyReference(NEd.fm* target, NEd.ok* objectReference)
     {
@@ -12,7 +12,7 @@ internal unsafe partial class Module1
         NEd.rc* referenced = (NEd.rc*)(*(int*)objectReference);
         if (referenced != null)
         {
-            fzo((int*)((byte*)referenced + 4));
+            IncrementReferenceCount((int*)((byte*)referenced + 4));
         }
         *(int*)target = (int)referenced;
         return target;
@@ -24,7 +24,7 @@ internal unsafe partial class Module1
         NEd.rc* referenced = (NEd.rc*)(*(int*)objectReference);
         if (referenced != null)
         {
-            fzo((int*)((byte*)referenced + 4));
+            IncrementReferenceCount((int*)((byte*)referenced + 4));
         }
         *(int*)target = (int)referenced;
         return target;
@@ -34,7 +34,7 @@ internal unsafe partial class Module1
     {
         if (objectPointer != null)
         {
-            fzo((int*)((byte*)objectPointer + 4));
+            IncrementReferenceCount((int*)((byte*)objectPointer + 4));
         }
         *(int*)target = (int)objectPointer;
         return target;
@@ -60,7 +60,7 @@ internal unsafe partial class Module1
         NEd.rc* referenced = (NEd.rc*)(*(int*)objectReference);
         if (referenced != null)
         {
-            fzo((int*)((byte*)referenced + 4));
+            IncrementReferenceCount((int*)((byte*)referenced + 4));
         }
         *(int*)target = (int)referenced;
         return target;
@@ -72,7 +72,7 @@ internal unsafe partial class Module1
         NEd.oo* referenced = (NEd.oo*)(*(int*)objectReference);
         if (referenced != null)
         {
-            fzo((int*)((byte*)referenced + 4));
+            IncrementReferenceCount((int*)((byte*)referenced + 4));
         }
         *(int*)target = (int)referenced;
         return target;
@@ -84,7 +84,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void* DestroyRefString(NEd.refString* value, uint flags)
     {
-        ceg(*(int*)value);
+        ReleaseReference(*(int*)value);
         if ((flags & 1u) != 0u)
         {
             delete((void*)value);
@@ -101,7 +101,7 @@ internal unsafe partial class Module1
         NEd.refString* to = (NEd.refString*)((byte*)destination + destinationOffset * 4);
         for (int i = 0; i < count; ++i)
         {
-            cvj(to, from);
+            RefString_Assign(to, from);
             from = (NEd.refString*)((byte*)from + 4);
             to = (NEd.refString*)((byte*)to + 4);
         }
@@ -130,7 +130,7 @@ internal unsafe partial class Module1
         int currentCapacity = *(int*)((byte*)array + 28);
         if (capacity > currentCapacity)
         {
-            Reallocate(array, dde(currentCapacity, *(int*)((byte*)array + 32), capacity));
+            Reallocate(array, GrowCapacity(currentCapacity, *(int*)((byte*)array + 32), capacity));
         }
     }
 
@@ -141,7 +141,7 @@ internal unsafe partial class Module1
     internal static void InsertElements(NEd.se* array, int index, int count, NEd.sl* insert, int offset)
     {
         int newLength = count + *(int*)((byte*)array + 12);
-        int newCapacity = dde(*(int*)((byte*)array + 28), *(int*)((byte*)array + 32), newLength);
+        int newCapacity = GrowCapacity(*(int*)((byte*)array + 28), *(int*)((byte*)array + 32), newLength);
         NEd.refString* inserted = (NEd.refString*)(*(int*)((byte*)insert + 8) + offset * 4);
         *(int*)((byte*)array + 16) = (int)eww(newCapacity, *(int*)((byte*)array + 28), *(int*)((byte*)array + 12), (NEd.refString*)(*(int*)((byte*)array + 16)), count, inserted, index);
         *(int*)((byte*)array + 12) = newLength;
@@ -166,7 +166,7 @@ internal unsafe partial class Module1
         int currentCapacity = *(int*)((byte*)array + 28);
         if (capacity > currentCapacity)
         {
-            Reallocate(array, dde(currentCapacity, *(int*)((byte*)array + 32), capacity));
+            Reallocate(array, GrowCapacity(currentCapacity, *(int*)((byte*)array + 32), capacity));
         }
     }
 
@@ -199,8 +199,8 @@ internal unsafe partial class Module1
         NEd.refString* oldElements = *destination;
         if (source != oldElements || newDestinationLength != oldDestinationLength)
         {
-            exc(newDestinationLength, sourceLength, source, destination);
-            evr(oldDestinationLength, oldElements);
+            CopyRefStringsIntoNewBlock(newDestinationLength, sourceLength, source, destination);
+            DeleteRefStringArray(oldDestinationLength, oldElements);
         }
     }
 
@@ -209,7 +209,7 @@ internal unsafe partial class Module1
         byte* oldBytes = *destination;
         if (source != oldBytes || newDestinationLength != oldDestinationLength)
         {
-            exd(newDestinationLength, sourceLength, source, destination);
+            CopyBytesIntoNewBlock(newDestinationLength, sourceLength, source, destination);
             delete((void*)oldBytes);
         }
     }
@@ -333,20 +333,20 @@ internal unsafe partial class Module1
 
     internal static std.ci* AssignChars(std.ci* str, sbyte* _Ptr)
     {
-        return AssignChars(str, _Ptr, dgy(_Ptr));
+        return AssignChars(str, _Ptr, CharTraits_Length(_Ptr));
     }
 
     internal static std.ci* ConstructString(std.ci* str, sbyte* _First, sbyte* _Last)
     {
-        dea(str, false, 0u);
+        StdString_Tidy(str, false, 0u);
         std.forward_iterator_tag category = default(std.forward_iterator_tag);
-        eyp(str, _First, _Last, category);
+        StdString_AssignRange(str, _First, _Last, category);
         return str;
     }
 
     internal static std.ci* InsertChars(std.ci* str, uint _Off, sbyte* _Ptr)
     {
-        return InsertChars(str, _Off, _Ptr, dgy(_Ptr));
+        return InsertChars(str, _Off, _Ptr, CharTraits_Length(_Ptr));
     }
 
     internal static std.random_access_iterator_tag* GetIteratorCategory(std.random_access_iterator_tag* category, sbyte** iterator)
@@ -402,12 +402,12 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NotEquals(NuXFiles.Path* path, NuXFiles.Path* other)
     {
-        return diu(path, other) != 0;
+        return Path_Compare(path, other) != 0;
     }
 
     internal static int GetValue(NuXThreads.AtomicInt* atomic)
     {
-        return dqd((int*)atomic);
+        return AtomicIncrement((int*)atomic);
     }
 
     internal static long GetTime(long* _Time)
@@ -455,7 +455,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void writeLittleInt32(std.rv* v, int x)
     {
-        fab(v, (uint)(*(int*)((byte*)v + 4) - *(int*)v + 4));
+        StdByteVector_Resize(v, (uint)(*(int*)((byte*)v + 4) - *(int*)v + 4));
         byte* position = (byte*)(*(int*)((byte*)v + 4) - 4);
         writeLittleInt32(position, position + 4, x);
     }
@@ -631,11 +631,11 @@ internal unsafe partial class Module1
     /// </summary>
     internal static sbyte* parsePair(sbyte* p, std.uk* pair)
     {
-        p = ezd(p, (std.ci*)pair);
+        p = parseKey(p, (std.ci*)pair);
         if (*p == '=' || *p == ':')
         {
             p = eatWhiteAndCComments(p + 1, true);
-            p = ezc(p, (std.ci*)((byte*)pair + 28));
+            p = parseValue(p, (std.ci*)((byte*)pair + 28));
         }
         if (*p == ',' || *p == ';')
         {
@@ -678,25 +678,25 @@ internal unsafe partial class Module1
 
     internal static void Destroy(std.uk* pair)
     {
-        ezg((std.un*)pair);
+        StringPair_Destruct((std.un*)pair);
     }
 
     internal static void Destroy(std.um* container)
     {
-        fam((std.up*)container);
+        StringPairMap_Destruct((std.up*)container);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool isEscapedString(std.ci* s)
     {
-        sbyte first = *deb(s);
+        sbyte first = *StdString_GetConstBuffer(s);
         return first == '"' || first == '\'';
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool isBlock(std.ci* s)
     {
-        return *deb(s) == '{';
+        return *StdString_GetConstBuffer(s) == '{';
     }
 
     /// <summary>
@@ -758,8 +758,8 @@ internal unsafe partial class Module1
 
     internal static int compareByteStringsNoCase(std.ci* left, std.ci* right)
     {
-        sbyte* rightChars = deb(right);
-        return compareByteStringsNoCase(deb(left), rightChars);
+        sbyte* rightChars = StdString_GetConstBuffer(right);
+        return compareByteStringsNoCase(StdString_GetConstBuffer(left), rightChars);
     }
 
     internal static int compareWideStringsNoCase(char* left, char* right)
@@ -779,13 +779,13 @@ internal unsafe partial class Module1
 
     internal static int compareWideStringsNoCase(std.cs* left, std.cs* right)
     {
-        char* rightChars = cew(right);
-        return compareWideStringsNoCase(cew(left), rightChars);
+        char* rightChars = StdWString_GetConstBuffer(right);
+        return compareWideStringsNoCase(StdWString_GetConstBuffer(left), rightChars);
     }
 
     internal static void writeEntireFile(NuXFiles.Path* path, std.ci* contents)
     {
-        writeEntireFile(path, *(int*)((byte*)contents + 16), (byte*)deb(contents));
+        writeEntireFile(path, *(int*)((byte*)contents + 16), (byte*)StdString_GetConstBuffer(contents));
     }
 
     /// <summary>
@@ -794,7 +794,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static uint toFourCharInt(std.ci* s)
     {
-        byte* chars = (byte*)deb(s);
+        byte* chars = (byte*)StdString_GetConstBuffer(s);
         return (uint)chars[0] << 24 | (uint)chars[1] << 16 | (uint)chars[2] << 8 | chars[3];
     }
 
@@ -810,42 +810,42 @@ internal unsafe partial class Module1
 
     internal static std.eo* Begin(std.ci* str, std.eo* iterator)
     {
-        *(int*)iterator = (int)gcb(str);
+        *(int*)iterator = (int)StdString_GetBuffer(str);
         return iterator;
     }
 
     internal static std.bg* Begin(std.ci* str, std.bg* iterator)
     {
-        *(int*)iterator = (int)deb(str);
+        *(int*)iterator = (int)StdString_GetConstBuffer(str);
         return iterator;
     }
 
     internal static std.eo* End(std.ci* str, std.eo* iterator)
     {
-        *(int*)iterator = (int)((byte*)gcb(str) + *(int*)((byte*)str + 16));
+        *(int*)iterator = (int)((byte*)StdString_GetBuffer(str) + *(int*)((byte*)str + 16));
         return iterator;
     }
 
     internal static std.bg* End(std.ci* str, std.bg* iterator)
     {
-        *(int*)iterator = (int)((byte*)deb(str) + *(int*)((byte*)str + 16));
+        *(int*)iterator = (int)((byte*)StdString_GetConstBuffer(str) + *(int*)((byte*)str + 16));
         return iterator;
     }
 
     internal static int Compare(std.ci* str, std.ci* _Right)
     {
         uint rightLength = (uint)(*(int*)((byte*)_Right + 16));
-        return Compare(str, 0u, (uint)(*(int*)((byte*)str + 16)), deb(_Right), rightLength);
+        return Compare(str, 0u, (uint)(*(int*)((byte*)str + 16)), StdString_GetConstBuffer(_Right), rightLength);
     }
 
     internal static int Compare(std.ci* str, sbyte* _Ptr)
     {
-        return Compare(str, 0u, (uint)(*(int*)((byte*)str + 16)), _Ptr, dgy(_Ptr));
+        return Compare(str, 0u, (uint)(*(int*)((byte*)str + 16)), _Ptr, CharTraits_Length(_Ptr));
     }
 
     internal static std.uo* Begin(std.cs* str, std.uo* iterator)
     {
-        *(int*)iterator = (int)gbu(str);
+        *(int*)iterator = (int)StdWString_GetBuffer(str);
         return iterator;
     }
 
@@ -854,7 +854,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static std.uo* End(std.cs* str, std.uo* iterator)
     {
-        *(int*)iterator = (int)((byte*)gbu(str) + *(int*)((byte*)str + 16) * 2);
+        *(int*)iterator = (int)((byte*)StdWString_GetBuffer(str) + *(int*)((byte*)str + 16) * 2);
         return iterator;
     }
 
@@ -896,7 +896,7 @@ internal unsafe partial class Module1
 
     internal static void DestroyVector(std.rv* vector)
     {
-        fbb(vector);
+        StdByteVector_Tidy(vector);
     }
 
     internal static std.sg* End(std.rv* vector, std.sg* iterator)

@@ -19,7 +19,7 @@ internal partial class Module1
   {
     if (objectPointer != null)
     {
-      fzo((int*)((byte*)objectPointer + 4));
+      IncrementReferenceCount((int*)((byte*)objectPointer + 4));
     }
     *(NEd.oo**)reference = objectPointer;
     return reference;
@@ -53,25 +53,25 @@ internal partial class Module1
   {
     if (objectPointer != null)
     {
-      fzo((int*)((byte*)objectPointer + 4));
+      IncrementReferenceCount((int*)((byte*)objectPointer + 4));
     }
     *(rcABCThread**)reference = objectPointer;
     return reference;
   }
 
   /// <summary>
-  /// The new target goes through fzo before the previous one goes through ceg. With this order,
-  /// assigning the object a handle already holds never hands ceg that object first.
+  /// The new target goes through IncrementReferenceCount before the previous one goes through ReleaseReference. With this order,
+  /// assigning the object a handle already holds never hands ReleaseReference that object first.
   /// </summary>
   internal static unsafe NEd.lg* Assign(NEd.lg* reference, rcABCThread* objectPointer)
   {
     if (objectPointer != null)
     {
-      fzo((int*)((byte*)objectPointer + 4));
+      IncrementReferenceCount((int*)((byte*)objectPointer + 4));
     }
     NEd.rc* previous = *(NEd.rc**)reference;
     *(rcABCThread**)reference = objectPointer;
-    ceg(previous);
+    ReleaseReference(previous);
     return reference;
   }
 
@@ -87,14 +87,14 @@ internal partial class Module1
 
   internal static unsafe void Release(NEd.lg* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe NEd.oy* InitReference(NEd.oy* reference, rcThreadRunnerThread* objectPointer)
   {
     if (objectPointer != null)
     {
-      fzo((int*)((byte*)objectPointer + 4));
+      IncrementReferenceCount((int*)((byte*)objectPointer + 4));
     }
     *(rcThreadRunnerThread**)reference = objectPointer;
     return reference;
@@ -102,7 +102,7 @@ internal partial class Module1
 
   internal static unsafe void Release(NEd.oy* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe NEd.hy* GetTarget(NEd.ik* reference)
@@ -112,14 +112,14 @@ internal partial class Module1
 
   internal static unsafe void Release(NEd.of* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe NEd.qk* InitReference(NEd.qk* reference, rcBinaryContainer* objectPointer)
   {
     if (objectPointer != null)
     {
-      fzo((int*)((byte*)objectPointer + 4));
+      IncrementReferenceCount((int*)((byte*)objectPointer + 4));
     }
     *(rcBinaryContainer**)reference = objectPointer;
     return reference;
@@ -132,7 +132,7 @@ internal partial class Module1
 
   internal static unsafe void Release(NEd.qk* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe NEd.of* InitReference(NEd.of* reference, NEd.qk* objectReference)
@@ -141,7 +141,7 @@ internal partial class Module1
     rcBinary* target = *(rcBinary**)objectReference;
     if (target != null)
     {
-      fzo((int*)((byte*)target + 4));
+      IncrementReferenceCount((int*)((byte*)target + 4));
     }
     *(rcBinary**)reference = target;
     return reference;
@@ -157,7 +157,7 @@ internal partial class Module1
     NEd.rcABCMedia* target = *(NEd.rcABCMedia**)objectReference;
     if (target != null)
     {
-      fzo((int*)((byte*)target + 4));
+      IncrementReferenceCount((int*)((byte*)target + 4));
     }
     *(NEd.rcABCMedia**)reference = target;
     return reference;
@@ -175,17 +175,17 @@ internal partial class Module1
 
   internal static unsafe void ReleaseObject(NEd.rc* objectPointer)
   {
-    ceg(objectPointer);
+    ReleaseReference(objectPointer);
   }
 
   internal static unsafe void Release(NEd.da* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe void Release(NEd.db* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe NEd.da* Assign(NEd.da* reference, NEd.da* other)
@@ -196,12 +196,12 @@ internal partial class Module1
 
   internal static unsafe void Release(NEd.fl* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe NEd.db* Assign(NEd.db* reference, NEd.db* other)
   {
-    egu((NEd.fh*)reference, (NEd.fh*)other);
+    CountedHolder_Assign((NEd.fh*)reference, (NEd.fh*)other);
     return reference;
   }
 
@@ -210,7 +210,7 @@ internal partial class Module1
   /// </summary>
   internal static unsafe NEd.fl* Assign(NEd.fl* reference, int nullPointer)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
     *(void**)reference = null;
     *(int*)((byte*)reference + 4) = 0;
     return reference;
@@ -224,18 +224,18 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same ordering as Assign(lg): take the new target, store it, then pass the old one to ceg.
+  /// Same ordering as Assign(lg): take the new target, store it, then pass the old one to ReleaseReference.
   /// </summary>
   internal static unsafe NEd.fm* Assign(NEd.fm* reference, NEd.fm* objectReference)
   {
     NEd.rc* target = *(NEd.rc**)objectReference;
     if (target != null)
     {
-      fzo((int*)((byte*)target + 4));
+      IncrementReferenceCount((int*)((byte*)target + 4));
     }
     NEd.rc* previous = *(NEd.rc**)reference;
     *(NEd.rc**)reference = target;
-    ceg(previous);
+    ReleaseReference(previous);
     return reference;
   }
 
@@ -244,11 +244,11 @@ internal partial class Module1
     NEd.ed* target = *(NEd.ed**)objectReference;
     if (target != null)
     {
-      fzo((int*)((byte*)target + 4));
+      IncrementReferenceCount((int*)((byte*)target + 4));
     }
     NEd.rc* previous = *(NEd.rc**)reference;
     *(NEd.ed**)reference = target;
-    ceg(previous);
+    ReleaseReference(previous);
     return reference;
   }
 
@@ -264,7 +264,7 @@ internal partial class Module1
 
   internal static unsafe void Release(NEd.fd* reference)
   {
-    ceg(*(NEd.rc**)reference);
+    ReleaseReference(*(NEd.rc**)reference);
   }
 
   internal static unsafe int GetCount(NEd.fe* list)
@@ -283,12 +283,12 @@ internal partial class Module1
 
   internal static unsafe void List_Append(NEd.ed* list, NEd.fl* append)
   {
-    eif(list, *(int*)((byte*)list + 12), append);
+    List_Insert(list, *(int*)((byte*)list + 12), append);
   }
 
   internal static unsafe void List_RemoveAt(NEd.ed* list, int index)
   {
-    egp(list, index, 1);
+    List_RemoveRange(list, index, 1);
   }
 
   internal static unsafe int List_GetMaxCount(NEd.ed* list)
@@ -379,9 +379,9 @@ internal partial class Module1
         return false;
       case 258:
         break;
-      // Any other result, such as WAIT_FAILED, goes to chu.
+      // Any other result, such as WAIT_FAILED, goes to ThrowLastWindowsError.
       default:
-        chu();
+        ThrowLastWindowsError();
         break;
     }
     return false;
@@ -398,7 +398,7 @@ internal partial class Module1
     *(uint*)variable = index;
     if (index == uint.MaxValue)
     {
-      chu();
+      ThrowLastWindowsError();
     }
     TlsSetValue(index, null);
     return variable;
@@ -415,11 +415,11 @@ internal partial class Module1
 
   internal static unsafe void Thread_Close(rcABCThread* thread)
   {
-    // The field is cleared before the runner goes to ceg, so the thread object never holds a
-    // pointer that has been handed to ceg.
+    // The field is cleared before the runner goes to ReleaseReference, so the thread object never holds a
+    // pointer that has been handed to ReleaseReference.
     NEd.rc* runner = *(NEd.rc**)((byte*)thread + 12);
     *(NEd.rc**)((byte*)thread + 12) = null;
-    ceg(runner);
+    ReleaseReference(runner);
   }
 
   internal static unsafe iThreadRunner* GetRunner(NEd.lf* runnerThread)
@@ -455,10 +455,10 @@ internal partial class Module1
       return (int)result;
     }
     // A timeout (258) or APC interruption (192) returns -1 quietly. Anything else, such as
-    // WAIT_FAILED, goes to chu first.
+    // WAIT_FAILED, goes to ThrowLastWindowsError first.
     if (result != 192u && result != 258u)
     {
-      chu();
+      ThrowLastWindowsError();
     }
     return -1;
   }
@@ -489,7 +489,7 @@ internal partial class Module1
     }
     if (result == uint.MaxValue)
     {
-      chu();
+      ThrowLastWindowsError();
     }
     return false;
   }
@@ -505,19 +505,19 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// The section is stored before dcz, so CriticalSectionAccess_Destruct hands ddb the same
+  /// The section is stored before CriticalSection_Enter, so CriticalSectionAccess_Destruct hands CriticalSection_Leave the same
   /// section. Each Construct needs a matching Destruct.
   /// </summary>
   internal static unsafe NEd.cCriticalSectionAccess* CriticalSectionAccess_Construct(NEd.cCriticalSectionAccess* access, NEd.cCriticalSection* criticalSection)
   {
     *(NEd.cCriticalSection**)access = criticalSection;
-    dcz(criticalSection);
+    CriticalSection_Enter(criticalSection);
     return access;
   }
 
   internal static unsafe void CriticalSectionAccess_Destruct(NEd.cCriticalSectionAccess* access)
   {
-    ddb(*(NEd.cCriticalSection**)access);
+    CriticalSection_Leave(*(NEd.cCriticalSection**)access);
   }
 
   #endregion
@@ -588,7 +588,7 @@ internal partial class Module1
       }
       else
       {
-        dys(array, exactNewSize);
+        Array_MoveToHeapBuffer(array, exactNewSize);
       }
     }
     *(uint*)((byte*)array + 68) = exactNewSize;
@@ -1022,17 +1022,17 @@ internal partial class Module1
 
   internal static unsafe void CircularFIFOOverrun_Destroy(NEd.xCircularFIFOOverrun* exception)
   {
-    cgv((NEd.xExceptionWithRCString*)exception);
+    ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)exception);
   }
 
   internal static unsafe void StreamError_Destroy(NEd.xStream* exception)
   {
-    cgv((NEd.xExceptionWithRCString*)exception);
+    ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)exception);
   }
 
   internal static unsafe void StreamReadError_Destroy(NEd.xStreamReadError* exception)
   {
-    cgv((NEd.xExceptionWithRCString*)exception);
+    ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)exception);
   }
 
   internal static unsafe void StreamNotReadable_Destroy(NEd.xStreamNotReadable* exception)
@@ -1048,7 +1048,7 @@ internal partial class Module1
 
   internal static unsafe void StreamWriteError_Destroy(NEd.xStreamWriteError* exception)
   {
-    cgv((NEd.xExceptionWithRCString*)exception);
+    ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)exception);
   }
 
   internal static unsafe void StreamNotWritable_Destroy(NEd.xStreamNotWritable* exception)
@@ -1123,13 +1123,13 @@ internal partial class Module1
     {
       count = maxByteCount;
     }
-    edt(buffer, count, bytes);
+    FIFOBuffer_Read(buffer, count, bytes);
     return count;
   }
 
   internal static unsafe void FIFOStream_Write(NEd.rcFIFOStream* stream, uint byteCount, byte* bytes)
   {
-    eds((NEd.qo*)((byte*)stream + 16), byteCount, bytes);
+    FIFOBuffer_Write((NEd.qo*)((byte*)stream + 16), byteCount, bytes);
   }
 
   internal static unsafe uint FIFOStream_GetReadableSize(NEd.rcFIFOStream* stream)
@@ -1148,7 +1148,7 @@ internal partial class Module1
 
   internal static unsafe bool FIFOStream_IsEmpty(NEd.rcFIFOStream* stream)
   {
-    return edq((NEd.qo*)((byte*)stream + 16));
+    return FIFOBuffer_IsEmpty((NEd.qo*)((byte*)stream + 16));
   }
 
   /// <summary>
@@ -1179,7 +1179,7 @@ internal partial class Module1
 
   internal static unsafe void WinDebuggerTracer_Trace(rcWinDebuggerTracer* tracer, NEd.cw* text)
   {
-    efk(text);
+    OutputDebugText(text);
   }
 
   #endregion

@@ -1,18 +1,18 @@
 using System.Runtime.InteropServices;
 using NEd;
 
-// Tracing to the debugger output, the exit handlers that czl and ero register, and setlocale.
+// Tracing to the debugger output, the exit handlers that RegisterExitHandler and ero register, and setlocale.
 internal unsafe partial class Module1
 {
     /// <summary>Sends the text of the cu held by text to the debugger output.</summary>
-    internal static void efk(cw* text)
+    internal static void OutputDebugText(cw* text)
     {
-        OutputDebugStringA(clr(cmp((ez*)text)));
+        OutputDebugStringA(NarrowString_GetChars(cmp((ez*)text)));
     }
 
     internal static void czm()
     {
-        // Registered by czl: these files hold no static object for it to tear down.
+        // Registered by RegisterExitHandler: these files hold no static object for it to tear down.
     }
 
     internal static void erp()

@@ -1,7 +1,7 @@
 internal partial class Module1
 {
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static std._Exception_ptr* cdg(std._Exception_ptr* a, std._Exception_ptr* _Rhs)
+	internal unsafe static std._Exception_ptr* ExceptionPtr_Assign(std._Exception_ptr* a, std._Exception_ptr* _Rhs)
 	{
 		__ExceptionPtrCopy((void*)a, (void*)_Rhs);
 		return a;
@@ -14,7 +14,7 @@ internal partial class Module1
 		return (char*)memmove((void*)_S1, (void*)_S2, _N << 1);
 	}
 
-	internal unsafe static char* cdo(char* _First1, char* _First2, uint _Count)
+	internal unsafe static char* MoveWideChars(char* _First1, char* _First2, uint _Count)
 	{
 		return (char*)memmove((void*)_First1, (void*)_First2, _Count << 1);
 	}
@@ -45,7 +45,7 @@ internal partial class Module1
 
 	internal unsafe static void cdw(std.runtime_error* a)
 	{
-		fzw((std.exception*)a);
+		StdException_Destruct((std.exception*)a);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -53,13 +53,13 @@ internal partial class Module1
 	{
 		int implementation = *(int*)_Right;
 		*(int*)a = implementation;
-		fzn(implementation);
+		LocaleImpl_AddReference(implementation);
 		return a;
 	}
 
 	internal unsafe static void cea(std.system_error* a)
 	{
-		fzw((std.exception*)a);
+		StdException_Destruct((std.exception*)a);
 	}
 
 	internal unsafe static void cec(std.ios_base.failure* a)
@@ -67,16 +67,16 @@ internal partial class Module1
 		cea((std.system_error*)a);
 	}
 
-	internal unsafe static void cef(NEd.rc* objectPointer)
+	internal unsafe static void AddReference(NEd.rc* objectPointer)
 	{
 		// A null pointer is accepted and does nothing.
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 	}
 
-	internal unsafe static void ceh(sbyte* dest, sbyte* source, uint elements)
+	internal unsafe static void CopyByteElements(sbyte* dest, sbyte* source, uint elements)
 	{
 		// Zero-length copies and copies onto the same address are skipped. memmove allows the two
 		// ranges to overlap.
@@ -92,38 +92,38 @@ internal partial class Module1
 
 	internal unsafe static void cej(NEd.cy* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static void cek(NEd.cz* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static void ceo(NEd.refString* a)
+	internal unsafe static void RefString_Destruct(NEd.refString* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static NEd.refString* cep(NEd.refString* a, NEd.refString* r)
+	internal unsafe static NEd.refString* RefString_Construct(NEd.refString* a, NEd.refString* r)
 	{
 		cfq((NEd.fb*)a, (NEd.fb*)r);
 		return a;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static std.cs* ceq(std.cs* a, std.cs* _Right)
+	internal unsafe static std.cs* StdWString_Construct(std.cs* a, std.cs* _Right)
 	{
-		// cev(a, false, 0) runs on the target before cet copies _Right into it.
-		cev(a, false, 0u);
-		cet(a, _Right, 0u, uint.MaxValue);
+		// StdWString_Tidy(a, false, 0) runs on the target before StdWString_AssignSubstring copies _Right into it.
+		StdWString_Tidy(a, false, 0u);
+		StdWString_AssignSubstring(a, _Right, 0u, uint.MaxValue);
 		return a;
 	}
 
-	internal unsafe static void cer(std.cs* a)
+	internal unsafe static void StdWString_Destruct(std.cs* a)
 	{
-		cev(a, true, 0u);
+		StdWString_Tidy(a, true, 0u);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -132,7 +132,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static uint ceu(std.cs* a)
+	internal unsafe static uint StdWString_GetSize(std.cs* a)
 	{
 		return (uint)*(int*)((byte*)a + 16);
 	}
@@ -147,52 +147,52 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static std.em* cez(std.em* a, std.em* b)
+	internal unsafe static std.em* WideCharAllocator_Construct(std.em* a, std.em* b)
 	{
 		return a;
 	}
 
-	internal unsafe static void cfb(std.cs* a, uint _Newsize)
+	internal unsafe static void StdWString_SetLength(std.cs* a, uint _Newsize)
 	{
 		*(int*)((byte*)a + 16) = (int)_Newsize;
-		*(short*)((byte*)gbu(a) + (int)(_Newsize * 2u)) = 0;
+		*(short*)((byte*)StdWString_GetBuffer(a) + (int)(_Newsize * 2u)) = 0;
 	}
 
-	internal unsafe static void cfe(std.em* a, char* _Ptr, uint __unnamed001)
+	internal unsafe static void WideCharAllocator_Deallocate(std.em* a, char* _Ptr, uint __unnamed001)
 	{
 		delete((void*)_Ptr);
 	}
 
-	internal unsafe static uint cff(std.cs* a)
+	internal unsafe static uint StdWString_GetMaxSize(std.cs* a)
 	{
 		return 2147483646U;
 	}
 
-	internal unsafe static char* cfi(std.em* a, uint _Count)
+	internal unsafe static char* WideCharAllocator_Allocate(std.em* a, uint _Count)
 	{
-		return cfs(_Count, null);
+		return AllocateWideChars(_Count, null);
 	}
 
-	internal unsafe static uint cfj(std.em* a)
+	internal unsafe static uint WideCharAllocator_GetMaxSize(std.em* a)
 	{
 		return 2147483647U;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static ct* cfk(ct* b, ct* a)
+	internal unsafe static ct* ByteArray_Construct(ct* b, ct* a)
 	{
 		*(int*)b = (int)((byte*)b + 4);
 		*(int*)((byte*)b + 20) = 0;
 		*(int*)((byte*)b + 24) = 16;
-		cfv(b, (uint)*(int*)((byte*)a + 20));
-		ceh((sbyte*)*(int*)b, (sbyte*)*(int*)a, (uint)*(int*)((byte*)b + 24));
+		ByteArray_SetSizeExactly(b, (uint)*(int*)((byte*)a + 20));
+		CopyByteElements((sbyte*)*(int*)b, (sbyte*)*(int*)a, (uint)*(int*)((byte*)b + 24));
 		return b;
 	}
 
 	/// <summary>
 	/// The buffer is freed only when it is not the inline one at +4.
 	/// </summary>
-	internal unsafe static void cfl(ct* a)
+	internal unsafe static void ByteArray_Destruct(ct* a)
 	{
 		int buffer = *(int*)a;
 		if (buffer != (int)((byte*)a + 4))
@@ -203,23 +203,23 @@ internal partial class Module1
 
 	internal unsafe static void cfm(NEd.ez* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static NEd.cw* cfn(NEd.cw* a, NEd.cw* objectReference)
+	internal unsafe static NEd.cw* NarrowStringRef_Construct(NEd.cw* a, NEd.cw* objectReference)
 	{
 		cft((NEd.cy*)a, (NEd.cy*)objectReference);
 		return a;
 	}
 
-	internal unsafe static void cfo(NEd.fa* a)
+	internal unsafe static void WideStringPointer_Destruct(NEd.fa* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static NEd.cx* cfp(NEd.cx* a, NEd.cx* objectReference)
+	internal unsafe static NEd.cx* WideStringRef_Construct(NEd.cx* a, NEd.cx* objectReference)
 	{
 		cfu((NEd.cz*)a, (NEd.cz*)objectReference);
 		return a;
@@ -231,7 +231,7 @@ internal partial class Module1
 		NEd.rcString* target = (NEd.rcString*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
@@ -239,7 +239,7 @@ internal partial class Module1
 
 	internal unsafe static void cfr(NEd.fb* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -252,21 +252,21 @@ internal partial class Module1
 	[System.Runtime.CompilerServices.SpecialName]
 	internal unsafe static NEd.cz* cfu(NEd.cz* a, NEd.cz* b)
 	{
-		cfy((NEd.fa*)a, (NEd.fa*)b);
+		WideStringPointer_Construct((NEd.fa*)a, (NEd.fa*)b);
 		return a;
 	}
 
 	/// <summary>
 	/// Sets the byte count at +20 to exactNewSize. The buffer changes only when exactNewSize
 	/// differs from the capacity at +24. Up to 16 bytes go back into the inline buffer; anything
-	/// larger goes to cga. For example, capacity 16 and new size 20 calls cga(a, 20) and then
+	/// larger goes to ByteArray_MoveToHeapBuffer. For example, capacity 16 and new size 20 calls ByteArray_MoveToHeapBuffer(a, 20) and then
 	/// stores size 20.
 	/// </summary>
-	internal unsafe static void cfv(ct* a, uint exactNewSize)
+	internal unsafe static void ByteArray_SetSizeExactly(ct* a, uint exactNewSize)
 	{
 		if ((int)exactNewSize != *(int*)((byte*)a + 24))
 		{
-			// The size is cut to the new size before cfz or cga runs, so neither copies more bytes
+			// The size is cut to the new size before ByteArray_ShrinkToLocalBuffer or ByteArray_MoveToHeapBuffer runs, so neither copies more bytes
 			// than the new buffer keeps.
 			if (exactNewSize <= 16U)
 			{
@@ -274,7 +274,7 @@ internal partial class Module1
 				{
 					*(int*)((byte*)a + 20) = (int)exactNewSize;
 				}
-				cfz(a);
+				ByteArray_ShrinkToLocalBuffer(a);
 			}
 			else
 			{
@@ -282,7 +282,7 @@ internal partial class Module1
 				{
 					*(int*)((byte*)a + 20) = (int)exactNewSize;
 				}
-				cga(a, exactNewSize);
+				ByteArray_MoveToHeapBuffer(a, exactNewSize);
 			}
 		}
 		*(int*)((byte*)a + 20) = (int)exactNewSize;
@@ -299,19 +299,19 @@ internal partial class Module1
 		NEd.cu* target = (NEd.cu*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static NEd.fa* cfy(NEd.fa* a, NEd.fa* objectReference)
+	internal unsafe static NEd.fa* WideStringPointer_Construct(NEd.fa* a, NEd.fa* objectReference)
 	{
 		NEd.cv* target = (NEd.cv*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
@@ -321,13 +321,13 @@ internal partial class Module1
 	/// Moves a heap-held buffer back into the 16 inline bytes at +4 and frees the heap block. The
 	/// caller must first make the size at +20 no more than 16.
 	/// </summary>
-	internal unsafe static void cfz(ct* a)
+	internal unsafe static void ByteArray_ShrinkToLocalBuffer(ct* a)
 	{
 		sbyte* localBuffer = (sbyte*)a + 4;
 		int buffer = *(int*)a;
 		if (buffer != (int)localBuffer)
 		{
-			ceh(localBuffer, (sbyte*)buffer, (uint)*(int*)((byte*)a + 20));
+			CopyByteElements(localBuffer, (sbyte*)buffer, (uint)*(int*)((byte*)a + 20));
 			delete((void*)*(int*)a);
 			*(int*)a = (int)localBuffer;
 			*(int*)((byte*)a + 24) = 16;
@@ -336,10 +336,10 @@ internal partial class Module1
 
 	internal unsafe static void cgb(NEd.fm* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static sbyte* cgc(uint elementCount)
+	internal unsafe static sbyte* AllocateByteElements(uint elementCount)
 	{
 		return (sbyte*)@new(elementCount);
 	}
@@ -350,7 +350,7 @@ internal partial class Module1
 		NEd.rc* target = (NEd.rc*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
@@ -377,38 +377,38 @@ internal partial class Module1
 		delete((void*)array);
 	}
 
-	internal unsafe static void cgn(NEd.cv* a)
+	internal unsafe static void WideString_Destruct(NEd.cv* a)
 	{
-		ckx((NEd.ea*)a);
+		WideStringBase_Destruct((NEd.ea*)a);
 	}
 
-	internal unsafe static void cgo(NEd.cw* a)
+	internal unsafe static void NarrowStringRef_Destruct(NEd.cw* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static void cgp(NEd.cx* a)
+	internal unsafe static void WideStringRef_Destruct(NEd.cx* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static NEd.cx* cgs(NEd.cx* a, NEd.cx* b)
+	internal unsafe static NEd.cx* WideStringRef_Assign(NEd.cx* a, NEd.cx* b)
 	{
-		cmq((NEd.fa*)a, (NEd.fa*)b);
+		WideStringPointer_Assign((NEd.fa*)a, (NEd.fa*)b);
 		return a;
 	}
 
 	internal unsafe static NEd.cz* cgt(NEd.cz* a, NEd.cz* b)
 	{
-		cmq((NEd.fa*)a, (NEd.fa*)b);
+		WideStringPointer_Assign((NEd.fa*)a, (NEd.fa*)b);
 		return a;
 	}
 
 	/// <summary>
-	/// If cen throws, constructed stays false and the finally block frees the raw 36 bytes. If the
+	/// If RcString_Construct throws, constructed stays false and the finally block frees the raw 36 bytes. If the
 	/// allocation returned null, the holder is left holding null.
 	/// </summary>
-	internal unsafe static NEd.refString* cep(NEd.refString* a, sbyte* cstring)
+	internal unsafe static NEd.refString* RefString_Construct(NEd.refString* a, sbyte* cstring)
 	{
 		NEd.rcString* memory = (NEd.rcString*)@new(36u);
 		bool constructed = false;
@@ -417,7 +417,7 @@ internal partial class Module1
 		{
 			if (memory != null)
 			{
-				objectPointer = cen(memory, cstring);
+				objectPointer = RcString_Construct(memory, cstring);
 			}
 			else
 			{
@@ -439,24 +439,24 @@ internal partial class Module1
 
 	internal unsafe static void cht(NEd.hz* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static NEd.cPathTime* cid(NEd.cPathTime* a)
+	internal unsafe static NEd.cPathTime* PathTime_Construct(NEd.cPathTime* a)
 	{
 		*(int*)a = 0;
 		*(int*)((byte*)a + 4) = 0;
 		return a;
 	}
 
-	internal unsafe static NEd.cPathTime* cid(NEd.cPathTime* a, uint high, uint low)
+	internal unsafe static NEd.cPathTime* PathTime_Construct(NEd.cPathTime* a, uint high, uint low)
 	{
 		*(int*)a = (int)high;
 		*(int*)((byte*)a + 4) = (int)low;
 		return a;
 	}
 
-	internal unsafe static int cie(NEd.cPathTime* a, NEd.cPathTime* other)
+	internal unsafe static int PathTime_Compare(NEd.cPathTime* a, NEd.cPathTime* other)
 	{
 		// Returns zero only when both words match. Otherwise it returns the difference of the
 		// first word that differs, checking the high word first.
@@ -468,7 +468,7 @@ internal partial class Module1
 		return *(int*)((byte*)a + 4) - *(int*)((byte*)other + 4);
 	}
 
-	internal unsafe static NEd.cPathAttributes* cii(NEd.cPathAttributes* a)
+	internal unsafe static NEd.cPathAttributes* PathAttributes_Construct(NEd.cPathAttributes* a)
 	{
 		*(sbyte*)a = 0;
 		*(sbyte*)((byte*)a + 1) = 0;
@@ -478,13 +478,13 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static NEd.cFileCreationOptions* cij(NEd.cFileCreationOptions* a)
+	internal unsafe static NEd.cFileCreationOptions* FileCreationOptions_Construct(NEd.cFileCreationOptions* a)
 	{
 		*(sbyte*)a = 1;
 		return a;
 	}
 
-	internal unsafe static NEd.cPathTime* cid(NEd.cPathTime* a, long cTime)
+	internal unsafe static NEd.cPathTime* PathTime_Construct(NEd.cPathTime* a, long cTime)
 	{
 		// 11644473600 is the number of seconds from 1601 to 1970, and 10000000 is the count of 100
 		// ns ticks per second in a Windows FILETIME. With cTime = 0 the result is
@@ -497,7 +497,7 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool cik(NEd.cPathTime* a)
+	internal unsafe static bool PathTime_IsSet(NEd.cPathTime* a)
 	{
 		int result;
 		// An all-zero time counts as unset, so this returns false only for it.
@@ -512,7 +512,7 @@ internal partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal unsafe static long cil(NEd.cPathTime* a)
+	internal unsafe static long PathTime_ToCTime(NEd.cPathTime* a)
 	{
 		long fileTime = (long)(uint)*(int*)a << 32 | (uint)*(int*)((byte*)a + 4);
 		// Times before 1970 come back as 0, so 0 stands both for "unset" and for any earlier time.
@@ -529,7 +529,7 @@ internal partial class Module1
 
 	internal unsafe static void cjg(NEd.ic* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static int cjk(NEd.rcExtFile* a)
@@ -539,15 +539,15 @@ internal partial class Module1
 
 	internal unsafe static void cjn(NEd.rcExtFile* a)
 	{
-		// FlushFileBuffers returns zero on failure, and only then is chu called. The handle is
+		// FlushFileBuffers returns zero on failure, and only then is ThrowLastWindowsError called. The handle is
 		// read from 4 bytes before a.
 		if (FlushFileBuffers(*(int*)((byte*)a - 4)) == 0)
 		{
-			chu();
+			ThrowLastWindowsError();
 		}
 	}
 
-	internal unsafe static int cjz(NEd.rcExtReadOnlyStdFile* a, int index, int count, NEd.ie* array, int offset)
+	internal unsafe static int ExtReadOnlyStdFile_ReadAt(NEd.rcExtReadOnlyStdFile* a, int index, int count, NEd.ie* array, int offset)
 	{
 		FILE* file = (FILE*)*(int*)((byte*)a + 4);
 		// Origin 0 means an absolute position (SEEK_SET). A failed seek returns 0, which looks the
@@ -561,12 +561,12 @@ internal partial class Module1
 		return (int)fread((void*)((byte*)*(int*)((byte*)array + 8) + offset), 1u, (uint)count, (FILE*)*(int*)((byte*)a + 4));
 	}
 
-	internal unsafe static int ckb(NEd.rcExtStdFile* a)
+	internal unsafe static int ExtStdFile_GetSize(NEd.rcExtStdFile* a)
 	{
 		return int.MaxValue;
 	}
 
-	internal unsafe static int ckc(NEd.rcExtStdFile* a, int index, int count, NEd.ig* array, int offset)
+	internal unsafe static int ExtStdFile_WriteAt(NEd.rcExtStdFile* a, int index, int count, NEd.ig* array, int offset)
 	{
 		// This file pointer sits 4 bytes before a, whereas the read-only variant keeps it at +4.
 		FILE* file = (FILE*)*(int*)((byte*)a - 4);
@@ -577,44 +577,44 @@ internal partial class Module1
 		return (int)fwrite((void*)((byte*)*(int*)((byte*)array + 8) + offset), 1u, (uint)count, (FILE*)*(int*)((byte*)a - 4));
 	}
 
-	internal unsafe static void cke(NEd.rcExtStdFile* a)
+	internal unsafe static void ExtStdFile_Flush(NEd.rcExtStdFile* a)
 	{
 		fflush((FILE*)*(int*)((byte*)a - 4));
 	}
 
 	internal unsafe static void ckn(NEd.ik* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static void ckp(NEd.il* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static void ckr(NEd.rcExchangingFileOutputStream* a)
+	internal unsafe static void ExchangingFileOutputStream_Close(NEd.rcExchangingFileOutputStream* a)
 	{
-		cnx((NEd.je*)a);
-		cjv(*(int*)((byte*)a + 28));
+		OutputStream_Close((NEd.je*)a);
+		ExchangingFile_Finish(*(int*)((byte*)a + 28));
 	}
 
 	internal unsafe static void ckt(NEd.io* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static void cku(NEd.ip* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static ct* cfk(ct* a, uint elementCount, sbyte* elements)
+	internal unsafe static ct* ByteArray_Construct(ct* a, uint elementCount, sbyte* elements)
 	{
 		*(int*)a = (int)((byte*)a + 4);
 		*(int*)((byte*)a + 20) = 0;
 		*(int*)((byte*)a + 24) = 16;
-		cfv(a, elementCount);
-		ceh((sbyte*)*(int*)a, elements, elementCount);
+		ByteArray_SetSizeExactly(a, elementCount);
+		CopyByteElements((sbyte*)*(int*)a, elements, elementCount);
 		return a;
 	}
 
@@ -623,7 +623,7 @@ internal partial class Module1
 		return (sbyte*)*(int*)((byte*)a + 8);
 	}
 
-	internal unsafe static sbyte* clr(NEd.cu* a)
+	internal unsafe static sbyte* NarrowString_GetChars(NEd.cu* a)
 	{
 		return (sbyte*)*(int*)((byte*)a + 16);
 	}
@@ -648,7 +648,7 @@ internal partial class Module1
 		return (char*)*(int*)((byte*)a + 8) + index;
 	}
 
-	internal unsafe static int cmb(NEd.ea* a)
+	internal unsafe static int WideStringList_GetReadableSize(NEd.ea* a)
 	{
 		return *(int*)((byte*)a - 8);
 	}
@@ -658,7 +658,7 @@ internal partial class Module1
 	/// With length 10 and index 8, a count of 5 becomes 2; index 12 gives 0. The return value is
 	/// the count actually copied.
 	/// </summary>
-	internal unsafe static int cmd(NEd.ea* a, int index, int count, NEd.ex* array, int offset)
+	internal unsafe static int WideStringList_ReadRange(NEd.ea* a, int index, int count, NEd.ex* array, int offset)
 	{
 		int length = *(int*)((byte*)a - 8);
 		if (index + count > length)
@@ -678,19 +678,19 @@ internal partial class Module1
 		{
 			source = null;
 		}
-		cmt(count, (NEd.ew*)source, index, array, offset);
+		CopyWideCharRange(count, (NEd.ew*)source, index, array, offset);
 		return count;
 	}
 
-	internal unsafe static int cme(NEd.ea* a)
+	internal unsafe static int WideStringList_GetWritableSize(NEd.ea* a)
 	{
 		return *(int*)((byte*)a - 12);
 	}
 
 	/// <summary>
-	/// Same clamping as cmd, but the length is read from a-12.
+	/// Same clamping as WideStringList_ReadRange, but the length is read from a-12.
 	/// </summary>
-	internal unsafe static int cmg(NEd.ea* a, int index, int count, NEd.ew* array, int offset)
+	internal unsafe static int WideStringList_WriteRange(NEd.ea* a, int index, int count, NEd.ew* array, int offset)
 	{
 		int length = *(int*)((byte*)a - 12);
 		if (index + count > length)
@@ -710,25 +710,25 @@ internal partial class Module1
 		{
 			destination = null;
 		}
-		cmt(count, array, offset, (NEd.ex*)destination, index);
+		CopyWideCharRange(count, array, offset, (NEd.ex*)destination, index);
 		return count;
 	}
 
-	internal unsafe static void cmh(NEd.ea* a)
+	internal unsafe static void WideStringList_Flush(NEd.ea* a)
 	{
 	}
 
-	internal unsafe static int cmi(NEd.ea* a)
+	internal unsafe static int WideStringList_GetMaxSize(NEd.ea* a)
 	{
 		return 0;
 	}
 
-	internal unsafe static char* cmj(NEd.cv* a)
+	internal unsafe static char* WideString_GetText(NEd.cv* a)
 	{
 		return (char*)*(int*)((byte*)a + 16);
 	}
 
-	internal unsafe static char* cmk(NEd.cv* a)
+	internal unsafe static char* WideString_GetData(NEd.cv* a)
 	{
 		return (char*)*(int*)((byte*)a + 16);
 	}
@@ -739,28 +739,28 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// fzo on the new target runs before ceg on the previous value. Because of this order,
-	/// assigning a holder its own object never hands that object to ceg first.
+	/// IncrementReferenceCount on the new target runs before ReleaseReference on the previous value. Because of this order,
+	/// assigning a holder its own object never hands that object to ReleaseReference first.
 	/// </summary>
-	internal unsafe static NEd.fa* cmq(NEd.fa* a, NEd.fa* objectReference)
+	internal unsafe static NEd.fa* WideStringPointer_Assign(NEd.fa* a, NEd.fa* objectReference)
 	{
 		NEd.cv* target = (NEd.cv*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		int previous = *(int*)a;
 		*(int*)a = (int)target;
-		ceg(previous);
+		ReleaseReference(previous);
 		return a;
 	}
 
-	internal unsafe static NEd.cv* cmr(NEd.fa* a)
+	internal unsafe static NEd.cv* WideStringPointer_Get(NEd.fa* a)
 	{
 		return (NEd.cv*)*(int*)a;
 	}
 
-	internal unsafe static NEd.cv* cms(NEd.fa* a)
+	internal unsafe static NEd.cv* WideStringPointer_MemberAccess(NEd.fa* a)
 	{
 		return (NEd.cv*)*(int*)a;
 	}
@@ -769,7 +769,7 @@ internal partial class Module1
 	/// Same pattern as the 36-byte string case, with a 28-byte block: raw memory is freed only when
 	/// construction throws.
 	/// </summary>
-	internal unsafe static NEd.cx* cfp(NEd.cx* a, char* sz)
+	internal unsafe static NEd.cx* WideStringRef_Construct(NEd.cx* a, char* sz)
 	{
 		NEd.cv* memory = (NEd.cv*)@new(28u);
 		bool constructed = false;
@@ -778,7 +778,7 @@ internal partial class Module1
 		{
 			if (memory != null)
 			{
-				objectPointer = cgl(memory, sz);
+				objectPointer = WideString_Construct(memory, sz);
 			}
 			else
 			{
@@ -797,7 +797,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static NEd.cx* cfp(NEd.cx* a, sbyte c)
+	internal unsafe static NEd.cx* WideStringRef_Construct(NEd.cx* a, sbyte c)
 	{
 		NEd.cv* memory = (NEd.cv*)@new(28u);
 		bool constructed = false;
@@ -806,7 +806,7 @@ internal partial class Module1
 		{
 			if (memory != null)
 			{
-				objectPointer = cgl(memory, c);
+				objectPointer = WideString_Construct(memory, c);
 			}
 			else
 			{
@@ -825,28 +825,28 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static NEd.cx* cfp(NEd.cx* a, NEd.cv* objectPointer)
+	internal unsafe static NEd.cx* WideStringRef_Construct(NEd.cx* a, NEd.cv* objectPointer)
 	{
 		cfu((NEd.cz*)a, objectPointer);
 		return a;
 	}
 
-	internal unsafe static NEd.cx* cfp(NEd.cx* a)
+	internal unsafe static NEd.cx* WideStringRef_Construct(NEd.cx* a)
 	{
 		*(int*)a = 0;
 		return a;
 	}
 
-	internal unsafe static void cmt(int count, NEd.ew* source, int sourceOffset, NEd.ex* destination, int destinationOffset)
+	internal unsafe static void CopyWideCharRange(int count, NEd.ew* source, int sourceOffset, NEd.ex* destination, int destinationOffset)
 	{
-		cmt(count, (char*)*(int*)((byte*)source + 8) + sourceOffset, 0, (char*)*(int*)((byte*)destination + 8) + destinationOffset, 0);
+		CopyWideCharRange(count, (char*)*(int*)((byte*)source + 8) + sourceOffset, 0, (char*)*(int*)((byte*)destination + 8) + destinationOffset, 0);
 	}
 
 	internal unsafe static NEd.fb* cfq(NEd.fb* a, NEd.rcString* objectPointer)
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -856,7 +856,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -864,7 +864,7 @@ internal partial class Module1
 
 	internal unsafe static void cmv(NEd.im* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static int cmw(NEd.ig* a)
@@ -883,7 +883,7 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool cnd(NEd.jc* a)
+	internal unsafe static bool InputStream_IsOpen(NEd.jc* a)
 	{
 		int result;
 		if (*(int*)((byte*)a + 8) == 0)
@@ -898,22 +898,22 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Keeps reading until count bytes have arrived or a read returns 0, calling crn(stream, 0)
+	/// Keeps reading until count bytes have arrived or a read returns 0, calling InputStream_FillBuffer(stream, 0)
 	/// before each retry. The total can be less than count at end of data. The stream starts 8
 	/// bytes before a.
 	/// </summary>
-	internal unsafe static int cni(NEd.jc* a, int count, NEd.ie* array, int offset)
+	internal unsafe static int InputStream_ReadFully(NEd.jc* a, int count, NEd.ie* array, int offset)
 	{
 		NEd.jc* stream = (NEd.jc*)((byte*)a - 8);
-		int total = cro(stream, count, array, offset);
+		int total = InputStream_ReadSome(stream, count, array, offset);
 		int remaining = count - total;
 		if (remaining > 0)
 		{
 			int read;
 			do
 			{
-				crn(stream, 0);
-				read = cro(stream, remaining, array, total + offset);
+				InputStream_FillBuffer(stream, 0);
+				read = InputStream_ReadSome(stream, remaining, array, total + offset);
 				total = read + total;
 				remaining = count - total;
 			}
@@ -923,11 +923,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// After this call +8 is zero, so cnd on the same object reports false.
+	/// After this call +8 is zero, so InputStream_IsOpen on the same object reports false.
 	/// </summary>
-	internal unsafe static void cnl(NEd.jc* a)
+	internal unsafe static void InputStream_Close(NEd.jc* a)
 	{
-		ceg(*(int*)((byte*)a + 4));
+		ReleaseReference(*(int*)((byte*)a + 4));
 		*(int*)((byte*)a + 4) = 0;
 		*(int*)((byte*)a + 8) = 0;
 	}
@@ -936,7 +936,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -944,11 +944,11 @@ internal partial class Module1
 
 	internal unsafe static void cnn(NEd.iq* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal unsafe static bool cnp(NEd.je* a)
+	internal unsafe static bool OutputStream_IsOpen(NEd.je* a)
 	{
 		int result;
 		if (*(int*)((byte*)a + 8) == 0)
@@ -968,7 +968,7 @@ internal partial class Module1
 		NEd.rcFileSystemPath* target = (NEd.rcFileSystemPath*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
@@ -978,7 +978,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -994,11 +994,11 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		int previous = *(int*)a;
 		*(int*)a = (int)objectPointer;
-		ceg(previous);
+		ReleaseReference(previous);
 		return a;
 	}
 
@@ -1014,7 +1014,7 @@ internal partial class Module1
 
 	internal unsafe static void cod(NEd.ia* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -1023,7 +1023,7 @@ internal partial class Module1
 		NEd.rcExchangingFile* target = (NEd.rcExchangingFile*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
@@ -1033,7 +1033,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -1046,12 +1046,12 @@ internal partial class Module1
 
 	internal unsafe static void cog(NEd.ij* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static void coh(NEd.jf* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal static int col(uint x)
@@ -1066,7 +1066,7 @@ internal partial class Module1
 		NEd.rcFileSystemPathInfo* target = (NEd.rcFileSystemPathInfo*)*(int*)objectReference;
 		if (target != null)
 		{
-			fzo((int*)((byte*)target + 4));
+			IncrementReferenceCount((int*)((byte*)target + 4));
 		}
 		*(int*)a = (int)target;
 		return a;
@@ -1076,7 +1076,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -1089,7 +1089,7 @@ internal partial class Module1
 
 	internal unsafe static void coo(NEd.ib* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static NEd.jb* cop(NEd.jm* a)
@@ -1099,34 +1099,34 @@ internal partial class Module1
 
 	internal unsafe static void coq(NEd.jm* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
-	internal unsafe static void cos(NEd.jb* a)
+	internal unsafe static void FileSystemPathVector_ShrinkToFit(NEd.jb* a)
 	{
-		csb(a, *(int*)((byte*)a + 12));
+		ReallocateFileSystemPathVector(a, *(int*)((byte*)a + 12));
 	}
 
-	internal unsafe static void cot(NEd.jb* a, NEd.ia* append)
+	internal unsafe static void FileSystemPathVector_Append(NEd.jb* a, NEd.ia* append)
 	{
-		csd(a, *(int*)((byte*)a + 12), append);
+		FileSystemPathVector_Insert(a, *(int*)((byte*)a + 12), append);
 	}
 
-	internal unsafe static int cou(NEd.jb* a)
+	internal unsafe static int FileSystemPathVector_GetMaxSize(NEd.jb* a)
 	{
 		return int.MaxValue;
 	}
 
 	/// <summary>
-	/// When index + count passes the element count at +12, csc grows it first. With 5 elements,
-	/// index 3 and count 4, it calls csc(a, 7). Each element is a 4-byte holder.
+	/// When index + count passes the element count at +12, ResizeFileSystemPathVector grows it first. With 5 elements,
+	/// index 3 and count 4, it calls ResizeFileSystemPathVector(a, 7). Each element is a 4-byte holder.
 	/// </summary>
-	internal unsafe static void cov(NEd.jb* a, int index, int count, NEd.jg* array, int offset)
+	internal unsafe static void FileSystemPathVector_WriteRange(NEd.jb* a, int index, int count, NEd.jg* array, int offset)
 	{
 		int end = count + index;
 		if (end > *(int*)((byte*)a + 12))
 		{
-			csc(a, end);
+			ResizeFileSystemPathVector(a, end);
 		}
 		NEd.jb* storage = (NEd.jb*)((byte*)a + 8);
 		csz(count, (NEd.ia*)((byte*)*(int*)((byte*)array + 8) + offset * 4), 0, (NEd.ia*)((byte*)*(int*)((byte*)storage + 8) + index * 4), 0);
@@ -1153,7 +1153,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -1161,14 +1161,14 @@ internal partial class Module1
 
 	internal unsafe static void cpb(NEd.ih* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal unsafe static NEd.ii* cpc(NEd.ii* a, NEd.rcFile* objectPointer)
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -1176,7 +1176,7 @@ internal partial class Module1
 
 	internal unsafe static void cpd(NEd.ii* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	internal static int cpe(int x)
@@ -1227,7 +1227,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void cqb(NEd.jo* a)
 	{
-		ceg(*(int*)((byte*)a + 4));
+		ReleaseReference(*(int*)((byte*)a + 4));
 		*(int*)((byte*)a + 4) = 0;
 		*(int*)((byte*)a + 8) = 0;
 	}
@@ -1236,7 +1236,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -1244,7 +1244,7 @@ internal partial class Module1
 
 	internal unsafe static void cqg(NEd.ir* a)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 	}
 
 	/// <summary>
@@ -1252,7 +1252,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static NEd.il* cra(NEd.il* a, int nullPointer)
 	{
-		ceg(*(int*)a);
+		ReleaseReference(*(int*)a);
 		*(int*)a = 0;
 		*(int*)((byte*)a + 4) = 0;
 		return a;
@@ -1262,7 +1262,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;
@@ -1270,8 +1270,8 @@ internal partial class Module1
 
 	internal unsafe static void crd(NEd.fm* a)
 	{
-		// Zeroing after the release means a second call passes 0 to ceg, not the old pointer.
-		ceg(*(int*)a);
+		// Zeroing after the release means a second call passes 0 to ReleaseReference, not the old pointer.
+		ReleaseReference(*(int*)a);
 		*(int*)a = 0;
 	}
 
@@ -1285,14 +1285,14 @@ internal partial class Module1
 		return (char*)*(int*)((byte*)a + 8) + index;
 	}
 
-	internal unsafe static void cri(int length, char* array)
+	internal unsafe static void DeleteWideCharArray(int length, char* array)
 	{
 		delete((void*)array);
 	}
 
 	internal unsafe static NEd.cz* cfu(NEd.cz* a, NEd.cv* objectPointer)
 	{
-		cfy((NEd.fa*)a, objectPointer);
+		WideStringPointer_Construct((NEd.fa*)a, objectPointer);
 		return a;
 	}
 
@@ -1302,7 +1302,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void cmt(int count, char* source, int sourceOffset, char* destination, int destinationOffset)
+	internal unsafe static void CopyWideCharRange(int count, char* source, int sourceOffset, char* destination, int destinationOffset)
 	{
 		// A count of zero or less copies nothing. Chars are copied forward one at a time.
 		if (0 < count)
@@ -1321,13 +1321,13 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static int crl(NEd.jc* a)
+	internal unsafe static int InputStream_GetBufferedSize(NEd.jc* a)
 	{
 		// The difference of the two words at +36 and +32.
 		return *(int*)((byte*)a + 36) - *(int*)((byte*)a + 32);
 	}
 
-	internal unsafe static int crm(NEd.jc* a)
+	internal unsafe static int InputStream_GetBufferSize(NEd.jc* a)
 	{
 		return *(int*)((byte*)a + 24);
 	}
@@ -1337,7 +1337,7 @@ internal partial class Module1
 		return (NEd.it*)*(int*)((byte*)a + 4);
 	}
 
-	internal unsafe static int crr(NEd.je* a)
+	internal unsafe static int OutputStream_GetBufferSize(NEd.je* a)
 	{
 		return *(int*)((byte*)a + 24);
 	}
@@ -1376,7 +1376,7 @@ internal partial class Module1
 	/// csn(item, 0) runs on every 4-byte holder before the array block is deleted. A length of 0 or
 	/// less skips straight to the delete.
 	/// </summary>
-	internal unsafe static void crz(int length, NEd.ia* array)
+	internal unsafe static void DeleteFileSystemPathArray(int length, NEd.ia* array)
 	{
 		if (0 < length)
 		{
@@ -1397,7 +1397,7 @@ internal partial class Module1
 	{
 		if (objectPointer != null)
 		{
-			fzo((int*)((byte*)objectPointer + 4));
+			IncrementReferenceCount((int*)((byte*)objectPointer + 4));
 		}
 		*(int*)a = (int)objectPointer;
 		return a;

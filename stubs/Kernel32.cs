@@ -1,7 +1,7 @@
 using System.Threading;
 
 // Stand-in for kernel32 (Windows): the interlocked functions and the thread's last error, which
-// chu raises. Other kernel32 stand-ins set kernel32LastError when they fail.
+// ThrowLastWindowsError raises. Other kernel32 stand-ins set kernel32LastError when they fail.
 internal unsafe partial class Module1
 {
     [System.ThreadStatic]

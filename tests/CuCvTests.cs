@@ -8,7 +8,7 @@ public unsafe class CuCvTests
     {
         var holder = (cw*)Module1.@new(4);
         var sz = Marshal.StringToHGlobalAnsi(text);
-        Module1.cfn(holder, (sbyte*)sz);
+        Module1.NarrowStringRef_Construct(holder, (sbyte*)sz);
         Marshal.FreeHGlobal(sz);
         return holder;
     }
@@ -16,7 +16,7 @@ public unsafe class CuCvTests
     static cx* Wide(string text)
     {
         var holder = (cx*)Module1.@new(4);
-        fixed (char* sz = text) Module1.cfp(holder, sz);
+        fixed (char* sz = text) Module1.WideStringRef_Construct(holder, sz);
         return holder;
     }
 
@@ -27,58 +27,58 @@ public unsafe class CuCvTests
     public void NarrowAndWideStringObjects()
     {
         cw* n42 = Narrow("42"), n25 = Narrow("2.5"), other42 = Narrow("42");
-        Assert.Equal(42, Module1.day(Module1.cxq((ez*)n42)));
-        Assert.Equal(2.5, Module1.dba(Module1.cxq((ez*)n25)));
+        Assert.Equal(42, Module1.NarrowString_ToInt(Module1.cxq((ez*)n42)));
+        Assert.Equal(2.5, Module1.NarrowString_ToDouble(Module1.cxq((ez*)n25)));
         cx* w17 = Wide("17"), other17 = Wide("17"), w18 = Wide("18");
-        Assert.Equal(17, Module1.daz(Module1.cxr((fa*)w17)));
+        Assert.Equal(17, Module1.WideString_ToInt(Module1.WideStringPointer_GetPointer((fa*)w17)));
 
         var empty = stackalloc int[2];
         cw* e1 = (cw*)empty, e2 = (cw*)(empty + 1);
-        Assert.True(Module1.cyy(n42, other42));
-        Assert.False(Module1.cyy(n42, n25));
-        Assert.True(Module1.cyy(e1, e2));
-        Assert.False(Module1.cyy(n42, e1));
-        Assert.False(Module1.cyy(e1, n42));
-        Assert.False(Module1.dto(w17, other17));
-        Assert.True(Module1.dto(w17, w18));
-        Assert.False(Module1.dto((cx*)e1, (cx*)e2));
-        Assert.True(Module1.dto(w17, (cx*)e1));
+        Assert.True(Module1.StringRef_Equals(n42, other42));
+        Assert.False(Module1.StringRef_Equals(n42, n25));
+        Assert.True(Module1.StringRef_Equals(e1, e2));
+        Assert.False(Module1.StringRef_Equals(n42, e1));
+        Assert.False(Module1.StringRef_Equals(e1, n42));
+        Assert.False(Module1.WideStringRef_NotEquals(w17, other17));
+        Assert.True(Module1.WideStringRef_NotEquals(w17, w18));
+        Assert.False(Module1.WideStringRef_NotEquals((cx*)e1, (cx*)e2));
+        Assert.True(Module1.WideStringRef_NotEquals(w17, (cx*)e1));
 
         cx* ten = Wide("0123456789");
         var view = (ex*)Module1.@new(12);
         var chars = stackalloc char[8];
         *(int*)((byte*)view + 8) = (int)chars;
-        Assert.Equal(10, Module1.cmb(Readable(ten)));
-        Assert.Equal(2, Module1.cmd(Readable(ten), 8, 5, view, 1));
+        Assert.Equal(10, Module1.WideStringList_GetReadableSize(Readable(ten)));
+        Assert.Equal(2, Module1.WideStringList_ReadRange(Readable(ten), 8, 5, view, 1));
         Assert.Equal("89", new string(chars, 1, 2));
-        Assert.Equal(0, Module1.cmd(Readable(ten), 12, 5, view, 0));
+        Assert.Equal(0, Module1.WideStringList_ReadRange(Readable(ten), 12, 5, view, 0));
 
         // The last release of each holder runs the object's deleting destructor.
-        foreach (var h in new[] { (int)n42, (int)n25, (int)other42 }) Module1.cgo((cw*)h);
-        foreach (var h in new[] { (int)w17, (int)other17, (int)w18, (int)ten }) Module1.cgp((cx*)h);
+        foreach (var h in new[] { (int)n42, (int)n25, (int)other42 }) Module1.NarrowStringRef_Destruct((cw*)h);
+        foreach (var h in new[] { (int)w17, (int)other17, (int)w18, (int)ten }) Module1.WideStringRef_Destruct((cx*)h);
     }
 
     [Fact]
     public void CompareNeedsSameLengthAndCharacters()
     {
         cw* ab = Narrow("ab"), abc = Narrow("abc"), ac = Narrow("ac"), copy = (cw*)Module1.@new(4);
-        Assert.False(Module1.cyy(ab, abc));
-        Assert.False(Module1.cyy(ab, ac));
+        Assert.False(Module1.StringRef_Equals(ab, abc));
+        Assert.False(Module1.StringRef_Equals(ab, ac));
         // A copied holder shares the object: one more reference, same text.
-        Module1.cfn(copy, ab);
+        Module1.NarrowStringRef_Construct(copy, ab);
         Assert.Equal(2, *(int*)(*(byte**)ab + 4));
-        Assert.True(Module1.cyy(copy, ab));
-        Module1.cgo(copy);
+        Assert.True(Module1.StringRef_Equals(copy, ab));
+        Module1.NarrowStringRef_Destruct(copy);
         Assert.Equal(1, *(int*)(*(byte**)ab + 4));
 
         cx* xy = Wide("xy"), xz = Wide("xz"), x = Wide("x");
-        Assert.False(Module1.cyy(xy, xz));
-        Assert.False(Module1.cyy(xy, x));
-        Assert.True(Module1.dto(xy, x));
+        Assert.False(Module1.StringRef_Equals(xy, xz));
+        Assert.False(Module1.StringRef_Equals(xy, x));
+        Assert.True(Module1.WideStringRef_NotEquals(xy, x));
         // One narrow character widens as an unsigned byte.
         var e = (cx*)Module1.@new(4);
-        Module1.cfp(e, unchecked((sbyte)0xE9));
-        Assert.Equal("\u00e9", new string(Module1.cmj(Module1.cxr((fa*)e))));
+        Module1.WideStringRef_Construct(e, unchecked((sbyte)0xE9));
+        Assert.Equal("\u00e9", new string(Module1.WideString_GetText(Module1.WideStringPointer_GetPointer((fa*)e))));
     }
 
     [Fact]
@@ -89,10 +89,10 @@ public unsafe class CuCvTests
         var chars = stackalloc char[4];
         chars[0] = 'X'; chars[1] = 'Y';
         *(int*)((byte*)view + 8) = (int)chars;
-        Assert.Equal(3, Module1.cme(Writable(abc)));
-        Assert.Equal(1, Module1.cmg(Writable(abc), 2, 5, view, 0));
-        Assert.Equal("abX", new string(Module1.cmk(Module1.cxr((fa*)abc))));
-        Assert.Equal(0, Module1.cmg(Writable(abc), 4, 1, view, 1));
-        Assert.Equal("abX", new string(Module1.cmk(Module1.cxr((fa*)abc))));
+        Assert.Equal(3, Module1.WideStringList_GetWritableSize(Writable(abc)));
+        Assert.Equal(1, Module1.WideStringList_WriteRange(Writable(abc), 2, 5, view, 0));
+        Assert.Equal("abX", new string(Module1.WideString_GetData(Module1.WideStringPointer_GetPointer((fa*)abc))));
+        Assert.Equal(0, Module1.WideStringList_WriteRange(Writable(abc), 4, 1, view, 1));
+        Assert.Equal("abX", new string(Module1.WideString_GetData(Module1.WideStringPointer_GetPointer((fa*)abc))));
     }
 }

@@ -44,19 +44,19 @@ public unsafe class FileTests
         block[1] = (int)file;
         var written = (NEd.rcExtStdFile*)(block + 1);
         var readOnly = (NEd.rcExtReadOnlyStdFile*)block;
-        Assert.Equal(5, Module1.ckc(written, 0, 5, (NEd.ig*)View("hello"), 0));
-        Assert.Equal(2, Module1.ckc(written, 2, 2, (NEd.ig*)View("XY"), 0));
-        Module1.cke(written);
+        Assert.Equal(5, Module1.ExtStdFile_WriteAt(written, 0, 5, (NEd.ig*)View("hello"), 0));
+        Assert.Equal(2, Module1.ExtStdFile_WriteAt(written, 2, 2, (NEd.ig*)View("XY"), 0));
+        Module1.ExtStdFile_Flush(written);
         var read = View("-----");
-        Assert.Equal(5, Module1.cjz(readOnly, 0, 5, (NEd.ie*)read, 0));
+        Assert.Equal(5, Module1.ExtReadOnlyStdFile_ReadAt(readOnly, 0, 5, (NEd.ie*)read, 0));
         Assert.Equal("heXYo", Text((sbyte*)read[2]));
-        Assert.Equal(0, Module1.cjz(readOnly, 9, 5, (NEd.ie*)read, 0));
+        Assert.Equal(0, Module1.ExtReadOnlyStdFile_ReadAt(readOnly, 9, 5, (NEd.ie*)read, 0));
         fclose(file);
 
         var spec = (NEd.rcFileSpec*)Spec(name);
-        Assert.True(Module1.dta(spec));
+        Assert.True(Module1.FileSpec_Exists(spec));
         File.Delete(name);
-        Assert.False(Module1.dta(spec));
+        Assert.False(Module1.FileSpec_Exists(spec));
 
         // The 2-argument form: a std string of 3 characters held in place (capacity 15).
         File.WriteAllText(name, "longer text");
@@ -76,25 +76,25 @@ public unsafe class FileTests
     public void DirSpecEndsWithOneBackslashAndFileNamePartFollowsTheLastSeparator()
     {
         var spec = (sbyte*)Module1.@new(261);
-        Module1.dsr((NEd.cDirSpec*)spec, Ansi("C:\\dir"));
+        Module1.DirSpec_Construct((NEd.cDirSpec*)spec, Ansi("C:\\dir"));
         Assert.Equal("C:\\dir\\", Text(spec));
-        Module1.dsr((NEd.cDirSpec*)spec, Ansi("C:\\dir\\"));
+        Module1.DirSpec_Construct((NEd.cDirSpec*)spec, Ansi("C:\\dir\\"));
         Assert.Equal("C:\\dir\\", Text(spec));
         // An empty path stays empty, whatever byte lies before it.
         var empty = stackalloc sbyte[262];
         empty[0] = (sbyte)'x';
-        Module1.dsr((NEd.cDirSpec*)(empty + 1), Ansi(""));
+        Module1.DirSpec_Construct((NEd.cDirSpec*)(empty + 1), Ansi(""));
         Assert.Equal("", Text(empty + 1));
 
         var f = (NEd.cFileSpec*)spec;
-        Module1.dss(f, Ansi("C:\\x\\y.dat"));
-        Assert.Equal("y.dat", Text(Module1.dsv(f)));
-        Module1.dss(f, Ansi("a:b"));
-        Assert.Equal("b", Text(Module1.dsv(f)));
-        Module1.dss(f, Ansi("plain"));
-        Assert.True(Module1.dsv(f) == null);
+        Module1.FileSpec_Construct(f, Ansi("C:\\x\\y.dat"));
+        Assert.Equal("y.dat", Text(Module1.FileSpec_GetFileName(f)));
+        Module1.FileSpec_Construct(f, Ansi("a:b"));
+        Assert.Equal("b", Text(Module1.FileSpec_GetFileName(f)));
+        Module1.FileSpec_Construct(f, Ansi("plain"));
+        Assert.True(Module1.FileSpec_GetFileName(f) == null);
         var copy = stackalloc sbyte[16];
-        Module1.dsw(f, copy);
+        Module1.FileSpec_CopyFileName(f, copy);
         Assert.Equal("plain", Text(copy));
     }
 
@@ -103,17 +103,17 @@ public unsafe class FileTests
     {
         var a = (NEd.cFileSpec*)Module1.@new(261);
         var b = (NEd.cFileSpec*)Module1.@new(261);
-        Module1.dss(a, Ansi("C:\\x\\y.dat"));
-        Module1.dss(b, Ansi("C:\\x\\y.dat"));
-        Assert.True(Module1.dst(a, b));
-        Module1.dss(b, Ansi("C:\\x\\y.da"));
-        Assert.False(Module1.dst(a, b));
-        Assert.False(Module1.dst(b, a));
+        Module1.FileSpec_Construct(a, Ansi("C:\\x\\y.dat"));
+        Module1.FileSpec_Construct(b, Ansi("C:\\x\\y.dat"));
+        Assert.True(Module1.FileSpec_Equals(a, b));
+        Module1.FileSpec_Construct(b, Ansi("C:\\x\\y.da"));
+        Assert.False(Module1.FileSpec_Equals(a, b));
+        Assert.False(Module1.FileSpec_Equals(b, a));
 
         var type = (NEd.cFileType*)Module1.@new(269);
-        Module1.dsq(type, Ansi(new string('d', 200)), Ansi("dat"), 0x54455854u);
+        Module1.FileType_Construct(type, Ansi(new string('d', 200)), Ansi("dat"), 0x54455854u);
         Assert.Equal(new string('d', 128), Text((sbyte*)type));
-        Assert.Equal("dat", Text(Module1.dsf(type)));
+        Assert.Equal("dat", Text(Module1.FileType_GetExtension(type)));
     }
 
     [Fact]
@@ -127,7 +127,7 @@ public unsafe class FileTests
         var exchanging = stackalloc int[4];
         exchanging[2] = Spec(oldName);
         exchanging[3] = Spec(newName);
-        // The output stream (36 bytes) with the exchanging file after it; ckr gets its part at +8.
+        // The output stream (36 bytes) with the exchanging file after it; ExchangingFileOutputStream_Close gets its part at +8.
         var stream = stackalloc int[10];
         for (int k = 0; k < 10; k++) stream[k] = 0;
         stream[4] = (int)(sink + 1);
@@ -135,7 +135,7 @@ public unsafe class FileTests
         stream[7] = (int)Ansi("new text");
         stream[8] = 8;
         stream[9] = (int)exchanging;
-        Module1.ckr((NEd.rcExchangingFileOutputStream*)(stream + 2));
+        Module1.ExchangingFileOutputStream_Close((NEd.rcExchangingFileOutputStream*)(stream + 2));
         fclose(file);
         Assert.Equal("new text", File.ReadAllText(oldName));
         Assert.False(File.Exists(newName));

@@ -8,15 +8,15 @@ public unsafe class FoundationTests
     public void CountedObjectIsDestroyedThroughItsVtableAtTheLastRelease()
     {
         var obj = TestObjects.Counted(0);
-        Module1.fzo(obj + 1);
-        Module1.fzo(obj + 1);
+        Module1.IncrementReferenceCount(obj + 1);
+        Module1.IncrementReferenceCount(obj + 1);
         TestObjects.Destroyed = 0;
-        Module1.ceg((NEd.rc*)obj);
+        Module1.ReleaseReference((NEd.rc*)obj);
         Assert.Equal(0, TestObjects.Destroyed);
         Assert.Equal(1, obj[1]);
-        Module1.ceg((int)obj);
+        Module1.ReleaseReference((int)obj);
         Assert.Equal(1, TestObjects.Destroyed);
-        Module1.ceg(0);
+        Module1.ReleaseReference(0);
         Assert.Equal(1, TestObjects.Destroyed);
     }
 
@@ -26,19 +26,19 @@ public unsafe class FoundationTests
         Assert.Equal(4, IntPtr.Size);
         var t = stackalloc int[2];
         var time = (NEd.cPathTime*)t;
-        Module1.cid(time, 0L);
+        Module1.PathTime_Construct(time, 0L);
         Assert.Equal(0x019DB1DE, t[0]);
         Assert.Equal(unchecked((int)0xD53E8000), t[1]);
-        Module1.cid(time, 1700000000L);
-        Assert.Equal(1700000000L, Module1.cil(time));
+        Module1.PathTime_Construct(time, 1700000000L);
+        Assert.Equal(1700000000L, Module1.PathTime_ToCTime(time));
         // Half a second rounds up, just under it rounds down, times before 1970 give 0.
         long epoch = 116444736000000000L;
-        Module1.cid(time, (uint)((epoch + 15000000L) >> 32), (uint)(epoch + 15000000L));
-        Assert.Equal(2L, Module1.cil(time));
-        Module1.cid(time, (uint)((epoch + 14999999L) >> 32), (uint)(epoch + 14999999L));
-        Assert.Equal(1L, Module1.cil(time));
-        Module1.cid(time, (uint)((epoch - 1L) >> 32), (uint)(epoch - 1L));
-        Assert.Equal(0L, Module1.cil(time));
+        Module1.PathTime_Construct(time, (uint)((epoch + 15000000L) >> 32), (uint)(epoch + 15000000L));
+        Assert.Equal(2L, Module1.PathTime_ToCTime(time));
+        Module1.PathTime_Construct(time, (uint)((epoch + 14999999L) >> 32), (uint)(epoch + 14999999L));
+        Assert.Equal(1L, Module1.PathTime_ToCTime(time));
+        Module1.PathTime_Construct(time, (uint)((epoch - 1L) >> 32), (uint)(epoch - 1L));
+        Assert.Equal(0L, Module1.PathTime_ToCTime(time));
     }
 
     [Fact]
@@ -46,18 +46,18 @@ public unsafe class FoundationTests
     {
         var a = stackalloc int[2];
         var b = stackalloc int[2];
-        Module1.cid((NEd.cPathTime*)a, 1u, 0u);
-        Module1.cid((NEd.cPathTime*)b, 0u, 0xFFFFFFFFu);
-        Assert.True(Module1.cie((NEd.cPathTime*)a, (NEd.cPathTime*)b) > 0);
-        Assert.True(Module1.cie((NEd.cPathTime*)b, (NEd.cPathTime*)a) < 0);
-        Assert.Equal(0, Module1.cie((NEd.cPathTime*)a, (NEd.cPathTime*)a));
-        Assert.True(Module1.cik((NEd.cPathTime*)a));
-        Assert.False(Module1.cik(Module1.cid((NEd.cPathTime*)a)));
+        Module1.PathTime_Construct((NEd.cPathTime*)a, 1u, 0u);
+        Module1.PathTime_Construct((NEd.cPathTime*)b, 0u, 0xFFFFFFFFu);
+        Assert.True(Module1.PathTime_Compare((NEd.cPathTime*)a, (NEd.cPathTime*)b) > 0);
+        Assert.True(Module1.PathTime_Compare((NEd.cPathTime*)b, (NEd.cPathTime*)a) < 0);
+        Assert.Equal(0, Module1.PathTime_Compare((NEd.cPathTime*)a, (NEd.cPathTime*)a));
+        Assert.True(Module1.PathTime_IsSet((NEd.cPathTime*)a));
+        Assert.False(Module1.PathTime_IsSet(Module1.PathTime_Construct((NEd.cPathTime*)a)));
         var attributes = stackalloc int[4];
-        Module1.cii((NEd.cPathAttributes*)attributes);
+        Module1.PathAttributes_Construct((NEd.cPathAttributes*)attributes);
         Assert.Equal(new[] { 0, 128, 1061109567, 1061109567 }, new[] { attributes[0], attributes[1], attributes[2], attributes[3] });
         byte option = 0;
-        Module1.cij((NEd.cFileCreationOptions*)&option);
+        Module1.FileCreationOptions_Construct((NEd.cFileCreationOptions*)&option);
         Assert.Equal(1, option);
     }
 
@@ -122,20 +122,20 @@ public unsafe class FoundationTests
         Assert.Equal(1, Module1.CountBitsForLength(2));
         Assert.Equal(2, Module1.CountBitsForLength(4));
         Assert.Equal(3, Module1.CountBitsForLength(5));
-        Assert.Equal(6, Module1.dmm(null, 0));
-        Assert.Equal(0x18, Module1.dmm(null, 3 | 4 | 8));
+        Assert.Equal(6, Module1.StringBuffer_GetStateFromMode(null, 0));
+        Assert.Equal(0x18, Module1.StringBuffer_GetStateFromMode(null, 3 | 4 | 8));
     }
 
     [Fact]
     public void ByteOrderSwaps()
     {
         var bp = stackalloc byte[4];
-        Module1.cun(0x11223344, bp);
+        Module1.WriteBigEndianInt32(0x11223344, bp);
         Assert.Equal(new byte[] { 0x11, 0x22, 0x33, 0x44 }, new[] { bp[0], bp[1], bp[2], bp[3] });
-        Assert.Equal(0x11223344, Module1.cul(bp));
-        Module1.cuo(unchecked((short)0xF234), bp);
+        Assert.Equal(0x11223344, Module1.ReadBigEndianInt32(bp));
+        Module1.WriteBigEndianInt16(unchecked((short)0xF234), bp);
         Assert.Equal(0xF2, bp[0]);
-        Assert.Equal(unchecked((short)0xF234), Module1.cum(bp));
+        Assert.Equal(unchecked((short)0xF234), Module1.ReadBigEndianInt16(bp));
         Module1.WriteUInt32(0xA1B2C3D4u, bp);
         Assert.Equal(0xD4, bp[0]);
         Assert.Equal(0xA1B2C3D4u, Module1.ReadUInt32(bp));
@@ -144,22 +144,22 @@ public unsafe class FoundationTests
     [Fact]
     public void GrowthPolicies()
     {
-        Assert.Equal(3, Module1.dde(0, 0, 3));
-        Assert.Equal(8, Module1.dde(4, 0, 5));
-        Assert.Equal(14, Module1.dde(4, 10, 5));
-        Assert.Equal(4, Module1.dde(4, 0, 2));
+        Assert.Equal(3, Module1.GrowCapacity(0, 0, 3));
+        Assert.Equal(8, Module1.GrowCapacity(4, 0, 5));
+        Assert.Equal(14, Module1.GrowCapacity(4, 10, 5));
+        Assert.Equal(4, Module1.GrowCapacity(4, 0, 2));
         var vector = stackalloc int[4];
         vector[0] = 0x1000;
         vector[2] = 0x1000 + 10 * 8;
-        Assert.Equal(15u, Module1.dmg((std.my*)vector, 11));
-        Assert.Equal(20u, Module1.dmg((std.my*)vector, 20));
+        Assert.Equal(15u, Module1.PathVector_CalculateGrowth((std.my*)vector, 11));
+        Assert.Equal(20u, Module1.PathVector_CalculateGrowth((std.my*)vector, 20));
         vector[2] = 0x1000 + 8 * 2;
         Assert.Equal(12u, Module1.dnf((std.nb*)vector, 9));
         vector[2] = 0x1000 + 10 * 16;
-        var eor = (delegate*<std.rg*, uint, uint>)PrivateMethods.Get("eor", typeof(std.rg*), typeof(uint));
-        Assert.Equal(15u, eor((std.rg*)vector, 12));
+        var int128Vector_ComputeGrowth = (delegate*<std.rg*, uint, uint>)PrivateMethods.Get("Int128Vector_ComputeGrowth", typeof(std.rg*), typeof(uint));
+        Assert.Equal(15u, int128Vector_ComputeGrowth((std.rg*)vector, 12));
         vector[2] = 0x1000;
-        Assert.Equal(1u, eor((std.rg*)vector, 1));
+        Assert.Equal(1u, int128Vector_ComputeGrowth((std.rg*)vector, 1));
     }
 
     [Fact]

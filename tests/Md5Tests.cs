@@ -19,9 +19,9 @@ public unsafe class Md5Tests
         if (bytes.Length >= 16) s[0] = (int)heap;
         s[4] = bytes.Length;
         s[5] = bytes.Length < 16 ? 15 : bytes.Length;
-        var emg = (delegate*<Int128*, std.ci*, Int128*>)PrivateMethods.Get("emg", typeof(Int128*), typeof(std.ci*));
+        var computeMd5 = (delegate*<Int128*, std.ci*, Int128*>)PrivateMethods.Get("ComputeMd5", typeof(Int128*), typeof(std.ci*));
         Int128 value;
-        emg(&value, (std.ci*)s);
+        computeMd5(&value, (std.ci*)s);
         Marshal.FreeHGlobal(heap);
         var digest = new byte[16];
         fixed (byte* d = digest) Module1.Int128ToBytes(&value, d);
@@ -47,16 +47,16 @@ public unsafe class Md5Tests
         for (uint i = 0; i < 8; ++i) data[i] = 0x11111111u * i;
         int* reader = stackalloc int[2];
         reader[1] = (int)data;
-        var emt = (delegate*<ByteArrayReader*, Int128*, int, Int128*>)PrivateMethods.Get("emt", typeof(ByteArrayReader*), typeof(Int128*), typeof(int));
+        var byteArrayReader_GetInt128 = (delegate*<ByteArrayReader*, Int128*, int, Int128*>)PrivateMethods.Get("ByteArrayReader_GetInt128", typeof(ByteArrayReader*), typeof(Int128*), typeof(int));
         Int128 second, want;
-        emt((ByteArrayReader*)reader, &second, 1);
+        byteArrayReader_GetInt128((ByteArrayReader*)reader, &second, 1);
         Module1.InitInt128(&want, 0x77777777, 0x66666666, 0x55555555, 0x44444444);
         Assert.True(Module1.Int128Equals(&second, &want));
 
         int* porcupine = stackalloc int[16];
         porcupine[15] = 4;
-        var ena = (delegate*<Porcupine.Porcupine*, int>)PrivateMethods.Get("ena", typeof(Porcupine.Porcupine*));
-        Assert.Equal(16, ena((Porcupine.Porcupine*)porcupine));
+        var porcupine_GetLength = (delegate*<Porcupine.Porcupine*, int>)PrivateMethods.Get("Porcupine_GetLength", typeof(Porcupine.Porcupine*));
+        Assert.Equal(16, porcupine_GetLength((Porcupine.Porcupine*)porcupine));
     }
 
     [Fact]

@@ -8,7 +8,7 @@ public unsafe class RcStringTests
     static refString* Make(string text) => TestObjects.RefString(text);
 
     static rcString* S(refString* h) => *(rcString**)h;
-    static string Text(refString* h) => Marshal.PtrToStringAnsi((IntPtr)Module1.cvi(S(h)));
+    static string Text(refString* h) => Marshal.PtrToStringAnsi((IntPtr)Module1.RcString_GetChars(S(h)));
     static int Count(refString* h) => *(int*)((byte*)S(h) + 4);
 
     [Fact]
@@ -16,18 +16,18 @@ public unsafe class RcStringTests
     {
         var s = Make("ab");
         var cd = Make("cd");
-        Module1.cvo(s, cd);
-        Module1.cvo(s, (sbyte)'e');
+        Module1.RefString_Append(s, cd);
+        Module1.RefString_Append(s, (sbyte)'e');
         Assert.Equal("abcde", Text(s));
-        Assert.Equal(5u, Module1.cvh(S(s)));
-        Module1.czn(S(s));
+        Assert.Equal(5u, Module1.RcString_GetLength(S(s)));
+        Module1.RcString_ToUpper(S(s));
         Assert.Equal("ABCDE", Text(s));
-        Module1.czo(S(s));
+        Module1.RcString_ToLower(S(s));
         Assert.Equal("abcde", Text(s));
         var one = (refString*)Module1.@new(4);
-        Module1.cep(one, (sbyte)'x');
+        Module1.RefString_Construct(one, (sbyte)'x');
         Assert.Equal("x", Text(one));
-        Module1.ceo(s); Module1.ceo(cd); Module1.ceo(one);
+        Module1.RefString_Destruct(s); Module1.RefString_Destruct(cd); Module1.RefString_Destruct(one);
     }
 
     [Fact]
@@ -35,14 +35,14 @@ public unsafe class RcStringTests
     {
         string forty = "0123456789abcdefghijklmnopqrstuvwxyzABCD";
         var s = Make(forty);
-        Assert.Equal(40u, Module1.cvh(S(s)));
+        Assert.Equal(40u, Module1.RcString_GetLength(S(s)));
         var copy = (refString*)Module1.@new(4);
-        Module1.cep(copy, Module1.cvl(s));
-        Module1.cvo(copy, (sbyte)'!');
-        Module1.cvo(copy, Make(forty));
+        Module1.RefString_Construct(copy, Module1.RefString_CloneString(s));
+        Module1.RefString_Append(copy, (sbyte)'!');
+        Module1.RefString_Append(copy, Make(forty));
         Assert.Equal(forty + "!" + forty, Text(copy));
         Assert.Equal(forty, Text(s));
-        Module1.ceo(s); Module1.ceo(copy);
+        Module1.RefString_Destruct(s); Module1.RefString_Destruct(copy);
     }
 
     [Fact]
@@ -50,19 +50,19 @@ public unsafe class RcStringTests
     {
         var s = Make("ab");
         var other = (refString*)Module1.@new(4);
-        Module1.cep(other);
-        Module1.cvj(other, s);
+        Module1.RefString_Construct(other);
+        Module1.RefString_Assign(other, s);
         Assert.Equal(2, Count(s));
-        Module1.cvo(other, (sbyte)'c');
+        Module1.RefString_Append(other, (sbyte)'c');
         Assert.Equal("ab", Text(s));
         Assert.Equal("abc", Text(other));
         Assert.Equal(1, Count(s));
         Assert.Equal(1, Count(other));
         // A string held once is appended in place.
         var before = S(other);
-        Module1.cvo(other, (sbyte)'d');
+        Module1.RefString_Append(other, (sbyte)'d');
         Assert.True(before == S(other));
-        Module1.ceo(s); Module1.ceo(other);
+        Module1.RefString_Destruct(s); Module1.RefString_Destruct(other);
     }
 
     [Fact]
@@ -70,19 +70,19 @@ public unsafe class RcStringTests
     {
         var s = Make("abcabc");
         uint index;
-        Assert.True(Module1.czx(S(s), &index, 3, (sbyte)'c'));
+        Assert.True(Module1.RcString_FindChar(S(s), &index, 3, (sbyte)'c'));
         Assert.Equal(5u, index);
-        Assert.False(Module1.czx(S(s), &index, 3, (sbyte)'z'));
-        Assert.Equal(2u, Module1.daf(S(Make("aab")), 0, (sbyte)'a'));
-        Assert.Equal(2u, Module1.dag(S(Make("baa")), (sbyte)'a'));
-        Assert.Equal(3u, Module1.dah(S(Make("abc")), 0, (sbyte)'z'));
+        Assert.False(Module1.RcString_FindChar(S(s), &index, 3, (sbyte)'z'));
+        Assert.Equal(2u, Module1.RcString_CountLeading(S(Make("aab")), 0, (sbyte)'a'));
+        Assert.Equal(2u, Module1.RcString_CountTrailing(S(Make("baa")), (sbyte)'a'));
+        Assert.Equal(3u, Module1.RcString_CountUntil(S(Make("abc")), 0, (sbyte)'z'));
         var ba = (sbyte*)Marshal.StringToHGlobalAnsi("ba");
         var c = (sbyte*)Marshal.StringToHGlobalAnsi("c");
         var z = (sbyte*)Marshal.StringToHGlobalAnsi("z");
-        Assert.Equal(2u, Module1.daf(S(s), 0, ba));
-        Assert.Equal(1u, Module1.daf(S(s), 1, ba));
-        Assert.Equal(2u, Module1.dah(S(s), 0, c));
-        Assert.Equal(6u, Module1.dah(S(s), 0, z));
+        Assert.Equal(2u, Module1.RcString_CountLeading(S(s), 0, ba));
+        Assert.Equal(1u, Module1.RcString_CountLeading(S(s), 1, ba));
+        Assert.Equal(2u, Module1.RcString_CountUntil(S(s), 0, c));
+        Assert.Equal(6u, Module1.RcString_CountUntil(S(s), 0, z));
     }
 
     [Fact]
@@ -93,20 +93,20 @@ public unsafe class RcStringTests
         var c = Make("abd");
         var shorter = Make("ab");
         var empty = (refString*)Module1.@new(4);
-        Module1.cep(empty);
-        Assert.True(Module1.czf(a, b));
-        Assert.False(Module1.dtr(a, b));
-        Assert.False(Module1.czf(a, c));
-        Assert.True(Module1.dtr(a, c));
-        Assert.False(Module1.czf(a, shorter));
-        Assert.False(Module1.czf(shorter, a));
-        Assert.False(Module1.czf(a, empty));
-        Assert.True(Module1.dtr(empty, a));
-        Assert.True(Module1.czf(empty, empty));
+        Module1.RefString_Construct(empty);
+        Assert.True(Module1.RefString_Equals(a, b));
+        Assert.False(Module1.RefString_NotEquals(a, b));
+        Assert.False(Module1.RefString_Equals(a, c));
+        Assert.True(Module1.RefString_NotEquals(a, c));
+        Assert.False(Module1.RefString_Equals(a, shorter));
+        Assert.False(Module1.RefString_Equals(shorter, a));
+        Assert.False(Module1.RefString_Equals(a, empty));
+        Assert.True(Module1.RefString_NotEquals(empty, a));
+        Assert.True(Module1.RefString_Equals(empty, empty));
         var text = Marshal.StringToHGlobalAnsi("abc");
-        Assert.True(Module1.czf(a, (sbyte*)text));
-        Assert.False(Module1.czf(empty, (sbyte*)text));
-        Assert.True(Module1.czp(S(c), (sbyte*)text) > 0);
+        Assert.True(Module1.RefString_Equals(a, (sbyte*)text));
+        Assert.False(Module1.RefString_Equals(empty, (sbyte*)text));
+        Assert.True(Module1.RcString_Compare(S(c), (sbyte*)text) > 0);
     }
 
     [Fact]
@@ -121,7 +121,7 @@ public unsafe class RcStringTests
         for (int i = 0; i < 40; i++)
         {
             names[i] = (IntPtr)Make("s" + i);
-            Assert.Equal((uint)i, Module1.dcc(list, (refString*)names[i]));
+            Assert.Equal((uint)i, Module1.RefStringList_Append(list, (refString*)names[i]));
         }
         Assert.Equal(40, *(int*)((byte*)list + 68));
         Assert.Equal(64, *(int*)((byte*)list + 72));
@@ -132,7 +132,7 @@ public unsafe class RcStringTests
             // The holder here and the list's: the moves kept no other reference.
             Assert.Equal(2, Count((refString*)names[i]));
         }
-        Module1.dcm(data);
+        Module1.DeleteRefStringArray(data);
         for (int i = 0; i < 40; i++) Assert.Equal(1, Count((refString*)names[i]));
     }
 }

@@ -31,15 +31,15 @@ public unsafe class RefVectorTests
 
         // jb: append three, insert one at 0, overwrite 2..4 (grows to 5), shrink to 2.
         var jb = Zeroed(28);
-        for (int i = 0; i < 3; i++) { int h = o[i]; Module1.cot((NEd.jb*)jb, (NEd.ia*)&h); }
+        for (int i = 0; i < 3; i++) { int h = o[i]; Module1.FileSystemPathVector_Append((NEd.jb*)jb, (NEd.ia*)&h); }
         int front = o[3];
-        Module1.csd((NEd.jb*)jb, 0, (NEd.ia*)&front);
-        Module1.cov((NEd.jb*)jb, 2, 3, (NEd.jg*)view, 0);
+        Module1.FileSystemPathVector_Insert((NEd.jb*)jb, 0, (NEd.ia*)&front);
+        Module1.FileSystemPathVector_WriteRange((NEd.jb*)jb, 2, 3, (NEd.jg*)view, 0);
         AssertOrder(jb, o, 1, 3, 0, 0, 3, 1);
-        Module1.csc((NEd.jb*)jb, 2);
+        Module1.ResizeFileSystemPathVector((NEd.jb*)jb, 2);
         AssertOrder(jb, o, 1, 3, 0);
         Assert.Equal(new[] { 2, 1, 1, 2 }, new[] { Count(o[0]), Count(o[1]), Count(o[2]), Count(o[3]) });
-        Module1.csc((NEd.jb*)jb, 0);
+        Module1.ResizeFileSystemPathVector((NEd.jb*)jb, 0);
         foreach (var x in o) Assert.Equal(1, Count(x));
 
         // Tracer vector: 10 references in, remove 2..4, copy 5 in at 7 (grows past capacity 10).
@@ -57,20 +57,20 @@ public unsafe class RefVectorTests
         Module1.ResizeTracerVector((Native.TracerVector*)tv, 0);
         foreach (var x in o) Assert.Equal(1, Count(x));
 
-        // se of refStrings: append three (euf), insert at 0, overwrite 2..4 (euh), shrink (evv).
+        // se of refStrings: append three (AppendRefString), insert at 0, overwrite 2..4 (WriteRefStringRange), shrink (ResizeRefStringVector).
         var se = Zeroed(36);
-        var euf = (delegate*<NEd.se*, NEd.refString*, void>)PrivateMethods.Get("euf", typeof(NEd.se*), typeof(NEd.refString*));
-        var euh = (delegate*<NEd.se*, int, int, NEd.sl*, int, void>)PrivateMethods.Get("euh", typeof(NEd.se*), typeof(int), typeof(int), typeof(NEd.sl*), typeof(int));
-        var evv = (delegate*<NEd.se*, int, void>)PrivateMethods.Get("evv", typeof(NEd.se*), typeof(int));
-        for (int i = 0; i < 3; i++) { int h = o[i]; euf((NEd.se*)se, (NEd.refString*)&h); }
+        var appendRefString = (delegate*<NEd.se*, NEd.refString*, void>)PrivateMethods.Get("AppendRefString", typeof(NEd.se*), typeof(NEd.refString*));
+        var writeRefStringRange = (delegate*<NEd.se*, int, int, NEd.sl*, int, void>)PrivateMethods.Get("WriteRefStringRange", typeof(NEd.se*), typeof(int), typeof(int), typeof(NEd.sl*), typeof(int));
+        var resizeRefStringVector = (delegate*<NEd.se*, int, void>)PrivateMethods.Get("ResizeRefStringVector", typeof(NEd.se*), typeof(int));
+        for (int i = 0; i < 3; i++) { int h = o[i]; appendRefString((NEd.se*)se, (NEd.refString*)&h); }
         var one = View(&front);
         Module1.InsertElements((NEd.se*)se, 0, 1, (NEd.sl*)one, 0);
-        euh((NEd.se*)((byte*)se + 24), 2, 3, (NEd.sl*)view, 0); // euh takes the interface at +24
+        writeRefStringRange((NEd.se*)((byte*)se + 24), 2, 3, (NEd.sl*)view, 0); // WriteRefStringRange takes the interface at +24
         AssertOrder(se, o, 1, 3, 0, 0, 3, 1);
-        evv((NEd.se*)se, 2);
+        resizeRefStringVector((NEd.se*)se, 2);
         AssertOrder(se, o, 1, 3, 0);
         Assert.Equal(2, Count(o[0]));
-        evv((NEd.se*)se, 0);
+        resizeRefStringVector((NEd.se*)se, 0);
         foreach (var x in o) Assert.Equal(1, Count(x));
         Assert.Equal(0, TestObjects.Destroyed);
     }

@@ -6,14 +6,14 @@ public unsafe class ScanningTests
 {
     static sbyte* A(string text) => (sbyte*)Marshal.StringToHGlobalAnsi(text);
     static string S(void* p) => Marshal.PtrToStringAnsi((IntPtr)p);
-    static string Key(std.uk* pair) => S(Module1.deb((std.ci*)pair));
-    static string Value(std.uk* pair) => S(Module1.deb((std.ci*)((byte*)pair + 28)));
+    static string Key(std.uk* pair) => S(Module1.StdString_GetConstBuffer((std.ci*)pair));
+    static string Value(std.uk* pair) => S(Module1.StdString_GetConstBuffer((std.ci*)((byte*)pair + 28)));
 
     static std.uk* Pair()
     {
         var pair = (std.uk*)Module1.@new(56);
-        Module1.dea((std.ci*)pair, false, 0u);
-        Module1.dea((std.ci*)((byte*)pair + 28), false, 0u);
+        Module1.StdString_Tidy((std.ci*)pair, false, 0u);
+        Module1.StdString_Tidy((std.ci*)((byte*)pair + 28), false, 0u);
         return pair;
     }
 
@@ -48,7 +48,7 @@ public unsafe class ScanningTests
         Assert.Equal(unchecked((sbyte)0xF7), Module1.charToUpperCaseISO_8859_1(unchecked((sbyte)0xF7)));
         var d = stackalloc sbyte[8];
         d[3] = 1;
-        Module1.drk(d, A("abcdef"), 3u);
+        Module1.CopyStringBounded(d, A("abcdef"), 3u);
         Assert.Equal("abc", S(d));
     }
 

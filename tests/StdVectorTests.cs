@@ -4,11 +4,11 @@ using Xunit;
 
 public unsafe class StdVectorTests
 {
-    static delegate*<std.rg*, uint, std.rg*> NewVector => (delegate*<std.rg*, uint, std.rg*>)PrivateMethods.Get("enq", typeof(std.rg*), typeof(uint));
-    static delegate*<std.rg*, Porcupine.Int128*, void> Append => (delegate*<std.rg*, Porcupine.Int128*, void>)PrivateMethods.Get("eoa", typeof(std.rg*), typeof(Porcupine.Int128*));
-    static delegate*<std.rg*, uint, Porcupine.Int128*> At => (delegate*<std.rg*, uint, Porcupine.Int128*>)PrivateMethods.Get("ent", typeof(std.rg*), typeof(uint));
-    static delegate*<std.rg*, uint> Size => (delegate*<std.rg*, uint>)PrivateMethods.Get("ens", typeof(std.rg*));
-    static delegate*<std.rg*, uint> Capacity => (delegate*<std.rg*, uint>)PrivateMethods.Get("eoo", typeof(std.rg*));
+    static delegate*<std.rg*, uint, std.rg*> NewVector => (delegate*<std.rg*, uint, std.rg*>)PrivateMethods.Get("Int128Vector_Construct", typeof(std.rg*), typeof(uint));
+    static delegate*<std.rg*, Porcupine.Int128*, void> Append => (delegate*<std.rg*, Porcupine.Int128*, void>)PrivateMethods.Get("Int128Vector_Append", typeof(std.rg*), typeof(Porcupine.Int128*));
+    static delegate*<std.rg*, uint, Porcupine.Int128*> At => (delegate*<std.rg*, uint, Porcupine.Int128*>)PrivateMethods.Get("Int128Vector_GetAt", typeof(std.rg*), typeof(uint));
+    static delegate*<std.rg*, uint> Size => (delegate*<std.rg*, uint>)PrivateMethods.Get("Int128Vector_GetSize", typeof(std.rg*));
+    static delegate*<std.rg*, uint> Capacity => (delegate*<std.rg*, uint>)PrivateMethods.Get("Int128Vector_GetCapacity", typeof(std.rg*));
 
     static NuXFiles.Path* NewPath(string text)
     {
@@ -42,16 +42,16 @@ public unsafe class StdVectorTests
             Assert.Equal(i == 19 ? -3 : -(int)i, e[3]);
         }
         int* wWords = stackalloc int[4]; var w = (std.rg*)wWords;
-        ((delegate*<std.rg*, std.rg*, std.rg*>)PrivateMethods.Get("enq", typeof(std.rg*), typeof(std.rg*)))(w, v);
+        ((delegate*<std.rg*, std.rg*, std.rg*>)PrivateMethods.Get("Int128Vector_Construct", typeof(std.rg*), typeof(std.rg*)))(w, v);
         Assert.Equal(20u, Size(w));
         Assert.Equal(0u, Size(v));
         Assert.Equal(0, *(int*)v);
         Append(v, At(w, 7u));
-        ((delegate*<std.rg*, std.rg*, void>)PrivateMethods.Get("enu", typeof(std.rg*), typeof(std.rg*)))(v, w);
+        ((delegate*<std.rg*, std.rg*, void>)PrivateMethods.Get("Int128Vector_Assign", typeof(std.rg*), typeof(std.rg*)))(v, w);
         Assert.Equal(20u, Size(v));
         Assert.Equal(7, *(int*)At(v, 7u));
         Assert.Equal(0, *(int*)w);
-        ((delegate*<std.rg*, void>)PrivateMethods.Get("enr", typeof(std.rg*)))(v);
+        ((delegate*<std.rg*, void>)PrivateMethods.Get("Int128Vector_Destruct", typeof(std.rg*)))(v);
 
         int* bytesWords = stackalloc int[3]; var bytes = (std.rv*)bytesWords;
         Module1.InitVector(bytes);
@@ -85,14 +85,14 @@ public unsafe class StdVectorTests
         var a = NewPath("abc"); var b = NewPath("abd");
         Buffer.MemoryCopy(a, src, 8, 8); Buffer.MemoryCopy(b, (byte*)src + 8, 8, 8);
         int* vecWords = stackalloc int[4]; var vec = (std.my*)vecWords;
-        var copy = Module1.dmz((std.ne*)((byte*)vec + 12), 2u);
-        Assert.Equal((int)copy + 16, (int)Module1.doc(vec, src, src + 2, copy));
-        Module1.dmx(vec, src, src + 2);
+        var copy = Module1.PathAllocator_Allocate((std.ne*)((byte*)vec + 12), 2u);
+        Assert.Equal((int)copy + 16, (int)Module1.PathVector_UninitializedCopy(vec, src, src + 2, copy));
+        Module1.PathVector_DestroyRange(vec, src, src + 2);
         Assert.Equal(3, ((int*)copy)[1]);
         Assert.False(Module1.NotEquals(copy, NewPath("abc")));
         Assert.True(Module1.NotEquals(copy, copy + 1));
         Assert.True(Module1.NotEquals(copy, NewPath("ab")));
-        Assert.True(Module1.diu(copy, copy + 1) < 0);
+        Assert.True(Module1.Path_Compare(copy, copy + 1) < 0);
     }
 
     [Fact]
@@ -105,7 +105,7 @@ public unsafe class StdVectorTests
             var buffer = owned == 1 ? (byte*)Module1.@new(4) : text;
             for (int i = 2; i < 8; i++) sb[i] = (int)buffer;
             sb[15] = 5; sb[16] = 6 | owned;
-            Module1.dlr((std.na*)sb);
+            Module1.StringBuffer_FreeBuffer((std.na*)sb);
             for (int i = 2; i < 8; i++) Assert.Equal(0, sb[i]);
             Assert.Equal(0, sb[15]);
             Assert.Equal(6, sb[16]);

@@ -41,11 +41,11 @@ public unsafe class StreamTests
         stream[7] = (int)Module1.@new(4);
         int holder = (int)stream;
         var o = (NEd.iq*)&holder;
-        Module1.cuz(o, 0x12);
-        Module1.cva(o, 0x1234);
-        Module1.cvb(o, 0x12345678);
-        Module1.cnx((NEd.je*)(stream + 2));
-        Assert.False(Module1.cnp((NEd.je*)(stream + 2)));
+        Module1.OutputStream_WriteByte(o, 0x12);
+        Module1.OutputStream_WriteInt16(o, 0x1234);
+        Module1.OutputStream_WriteInt32(o, 0x12345678);
+        Module1.OutputStream_Close((NEd.je*)(stream + 2));
+        Assert.False(Module1.OutputStream_IsOpen((NEd.je*)(stream + 2)));
         return file;
     }
 
@@ -55,12 +55,12 @@ public unsafe class StreamTests
         string name = Path.Combine(Path.GetTempPath(), "h5-stream-" + Guid.NewGuid());
         FILE* file = WrittenFile(name);
         var i = (NEd.im*)InputOn(file);
-        Assert.Equal(0x12, Module1.cus(i));
-        Assert.Equal(0x1234, Module1.cuu(i));
-        Assert.Equal(0x12345678, Module1.cuv(i));
+        Assert.Equal(0x12, Module1.InputStream_ReadByte(i));
+        Assert.Equal(0x1234, Module1.InputStream_ReadInt16(i));
+        Assert.Equal(0x12345678, Module1.InputStream_ReadInt32(i));
         i = (NEd.im*)InputOn(file);
-        Assert.Equal(0x12, Module1.cut(i));
-        Assert.Equal(0x3412, Module1.cuy(i));
+        Assert.Equal(0x12, Module1.InputStream_ReadSByte(i));
+        Assert.Equal(0x3412, Module1.InputStream_ReadInt16HostOrder(i));
         fclose(file);
         File.Delete(name);
 
@@ -91,14 +91,14 @@ public unsafe class StreamTests
         FILE* file = WrittenFile(name);
         var holder = InputOn(file);
         var i = (NEd.im*)holder;
-        Assert.Equal(0x1212, Module1.cuu(i));
+        Assert.Equal(0x1212, Module1.InputStream_ReadInt16(i));
         var view = Zeroed(12);
         view[1] = 10;
         view[2] = (int)Module1.@new(10);
         // 5 bytes are left: 2 in the buffer, 3 in the file.
-        Assert.Equal(5, Module1.cni((NEd.jc*)(*holder + 8), 10, (NEd.ie*)view, 0));
+        Assert.Equal(5, Module1.InputStream_ReadFully((NEd.jc*)(*holder + 8), 10, (NEd.ie*)view, 0));
         Assert.Equal(0x78, ((byte*)view[2])[4]);
-        Assert.Throws<EndOfStreamException>(() => Module1.cus(i));
+        Assert.Throws<EndOfStreamException>(() => Module1.InputStream_ReadByte(i));
         fclose(file);
         File.Delete(name);
     }
@@ -110,14 +110,14 @@ public unsafe class StreamTests
         byte* bytes = stackalloc byte[20];
         for (int k = 0; k < 20; k++) bytes[k] = (byte)k;
         byte* got = stackalloc byte[20];
-        Module1.eds(q, 6, bytes);
-        Module1.edt(q, 4, got);
-        Module1.eds(q, 3, bytes + 6);
+        Module1.FIFOBuffer_Write(q, 6, bytes);
+        Module1.FIFOBuffer_Read(q, 4, got);
+        Module1.FIFOBuffer_Write(q, 3, bytes + 6);
         Assert.Equal(6, ((int*)q)[1]);
-        Module1.eds(q, 11, bytes + 9);
+        Module1.FIFOBuffer_Write(q, 11, bytes + 9);
         Assert.Equal(16u, Module1.FIFOBuffer_GetLength(q));
-        Module1.edt(q, 16, got);
+        Module1.FIFOBuffer_Read(q, 16, got);
         for (int k = 0; k < 16; k++) Assert.Equal(k + 4, got[k]);
-        Assert.True(Module1.edq(q));
+        Assert.True(Module1.FIFOBuffer_IsEmpty(q));
     }
 }

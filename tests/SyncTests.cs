@@ -11,15 +11,15 @@ public unsafe class SyncTests
     static uint TryMutex(void* p)
     {
         var mutex = (NuXThreads.Mutex*)((int*)p)[0];
-        bool entered = Module1.dpq(mutex);
+        bool entered = Module1.NuXMutex_TryLock(mutex);
         ((int*)p)[1] = entered ? 1 : 0;
-        if (entered) Module1.dpr(mutex);
+        if (entered) Module1.NuXMutex_Unlock(mutex);
         return 0;
     }
 
     static uint HoldGlobalMutexUntilFlag(void* p)
     {
-        ((delegate*<rcGlobalMutex*, void>)Fn("erd", typeof(rcGlobalMutex*)))((rcGlobalMutex*)((int*)p)[0]);
+        ((delegate*<rcGlobalMutex*, void>)Fn("GlobalMutex_Enter", typeof(rcGlobalMutex*)))((rcGlobalMutex*)((int*)p)[0]);
         Volatile.Write(ref ((int*)p)[1], 1);
         while (Volatile.Read(ref ((int*)p)[1]) == 1) Thread.Sleep(1);
         return 0;
@@ -72,26 +72,26 @@ public unsafe class SyncTests
         Module1.CriticalSectionAccess_Destruct(access);
         RunThread(&TryMutex, p, true);
         Assert.Equal(1, p[1]);
-        Module1.ddc(section);
+        Module1.CriticalSection_Destruct(section);
 
-        var erc = (delegate*<rcGlobalMutex*, int, bool>)Fn("erc", typeof(rcGlobalMutex*), typeof(int));
-        var ere = (delegate*<rcGlobalMutex*, void>)Fn("ere", typeof(rcGlobalMutex*));
+        var globalMutex_TryEnter = (delegate*<rcGlobalMutex*, int, bool>)Fn("GlobalMutex_TryEnter", typeof(rcGlobalMutex*), typeof(int));
+        var globalMutex_Leave = (delegate*<rcGlobalMutex*, void>)Fn("GlobalMutex_Leave", typeof(rcGlobalMutex*));
         var mutex = (rcGlobalMutex*)Module1.@new(12);
         *(int*)((byte*)mutex + 8) = (int)Module1.CreateMutexW(null, 0, null);
-        Assert.True(erc(mutex, 0));
-        ere(mutex);
-        Assert.Equal(288, Assert.Throws<Win32Exception>(() => ere(mutex)).NativeErrorCode);
+        Assert.True(globalMutex_TryEnter(mutex, 0));
+        globalMutex_Leave(mutex);
+        Assert.Equal(288, Assert.Throws<Win32Exception>(() => globalMutex_Leave(mutex)).NativeErrorCode);
 
-        var eri = (delegate*<rcGlobalEvent*, void>)Fn("eri", typeof(rcGlobalEvent*));
-        var erj = (delegate*<rcGlobalEvent*, void>)Fn("erj", typeof(rcGlobalEvent*));
-        var erk = (delegate*<rcGlobalEvent*, int, bool>)Fn("erk", typeof(rcGlobalEvent*), typeof(int));
+        var globalEvent_Set = (delegate*<rcGlobalEvent*, void>)Fn("GlobalEvent_Set", typeof(rcGlobalEvent*));
+        var globalEvent_Reset = (delegate*<rcGlobalEvent*, void>)Fn("GlobalEvent_Reset", typeof(rcGlobalEvent*));
+        var globalEvent_Wait = (delegate*<rcGlobalEvent*, int, bool>)Fn("GlobalEvent_Wait", typeof(rcGlobalEvent*), typeof(int));
         var ge = (rcGlobalEvent*)Module1.@new(12);
         *(int*)((byte*)ge + 8) = (int)Module1.CreateEventW(null, 1, 0, null);
-        Assert.False(erk(ge, 0));
-        eri(ge);
-        Assert.True(erk(ge, 0));
-        erj(ge);
-        Assert.False(erk(ge, 0));
+        Assert.False(globalEvent_Wait(ge, 0));
+        globalEvent_Set(ge);
+        Assert.True(globalEvent_Wait(ge, 0));
+        globalEvent_Reset(ge);
+        Assert.False(globalEvent_Wait(ge, 0));
     }
 
     [Fact]
@@ -100,12 +100,12 @@ public unsafe class SyncTests
         int* p = stackalloc int[2];
         p[0] = (int)NuXMutex();
         var mutex = (NuXThreads.Mutex*)p[0];
-        Module1.dpp(mutex);
-        Assert.True(Module1.dpq(mutex));
-        Module1.dpr(mutex);
+        Module1.NuXMutex_Lock(mutex);
+        Assert.True(Module1.NuXMutex_TryLock(mutex));
+        Module1.NuXMutex_Unlock(mutex);
         RunThread(&TryMutex, p, true);
         Assert.Equal(0, p[1]);
-        Module1.dpr(mutex);
+        Module1.NuXMutex_Unlock(mutex);
         RunThread(&TryMutex, p, true);
         Assert.Equal(1, p[1]);
     }
@@ -113,7 +113,7 @@ public unsafe class SyncTests
     [Fact]
     public void GlobalMutexHeldElsewhereTimesOutThenIsTakenAbandoned()
     {
-        var erc = (delegate*<rcGlobalMutex*, int, bool>)Fn("erc", typeof(rcGlobalMutex*), typeof(int));
+        var globalMutex_TryEnter = (delegate*<rcGlobalMutex*, int, bool>)Fn("GlobalMutex_TryEnter", typeof(rcGlobalMutex*), typeof(int));
         var mutex = (rcGlobalMutex*)Module1.@new(12);
         *(int*)((byte*)mutex + 8) = (int)Module1.CreateMutexW(null, 0, null);
         int* p = stackalloc int[2];
@@ -121,11 +121,11 @@ public unsafe class SyncTests
         p[1] = 0;
         int thread = RunThread(&HoldGlobalMutexUntilFlag, p, false);
         while (Volatile.Read(ref p[1]) == 0) Thread.Sleep(1);
-        Assert.False(erc(mutex, 0));
-        Assert.Throws<Module1.GlobalMutexEnterTimedOut>(() => Module1.eqo(mutex, 20));
+        Assert.False(globalMutex_TryEnter(mutex, 0));
+        Assert.Throws<Module1.GlobalMutexEnterTimedOut>(() => Module1.GlobalMutex_EnterWithTimeout(mutex, 20));
         Volatile.Write(ref p[1], 2);
         Assert.Equal(0u, Module1.WaitForSingleObjectEx(thread, 1000, 0));
-        Assert.True(erc(mutex, 0)); // abandoned (128)
+        Assert.True(globalMutex_TryEnter(mutex, 0)); // abandoned (128)
     }
 
     [Fact]
@@ -136,10 +136,10 @@ public unsafe class SyncTests
         *(int*)impl = (int)Module1.CreateEventW(null, 1, 0, null);
         var e = (NuXThreads.Event*)Module1.@new(8);
         ((int*)e)[1] = (int)impl;
-        Assert.False(Module1.dpz(e, 20));
-        Module1.SetEvent(Module1.dpu(impl));
-        Module1.dqa(e);
-        Assert.True(Module1.dpz(e, 0));
+        Assert.False(Module1.NuXEvent_Wait(e, 20));
+        Module1.SetEvent(Module1.NuXEventImpl_GetHandle(impl));
+        Module1.NuXEvent_WaitForever(e);
+        Assert.True(Module1.NuXEvent_Wait(e, 0));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ static unsafe class TestObjects
     {
         var holder = (NEd.refString*)Module1.@new(4);
         var p = Marshal.StringToHGlobalAnsi(text);
-        Module1.cep(holder, (sbyte*)p);
+        Module1.RefString_Construct(holder, (sbyte*)p);
         Marshal.FreeHGlobal(p);
         return holder;
     }

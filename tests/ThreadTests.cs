@@ -55,11 +55,11 @@ public unsafe class ThreadTests
         Module1.Thread_Close(thread);
 
         int x = 5;
-        Assert.Equal(6, Module1.dqd(&x));
-        Assert.Equal(5, Module1.dqe(&x));
-        Assert.Equal(8, Module1.dqf(&x, 3));
-        Assert.Equal(8, Module1.dqg(&x, 1));
-        Assert.True(Module1.dqh(&x, 1, 9));
+        Assert.Equal(6, Module1.AtomicIncrement(&x));
+        Assert.Equal(5, Module1.AtomicDecrement(&x));
+        Assert.Equal(8, Module1.AtomicAdd(&x, 3));
+        Assert.Equal(8, Module1.AtomicExchange(&x, 1));
+        Assert.True(Module1.AtomicCompareAndSwap(&x, 1, 9));
         Assert.Equal(9, x);
 
         int before = Module1.ReadMillisecondTimer();
@@ -77,10 +77,10 @@ public unsafe class ThreadTests
         impl[1] = (int)Module1.CreateThread(null, 0, &WaitForFlag, flag, 0, null);
         var thread = (int*)Module1.@new(8);
         thread[1] = (int)impl;
-        Assert.False(Module1.drc((NuXThreads.Thread*)thread, 20));
+        Assert.False(Module1.NuXThread_Join((NuXThreads.Thread*)thread, 20));
         Volatile.Write(ref *flag, 1);
-        Module1.drd((NuXThreads.Thread*)thread);
-        Assert.True(Module1.drc((NuXThreads.Thread*)thread, 0));
+        Module1.NuXThread_WaitForEnd((NuXThreads.Thread*)thread);
+        Assert.True(Module1.NuXThread_Join((NuXThreads.Thread*)thread, 0));
         Assert.Equal(Module1.CurrentThreadId(), (int)Module1.dqw());
     }
 
@@ -114,27 +114,27 @@ public unsafe class ThreadTests
     {
         var variable = (cThreadLocalVariable*)Module1.@new(4);
         Module1.ThreadLocalVariable_Construct(variable);
-        Module1.dcu(variable, 7);
-        Assert.Equal(7, Module1.dcv(variable));
-        Module1.dct(variable);
-        Assert.Equal(0, Module1.dcv(variable));
-        Module1.dcu(variable, 7);
+        Module1.ThreadLocalVariable_SetInt(variable, 7);
+        Assert.Equal(7, Module1.ThreadLocalVariable_GetInt(variable));
+        Module1.ThreadLocalVariable_Clear(variable);
+        Assert.Equal(0, Module1.ThreadLocalVariable_GetInt(variable));
+        Module1.ThreadLocalVariable_SetInt(variable, 7);
         Module1.ThreadLocalVariable_Destroy(variable);
-        Assert.Equal(0, Module1.dcv(variable));
+        Assert.Equal(0, Module1.ThreadLocalVariable_GetInt(variable));
     }
 
     [Fact]
     public void FailedSwapsLeaveTheValueAndPointerFormsReturnWhatTheySay()
     {
         int x = 3;
-        Assert.False(Module1.dqh(&x, 4, 9));
+        Assert.False(Module1.AtomicCompareAndSwap(&x, 4, 9));
         Assert.Equal(3, x);
-        Assert.Equal(5, Module1.dqc(&x, 5));
+        Assert.Equal(5, Module1.AtomicStore(&x, 5));
         void* p = (void*)10;
-        Assert.False(Module1.dqn(&p, (void*)11, (void*)12));
-        Assert.True(Module1.dqn(&p, (void*)10, (void*)12));
-        Assert.Equal(12, (int)Module1.dql(&p, (void*)13));
-        Assert.Equal(14, (int)Module1.dqm(&p, (void*)14));
+        Assert.False(Module1.AtomicCompareAndSwapPointer(&p, (void*)11, (void*)12));
+        Assert.True(Module1.AtomicCompareAndSwapPointer(&p, (void*)10, (void*)12));
+        Assert.Equal(12, (int)Module1.AtomicExchangePointer(&p, (void*)13));
+        Assert.Equal(14, (int)Module1.AtomicStorePointer(&p, (void*)14));
         Assert.Equal(14, (int)Module1.__InlineInterlockedCompareExchangePointer(&p, (void*)15, (void*)14));
         Assert.Equal(15, (int)p);
     }

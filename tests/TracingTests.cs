@@ -18,7 +18,7 @@ public unsafe class TracingTests
         // WinDebuggerTracer_Trace sends the cu's text to the debugger output (standard error here).
         var text = (NEd.cw*)Module1.@new(4);
         var hi = Marshal.StringToHGlobalAnsi("hi");
-        Module1.cfn(text, (sbyte*)hi);
+        Module1.NarrowStringRef_Construct(text, (sbyte*)hi);
         var tracer = (rcWinDebuggerTracer*)Module1.@new(12);
         var saved = Console.Error;
         var captured = new StringWriter();
@@ -26,7 +26,7 @@ public unsafe class TracingTests
         try { Module1.WinDebuggerTracer_Trace(tracer, text); }
         finally { Console.SetError(saved); }
         Assert.Equal("hi", captured.ToString());
-        Module1.cgo(text);
+        Module1.NarrowStringRef_Destruct(text);
 
         // AssignTracer keeps the object at +0 and its tracer interface (object+8) at +4.
         *(int*)((byte*)tracer + 4) = 1;
@@ -41,20 +41,20 @@ public unsafe class TracingTests
         Assert.Equal(0, *(int*)((byte*)reference + 4));
         Assert.Equal(1, Count(tracer));
 
-        // equ reads the message from the std string at +12 of the exception.
+        // Exception_GetMessage reads the message from the std string at +12 of the exception.
         var exception = (Porcupine.Exception*)Module1.@new(40);
         var message = Marshal.StringToHGlobalAnsi("boom");
         Module1.memmove((byte*)exception + 12, (void*)message, 5u);
         *(int*)((byte*)exception + 28) = 4;
         *(int*)((byte*)exception + 32) = 15;
-        var equ = (delegate*<Porcupine.Exception*, sbyte*>)PrivateMethods.Get("equ", typeof(Porcupine.Exception*));
-        Assert.Equal("boom", new string(equ(exception)));
+        var exception_GetMessage = (delegate*<Porcupine.Exception*, sbyte*>)PrivateMethods.Get("Exception_GetMessage", typeof(Porcupine.Exception*));
+        Assert.Equal("boom", new string(exception_GetMessage(exception)));
 
-        // dbn sets every category, the numeric one too, to the locale named in the scope.
+        // LocaleScope_Apply sets every category, the numeric one too, to the locale named in the scope.
         fixed (byte* posix = System.Text.Encoding.ASCII.GetBytes("C.UTF-8\0"))
             Assert.NotEqual(IntPtr.Zero, libcSetlocale(GlibcNumeric, (sbyte*)posix));
         fixed (byte* scope = System.Text.Encoding.ASCII.GetBytes("C\0"))
-            Module1.dbn((NEd.CLocaleScope*)scope);
+            Module1.LocaleScope_Apply((NEd.CLocaleScope*)scope);
         Assert.Equal("C", Marshal.PtrToStringAnsi(libcSetlocale(GlibcNumeric, null)));
         Assert.Equal("C", Marshal.PtrToStringAnsi((IntPtr)Module1.setlocale(0, null)));
     }
