@@ -504,7 +504,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe cu* cxq(ez* self)
+    internal static unsafe cu* NarrowStringPointer_GetPointer(ez* self)
     {
         return *(cu**)self;
     }

@@ -357,7 +357,7 @@ internal unsafe partial class Module1
     {
     }
 
-    static void eoi(std.rh* handle, Int128* _Ptr,
+    static void Int128Allocator_Deallocate(std.rh* handle, Int128* _Ptr,
   uint size)
     {
         delete((void*)_Ptr);
@@ -462,7 +462,7 @@ internal unsafe partial class Module1
         return (*(uint*)handle) == (*(uint*)_Right);
     }
 
-    static Int128* epa(std.rh* handle, uint _Count)
+    static Int128* Int128Allocator_Allocate(std.rh* handle, uint _Count)
     {
         return AllocateInt128s(_Count, 0);
     }

@@ -293,7 +293,7 @@ internal unsafe partial class Module1
     /// 8 and _Count 9 gives 12; if capacity plus half would pass the limit, _Count is returned
     /// unchanged.
     /// </summary>
-    internal static uint dnf(std.nb* a, uint _Count)
+    internal static uint WCharVector_CalculateGrowth(std.nb* a, uint _Count)
     {
         uint num2;
         uint num = (uint)((*(int*)((nint)a + 8) - *(int*)a) >> 1);
@@ -1154,7 +1154,7 @@ internal unsafe partial class Module1
         ExceptionWithRCString_Destruct((NEd.xExceptionWithRCString*)a);
     }
 
-    internal static void dve(NEd.ol* a)
+    internal static void ValueHolder_Destruct(NEd.ol* a)
     {
         ReleaseReference(*(int*)a);
     }

@@ -34,11 +34,11 @@ internal unsafe partial class Module1
         if (Int128Vector_GetCapacity(handle) < size + _Count)
         {
             uint capacity = Int128Vector_ComputeGrowth(handle, size + _Count);
-            Int128* ptr = epa(((std.rh*)((int)handle + 12)), capacity);
+            Int128* ptr = Int128Allocator_Allocate(((std.rh*)((int)handle + 12)), capacity);
             Int128Vector_MoveElements(handle, (Int128*)(*(int*)handle), (Int128*)(*(int*)((int)handle + 4)), ptr);
             if (*(int*)handle != 0)
             {
-                eoi(((std.rh*)((int)handle + 12)), (Int128*)(*(int*)handle), Int128Vector_GetCapacity(handle));
+                Int128Allocator_Deallocate(((std.rh*)((int)handle + 12)), (Int128*)(*(int*)handle), Int128Vector_GetCapacity(handle));
             }
             *(int*)handle = (int)ptr;
             *(int*)((int)handle + 4) = (int)ptr + (int)(size * 16u);

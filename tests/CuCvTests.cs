@@ -27,8 +27,8 @@ public unsafe class CuCvTests
     public void NarrowAndWideStringObjects()
     {
         cw* n42 = Narrow("42"), n25 = Narrow("2.5"), other42 = Narrow("42");
-        Assert.Equal(42, Module1.NarrowString_ToInt(Module1.cxq((ez*)n42)));
-        Assert.Equal(2.5, Module1.NarrowString_ToDouble(Module1.cxq((ez*)n25)));
+        Assert.Equal(42, Module1.NarrowString_ToInt(Module1.NarrowStringPointer_GetPointer((ez*)n42)));
+        Assert.Equal(2.5, Module1.NarrowString_ToDouble(Module1.NarrowStringPointer_GetPointer((ez*)n25)));
         cx* w17 = Wide("17"), other17 = Wide("17"), w18 = Wide("18");
         Assert.Equal(17, Module1.WideString_ToInt(Module1.WideStringPointer_GetPointer((fa*)w17)));
 

@@ -154,7 +154,7 @@ public unsafe class FoundationTests
         Assert.Equal(15u, Module1.PathVector_CalculateGrowth((std.my*)vector, 11));
         Assert.Equal(20u, Module1.PathVector_CalculateGrowth((std.my*)vector, 20));
         vector[2] = 0x1000 + 8 * 2;
-        Assert.Equal(12u, Module1.dnf((std.nb*)vector, 9));
+        Assert.Equal(12u, Module1.WCharVector_CalculateGrowth((std.nb*)vector, 9));
         vector[2] = 0x1000 + 10 * 16;
         var int128Vector_ComputeGrowth = (delegate*<std.rg*, uint, uint>)PrivateMethods.Get("Int128Vector_ComputeGrowth", typeof(std.rg*), typeof(uint));
         Assert.Equal(15u, int128Vector_ComputeGrowth((std.rg*)vector, 12));

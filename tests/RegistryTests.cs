@@ -53,7 +53,7 @@ public unsafe class RegistryTests
         Set(r, "b", two);
         // Every Name call makes another refString object: the same text is the same name.
         Assert.Equal(*(int*)one, Find(r, Name("a")));
-        Module1.dve(one);
+        Module1.ValueHolder_Destruct(one);
         TestObjects.Destroyed = 0;
         Set(r, "a", three);
         Assert.Equal(2u, Count(r));
@@ -90,7 +90,7 @@ public unsafe class RegistryTests
             var v = Value();
             values[i] = *(int*)v;
             Set(r, "n" + i, v);
-            Module1.dve(v);
+            Module1.ValueHolder_Destruct(v);
         }
         var name = Name("n31");
         var v31 = Value();
