@@ -1,7 +1,7 @@
 internal partial class Module1
 {
 	[System.Runtime.CompilerServices.SpecialName]
-	internal unsafe static std._Exception_ptr* ExceptionPtr_Assign(std._Exception_ptr* a, std._Exception_ptr* _Rhs)
+	internal unsafe static std._Exception_ptr* ExceptionPtr_Construct(std._Exception_ptr* a, std._Exception_ptr* _Rhs)
 	{
 		__ExceptionPtrCopy((void*)a, (void*)_Rhs);
 		return a;
