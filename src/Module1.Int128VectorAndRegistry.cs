@@ -308,7 +308,7 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Appends a copy of *_Val. If _Val points into this vector's own storage, its index is taken
-    /// before Int128Vector_Reserve may grow the buffer, and the source is re-addressed from that index afterwards.
+    /// before Int128Vector_ReserveAdditional may grow the buffer, and the source is re-addressed from that index afterwards.
     /// Without this, growing could leave _Val pointing at released memory.
     /// </summary>
     static void Int128Vector_Append(std.rg* handle, Int128* _Val)
@@ -319,7 +319,7 @@ internal unsafe partial class Module1
             index = (uint)(((int)_Val - *(int*)handle) >> 4);
             if (*(int*)((int)handle + 4) == *(int*)((int)handle + 8))
             {
-                Int128Vector_Reserve(handle, 1);
+                Int128Vector_ReserveAdditional(handle, 1);
             }
             eps(((std.rh*)((int)handle + 0xC)), (Int128*)(*(int*)((int)handle + 4)), (Int128*)((int)(index * 16u) + *(int*)handle));
             *(int*)((int)handle + 4) = *(int*)((int)handle + 4) + 16;
@@ -328,7 +328,7 @@ internal unsafe partial class Module1
         {
             if (*(int*)((int)handle + 4) == *(int*)((int)handle + 8))
             {
-                Int128Vector_Reserve(handle, 1);
+                Int128Vector_ReserveAdditional(handle, 1);
             }
             eps(((std.rh*)((int)handle + 0xC)), (Int128*)(*(int*)((int)handle + 4)), _Val);
             *(int*)((int)handle + 4) = *(int*)((int)handle + 4) + 16;
@@ -550,7 +550,7 @@ internal unsafe partial class Module1
     /// Acts only when the new capacity still holds the current size and differs from the capacity
     /// at +20. After StdString_Grow succeeds, the size is restored and the terminating zero is rewritten.
     /// </summary>
-    static void StdString_SetCapacity(std.ci* handle, uint _Newcap)
+    static void StdString_Reserve(std.ci* handle, uint _Newcap)
     {
         uint size;
         size = ((*(uint*)((int)handle + 0x10)));

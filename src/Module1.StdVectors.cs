@@ -18,7 +18,7 @@ internal unsafe partial class Module1
         else if (size < _Newsize)
         {
             Int128 zero = new Int128();
-            Int128Vector_Reserve(handle, _Newsize - size);
+            Int128Vector_ReserveAdditional(handle, _Newsize - size);
             FillInt128Range((Int128*)(*(int*)((int)handle + 4)), _Newsize - size, &zero, ((std.rh*)((int)handle + 12)));
             *(int*)((int)handle + 4) = *(int*)handle + (int)(_Newsize * 16u);
         }
@@ -28,7 +28,7 @@ internal unsafe partial class Module1
     /// Makes room for _Count more elements. Storage is reallocated only when size + _Count passes
     /// the capacity, to the size Int128Vector_ComputeGrowth picks; the elements are copied over and the old block freed.
     /// </summary>
-    static void Int128Vector_Reserve(std.rg* handle, uint _Count)
+    static void Int128Vector_ReserveAdditional(std.rg* handle, uint _Count)
     {
         uint size = Int128Vector_GetSize(handle);
         if (Int128Vector_GetCapacity(handle) < size + _Count)

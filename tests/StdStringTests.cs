@@ -35,7 +35,7 @@ public unsafe class StdStringTests
     public void StdStringAndStdWString()
     {
         var stdString_AddAssign = (delegate*<std.ci*, std.ci*, std.ci*>)P("StdString_AddAssign", typeof(std.ci*), typeof(std.ci*));
-        var stdString_SetCapacity = (delegate*<std.ci*, uint, void>)P("StdString_SetCapacity", typeof(std.ci*), typeof(uint));
+        var stdString_SetCapacity = (delegate*<std.ci*, uint, void>)P("StdString_Reserve", typeof(std.ci*), typeof(uint));
         var stdString_Find = (delegate*<std.ci*, sbyte*, uint, uint, uint>)P("StdString_Find", typeof(std.ci*), typeof(sbyte*), typeof(uint), typeof(uint));
         var stdString_Resize = (delegate*<std.ci*, uint, void>)P("StdString_Resize", typeof(std.ci*), typeof(uint));
         var ennCh = (delegate*<std.ci*, uint, sbyte, void>)P("StdString_Resize", typeof(std.ci*), typeof(uint), typeof(sbyte));
