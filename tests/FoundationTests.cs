@@ -156,10 +156,10 @@ public unsafe class FoundationTests
         vector[2] = 0x1000 + 8 * 2;
         Assert.Equal(12u, Module1.WCharVector_CalculateGrowth((std.nb*)vector, 9));
         vector[2] = 0x1000 + 10 * 16;
-        var int128Vector_ComputeGrowth = (delegate*<std.rg*, uint, uint>)PrivateMethods.Get("Int128Vector_ComputeGrowth", typeof(std.rg*), typeof(uint));
-        Assert.Equal(15u, int128Vector_ComputeGrowth((std.rg*)vector, 12));
+        var int128VectorComputeGrowth = (delegate*<std.rg*, uint, uint>)PrivateMethods.Get("Int128Vector_ComputeGrowth", typeof(std.rg*), typeof(uint));
+        Assert.Equal(15u, int128VectorComputeGrowth((std.rg*)vector, 12));
         vector[2] = 0x1000;
-        Assert.Equal(1u, int128Vector_ComputeGrowth((std.rg*)vector, 1));
+        Assert.Equal(1u, int128VectorComputeGrowth((std.rg*)vector, 1));
     }
 
     [Fact]

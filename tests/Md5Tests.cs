@@ -47,16 +47,16 @@ public unsafe class Md5Tests
         for (uint i = 0; i < 8; ++i) data[i] = 0x11111111u * i;
         int* reader = stackalloc int[2];
         reader[1] = (int)data;
-        var byteArrayReader_GetInt128 = (delegate*<ByteArrayReader*, Int128*, int, Int128*>)PrivateMethods.Get("ByteArrayReader_GetInt128", typeof(ByteArrayReader*), typeof(Int128*), typeof(int));
+        var byteArrayReaderGetInt128 = (delegate*<ByteArrayReader*, Int128*, int, Int128*>)PrivateMethods.Get("ByteArrayReader_GetInt128", typeof(ByteArrayReader*), typeof(Int128*), typeof(int));
         Int128 second, want;
-        byteArrayReader_GetInt128((ByteArrayReader*)reader, &second, 1);
+        byteArrayReaderGetInt128((ByteArrayReader*)reader, &second, 1);
         Module1.InitInt128(&want, 0x77777777, 0x66666666, 0x55555555, 0x44444444);
         Assert.True(Module1.Int128Equals(&second, &want));
 
         int* porcupine = stackalloc int[16];
         porcupine[15] = 4;
-        var porcupine_GetLength = (delegate*<Porcupine.Porcupine*, int>)PrivateMethods.Get("Porcupine_GetLength", typeof(Porcupine.Porcupine*));
-        Assert.Equal(16, porcupine_GetLength((Porcupine.Porcupine*)porcupine));
+        var porcupineGetLength = (delegate*<Porcupine.Porcupine*, int>)PrivateMethods.Get("Porcupine_GetLength", typeof(Porcupine.Porcupine*));
+        Assert.Equal(16, porcupineGetLength((Porcupine.Porcupine*)porcupine));
     }
 
     [Fact]

@@ -25,22 +25,22 @@ public unsafe class RegistryTests
 
     static sj* Map(rcOblaVanRegistry* r) => (sj*)((byte*)r + 8);
 
-    static readonly IntPtr oblaVanRegistry_Set = PrivateMethods.Get("OblaVanRegistry_Set", typeof(rcOblaVanRegistry*), typeof(refString*), typeof(ol*));
-    static readonly IntPtr oblaVanRegistry_Remove = PrivateMethods.Get("OblaVanRegistry_Remove", typeof(rcOblaVanRegistry*), typeof(refString*));
-    static readonly IntPtr hashMap_TryGet = PrivateMethods.Get("HashMap_TryGet", typeof(sj*), typeof(refString*), typeof(ok*));
-    static readonly IntPtr hashMap_GetCount = PrivateMethods.Get("HashMap_GetCount", typeof(sj*));
-    static readonly IntPtr hashMap_RehashForLoad = PrivateMethods.Get("HashMap_RehashForLoad", typeof(sj*), typeof(double));
+    static readonly IntPtr oblaVanRegistrySet = PrivateMethods.Get("OblaVanRegistry_Set", typeof(rcOblaVanRegistry*), typeof(refString*), typeof(ol*));
+    static readonly IntPtr oblaVanRegistryRemove = PrivateMethods.Get("OblaVanRegistry_Remove", typeof(rcOblaVanRegistry*), typeof(refString*));
+    static readonly IntPtr hashMapTryGet = PrivateMethods.Get("HashMap_TryGet", typeof(sj*), typeof(refString*), typeof(ok*));
+    static readonly IntPtr hashMapGetCount = PrivateMethods.Get("HashMap_GetCount", typeof(sj*));
+    static readonly IntPtr hashMapRehashForLoad = PrivateMethods.Get("HashMap_RehashForLoad", typeof(sj*), typeof(double));
 
     static void Set(rcOblaVanRegistry* r, string name, ol* value) =>
-        ((delegate*<rcOblaVanRegistry*, refString*, ol*, void>)oblaVanRegistry_Set)(r, Name(name), value);
+        ((delegate*<rcOblaVanRegistry*, refString*, ol*, void>)oblaVanRegistrySet)(r, Name(name), value);
     static void Remove(rcOblaVanRegistry* r, string name) =>
-        ((delegate*<rcOblaVanRegistry*, refString*, void>)oblaVanRegistry_Remove)(r, Name(name));
-    static uint Count(rcOblaVanRegistry* r) => ((delegate*<sj*, uint>)hashMap_GetCount)(Map(r));
+        ((delegate*<rcOblaVanRegistry*, refString*, void>)oblaVanRegistryRemove)(r, Name(name));
+    static uint Count(rcOblaVanRegistry* r) => ((delegate*<sj*, uint>)hashMapGetCount)(Map(r));
 
     // The value found for the name, or the holder's own when absent.
     static int Find(rcOblaVanRegistry* r, refString* name, int holder = 0)
     {
-        if (((delegate*<sj*, refString*, ok*, bool>)hashMap_TryGet)(Map(r), name, (ok*)&holder)) Module1.ReleaseReference(holder);
+        if (((delegate*<sj*, refString*, ok*, bool>)hashMapTryGet)(Map(r), name, (ok*)&holder)) Module1.ReleaseReference(holder);
         return holder;
     }
 
@@ -75,7 +75,7 @@ public unsafe class RegistryTests
             values[i] = *(int*)v;
             Set(r, "name" + i, v);
         }
-        ((delegate*<sj*, double, void>)hashMap_RehashForLoad)(Map(r), 0.75);
+        ((delegate*<sj*, double, void>)hashMapRehashForLoad)(Map(r), 0.75);
         Assert.Equal(100u, Count(r));
         for (int i = 0; i < 100; i++) Assert.Equal(values[i], Find(r, Name("name" + i)));
     }
@@ -94,7 +94,7 @@ public unsafe class RegistryTests
         }
         var name = Name("n31");
         var v31 = Value();
-        ((delegate*<rcOblaVanRegistry*, refString*, ol*, void>)oblaVanRegistry_Set)(r, name, v31);
+        ((delegate*<rcOblaVanRegistry*, refString*, ol*, void>)oblaVanRegistrySet)(r, name, v31);
         Assert.Equal(2, *(int*)(*(int*)name + 4));
         Remove(r, "n31");
         Assert.Equal(1, *(int*)(*(int*)name + 4));

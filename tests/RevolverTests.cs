@@ -32,13 +32,13 @@ public unsafe class RevolverTests
         int* array = stackalloc int[3];
         array[1] = 100;
         array[2] = (int)buffer;
-        var revolverCipher_Encrypt = (delegate*<rcRevolverCipher*, NEd.ie*, void>)PrivateMethods.Get("RevolverCipher_Encrypt", typeof(rcRevolverCipher*), typeof(NEd.ie*));
-        var revolverCipher_Decrypt = (delegate*<rcRevolverCipher*, NEd.ie*, void>)PrivateMethods.Get("RevolverCipher_Decrypt", typeof(rcRevolverCipher*), typeof(NEd.ie*));
-        revolverCipher_Encrypt((rcRevolverCipher*)cipher, (NEd.ie*)array);
+        var revolverCipherEncrypt = (delegate*<rcRevolverCipher*, NEd.ie*, void>)PrivateMethods.Get("RevolverCipher_Encrypt", typeof(rcRevolverCipher*), typeof(NEd.ie*));
+        var revolverCipherDecrypt = (delegate*<rcRevolverCipher*, NEd.ie*, void>)PrivateMethods.Get("RevolverCipher_Decrypt", typeof(rcRevolverCipher*), typeof(NEd.ie*));
+        revolverCipherEncrypt((rcRevolverCipher*)cipher, (NEd.ie*)array);
         int changed = 0;
         for (int i = 0; i < 100; ++i) if (buffer[i] != (byte)(i * 7)) changed++;
         Assert.True(changed > 90);
-        revolverCipher_Decrypt((rcRevolverCipher*)cipher, (NEd.ie*)array);
+        revolverCipherDecrypt((rcRevolverCipher*)cipher, (NEd.ie*)array);
         for (int i = 0; i < 104; ++i) Assert.Equal((byte)(i * 7), buffer[i]);
         Module1.delete(buffer);
         Module1.delete(cipher);
@@ -79,8 +79,8 @@ public unsafe class RevolverTests
         int* array = stackalloc int[3];
         array[1] = 128;
         array[2] = (int)words;
-        var revolverCipher_Encrypt = (delegate*<rcRevolverCipher*, NEd.ie*, void>)PrivateMethods.Get("RevolverCipher_Encrypt", typeof(rcRevolverCipher*), typeof(NEd.ie*));
-        revolverCipher_Encrypt((rcRevolverCipher*)cipher, (NEd.ie*)array);
+        var revolverCipherEncrypt = (delegate*<rcRevolverCipher*, NEd.ie*, void>)PrivateMethods.Get("RevolverCipher_Encrypt", typeof(rcRevolverCipher*), typeof(NEd.ie*));
+        revolverCipherEncrypt((rcRevolverCipher*)cipher, (NEd.ie*)array);
         int same = 0;
         for (int i = 0; i < 16; ++i) if (words[i] == words[16 + i]) same++;
         Assert.True(same < 2);

@@ -34,29 +34,29 @@ public unsafe class StdStringTests
     [Fact]
     public void StdStringAndStdWString()
     {
-        var stdString_AddAssign = (delegate*<std.ci*, std.ci*, std.ci*>)P("StdString_AddAssign", typeof(std.ci*), typeof(std.ci*));
-        var stdString_SetCapacity = (delegate*<std.ci*, uint, void>)P("StdString_Reserve", typeof(std.ci*), typeof(uint));
-        var stdString_Find = (delegate*<std.ci*, sbyte*, uint, uint, uint>)P("StdString_Find", typeof(std.ci*), typeof(sbyte*), typeof(uint), typeof(uint));
-        var stdString_Resize = (delegate*<std.ci*, uint, void>)P("StdString_Resize", typeof(std.ci*), typeof(uint));
+        var stdStringAddAssign = (delegate*<std.ci*, std.ci*, std.ci*>)P("StdString_AddAssign", typeof(std.ci*), typeof(std.ci*));
+        var stdStringReserve = (delegate*<std.ci*, uint, void>)P("StdString_Reserve", typeof(std.ci*), typeof(uint));
+        var stdStringFind = (delegate*<std.ci*, sbyte*, uint, uint, uint>)P("StdString_Find", typeof(std.ci*), typeof(sbyte*), typeof(uint), typeof(uint));
+        var stdStringResize = (delegate*<std.ci*, uint, void>)P("StdString_Resize", typeof(std.ci*), typeof(uint));
         var ennCh = (delegate*<std.ci*, uint, sbyte, void>)P("StdString_Resize", typeof(std.ci*), typeof(uint), typeof(sbyte));
         var s = Str("hello");
-        stdString_AddAssign(s, Str(" world"));
+        stdStringAddAssign(s, Str(" world"));
         Assert.Equal("hello world", Text(s));
-        stdString_SetCapacity(s, 40u);
+        stdStringReserve(s, 40u);
         Assert.Equal("hello world", Text(s));
         Assert.True(Module1.StdString_GetCapacity(s) >= 40u);
         Assert.NotEqual((IntPtr)s, (IntPtr)Module1.StdString_GetConstBuffer(s));
         fixed (sbyte* wor = new sbyte[] { 119, 111, 114, 0 })
         {
-            Assert.Equal(6u, stdString_Find(s, wor, 0u, 3u));
-            Assert.Equal(4u, stdString_Find(s, wor, 4u, 0u));
-            Assert.Equal(uint.MaxValue, stdString_Find(s, wor, 7u, 3u));
-            Assert.Equal(uint.MaxValue, stdString_Find(s, wor, 12u, 1u));
+            Assert.Equal(6u, stdStringFind(s, wor, 0u, 3u));
+            Assert.Equal(4u, stdStringFind(s, wor, 4u, 0u));
+            Assert.Equal(uint.MaxValue, stdStringFind(s, wor, 7u, 3u));
+            Assert.Equal(uint.MaxValue, stdStringFind(s, wor, 12u, 1u));
         }
         var h = Str("hello world");
         fixed (sbyte* xy = new sbyte[] { 88, 89, 0 }) Module1.InsertChars(h, 1u, xy);
         Assert.Equal("hXYello world", Text(h));
-        stdString_Resize(s, 3u);
+        stdStringResize(s, 3u);
         Assert.Equal("hel", Text(s));
         ennCh(s, 5u, (sbyte)'!');
         Assert.Equal("hel!!", Text(s));

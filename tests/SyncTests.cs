@@ -74,24 +74,24 @@ public unsafe class SyncTests
         Assert.Equal(1, p[1]);
         Module1.CriticalSection_Destruct(section);
 
-        var globalMutex_TryEnter = (delegate*<rcGlobalMutex*, int, bool>)Fn("GlobalMutex_TryEnter", typeof(rcGlobalMutex*), typeof(int));
-        var globalMutex_Leave = (delegate*<rcGlobalMutex*, void>)Fn("GlobalMutex_Leave", typeof(rcGlobalMutex*));
+        var globalMutexTryEnter = (delegate*<rcGlobalMutex*, int, bool>)Fn("GlobalMutex_TryEnter", typeof(rcGlobalMutex*), typeof(int));
+        var globalMutexLeave = (delegate*<rcGlobalMutex*, void>)Fn("GlobalMutex_Leave", typeof(rcGlobalMutex*));
         var mutex = (rcGlobalMutex*)Module1.@new(12);
         *(int*)((byte*)mutex + 8) = (int)Module1.CreateMutexW(null, 0, null);
-        Assert.True(globalMutex_TryEnter(mutex, 0));
-        globalMutex_Leave(mutex);
-        Assert.Equal(288, Assert.Throws<Win32Exception>(() => globalMutex_Leave(mutex)).NativeErrorCode);
+        Assert.True(globalMutexTryEnter(mutex, 0));
+        globalMutexLeave(mutex);
+        Assert.Equal(288, Assert.Throws<Win32Exception>(() => globalMutexLeave(mutex)).NativeErrorCode);
 
-        var globalEvent_Set = (delegate*<rcGlobalEvent*, void>)Fn("GlobalEvent_Set", typeof(rcGlobalEvent*));
-        var globalEvent_Reset = (delegate*<rcGlobalEvent*, void>)Fn("GlobalEvent_Reset", typeof(rcGlobalEvent*));
-        var globalEvent_Wait = (delegate*<rcGlobalEvent*, int, bool>)Fn("GlobalEvent_Wait", typeof(rcGlobalEvent*), typeof(int));
+        var globalEventSet = (delegate*<rcGlobalEvent*, void>)Fn("GlobalEvent_Set", typeof(rcGlobalEvent*));
+        var globalEventReset = (delegate*<rcGlobalEvent*, void>)Fn("GlobalEvent_Reset", typeof(rcGlobalEvent*));
+        var globalEventWait = (delegate*<rcGlobalEvent*, int, bool>)Fn("GlobalEvent_Wait", typeof(rcGlobalEvent*), typeof(int));
         var ge = (rcGlobalEvent*)Module1.@new(12);
         *(int*)((byte*)ge + 8) = (int)Module1.CreateEventW(null, 1, 0, null);
-        Assert.False(globalEvent_Wait(ge, 0));
-        globalEvent_Set(ge);
-        Assert.True(globalEvent_Wait(ge, 0));
-        globalEvent_Reset(ge);
-        Assert.False(globalEvent_Wait(ge, 0));
+        Assert.False(globalEventWait(ge, 0));
+        globalEventSet(ge);
+        Assert.True(globalEventWait(ge, 0));
+        globalEventReset(ge);
+        Assert.False(globalEventWait(ge, 0));
     }
 
     [Fact]
@@ -113,7 +113,7 @@ public unsafe class SyncTests
     [Fact]
     public void GlobalMutexHeldElsewhereTimesOutThenIsTakenAbandoned()
     {
-        var globalMutex_TryEnter = (delegate*<rcGlobalMutex*, int, bool>)Fn("GlobalMutex_TryEnter", typeof(rcGlobalMutex*), typeof(int));
+        var globalMutexTryEnter = (delegate*<rcGlobalMutex*, int, bool>)Fn("GlobalMutex_TryEnter", typeof(rcGlobalMutex*), typeof(int));
         var mutex = (rcGlobalMutex*)Module1.@new(12);
         *(int*)((byte*)mutex + 8) = (int)Module1.CreateMutexW(null, 0, null);
         int* p = stackalloc int[2];
@@ -121,11 +121,11 @@ public unsafe class SyncTests
         p[1] = 0;
         int thread = RunThread(&HoldGlobalMutexUntilFlag, p, false);
         while (Volatile.Read(ref p[1]) == 0) Thread.Sleep(1);
-        Assert.False(globalMutex_TryEnter(mutex, 0));
+        Assert.False(globalMutexTryEnter(mutex, 0));
         Assert.Throws<Module1.GlobalMutexEnterTimedOut>(() => Module1.GlobalMutex_EnterWithTimeout(mutex, 20));
         Volatile.Write(ref p[1], 2);
         Assert.Equal(0u, Module1.WaitForSingleObjectEx(thread, 1000, 0));
-        Assert.True(globalMutex_TryEnter(mutex, 0)); // abandoned (128)
+        Assert.True(globalMutexTryEnter(mutex, 0)); // abandoned (128)
     }
 
     [Fact]

@@ -47,8 +47,8 @@ public unsafe class TracingTests
         Module1.memmove((byte*)exception + 12, (void*)message, 5u);
         *(int*)((byte*)exception + 28) = 4;
         *(int*)((byte*)exception + 32) = 15;
-        var exception_GetMessage = (delegate*<Porcupine.Exception*, sbyte*>)PrivateMethods.Get("Exception_GetMessage", typeof(Porcupine.Exception*));
-        Assert.Equal("boom", new string(exception_GetMessage(exception)));
+        var exceptionGetMessage = (delegate*<Porcupine.Exception*, sbyte*>)PrivateMethods.Get("Exception_GetMessage", typeof(Porcupine.Exception*));
+        Assert.Equal("boom", new string(exceptionGetMessage(exception)));
 
         // LocaleScope_Apply sets every category, the numeric one too, to the locale named in the scope.
         fixed (byte* posix = System.Text.Encoding.ASCII.GetBytes("C.UTF-8\0"))
