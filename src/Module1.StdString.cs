@@ -196,7 +196,7 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Inserts at most _Count characters of _Right from _Roff at _Off. When _Right is the string
-    /// itself, the part of the source that the opening StreamBuffer_Setg moved is read from its new place.
+    /// itself, the part of the source that the opening gap moved is read from its new place.
     /// </summary>
     internal static std.ci* StdString_Insert(std.ci* a, uint _Off, std.ci* _Right, uint _Roff, uint _Count)
     {
